@@ -1,0 +1,8 @@
+public class FloatNormalState : UnityEngine.StateMachineBehaviour
+{
+    public override void OnStateEnter(UnityEngine.Animator animator, UnityEngine.AnimatorStateInfo stateInfo,
+        int layerIndex)
+    {
+        animator.SetBool("IsNormal", false);
+    }
+}

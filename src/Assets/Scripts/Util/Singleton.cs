@@ -1,0 +1,19 @@
+public class Singleton<T> where T : class, new()
+{
+    private static T instance;
+
+    public static T Instance
+    {
+        get {
+            if (instance == null) {
+                instance = new T();
+            }
+            return instance;
+        }
+    }
+
+    public static void RemoveInstance()
+    {
+        instance = null;
+    }
+}

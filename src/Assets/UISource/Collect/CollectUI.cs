@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class CollectUI : StackableUI {
+
+	private static CollectUI instance;
+	public static CollectUI Instance {
+		get {
+			return instance;
+		}
+	}
+
+	void Awake() {
+		instance = this;
+	}
+
+	public FixedUILabel[] areaCollectCount;
+	public GameObject[] reddots;
+
+	public AudioClip bg;
+
+	protected override void OnDestroy() { 
+		base.OnDestroy();
+		instance = null;
+		collect = null;
+	}
+
+	private int[] collectcount;
+	private Collect collect;
+
+	public void SetReddot() {
+		for (int i=0; i < areaCollectCount.Length; i++)
+		{
+			List<CollectQuestData> quests = SingletonMonoBehaviour<GameManager>.Instance.GetCollectQuestDataOnArea((uint)((i + 1) * 100));
+			bool isReward = false;
+			for (int j=0; j < quests.Count; j++)
+			{
+				if(Singleton<Collect>.Instance.collectlist.CanReward(quests[j].questID)) {
+					isReward = true;
+					break;
+				}
+			}
+			reddots[i].SetActive(isReward);
+		}
+	}
+
+	public void Init() {
+		collect	= Singleton<Collect>.Instance;
+
+		collectcount	= new int[areaCollectCount.Length];
+
+		SetReddot();
+
+		SingletonMonoBehaviour<SoundManager>.Instance.PlayBg(bg);
+
+		Open();
+	}
+
+	public void OnDetailBtn(int areanum) {
+		CollectQuestPopup.CreateWithDepthTargetPanel(GetComponent<UIPanel>(), 2, (byte)areanum);	
+	}
+}

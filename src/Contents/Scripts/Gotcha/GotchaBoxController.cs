@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GotchaBoxController : MonoBehaviour 
+{
+	public void OnBoxOpen()
+	{
+	}
+
+}
