@@ -1,5 +1,4 @@
 using UnityEngine;
-using SocialPlatforms;
 
 public class PvPUserListItem : UserListItem
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GameClient;
 
 public class ContestRewardListItem : MonoBehaviour {
 

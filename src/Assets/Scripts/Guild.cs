@@ -58,6 +58,7 @@ public class GuildSetupInfoList
         private set { guildInfo.guildNextExp = value; }
     }
 
+    public GuildSetupInfo.GuildBuffInfo GetBuff(uint type) { return GetBuff((int)type); }
     public GuildSetupInfo.GuildBuffInfo GetBuff(int type)
     {
         if(type == 0)

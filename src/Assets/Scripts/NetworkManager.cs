@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 public class NetworkManager : SingletonMonoBehaviour<NetworkManager>
 {
+	public enum API { QUEST_Done = 11005 }
 	private System.Action<string, int> onQueueSuccess;
 	private System.Action onQueueEnd;
 	private CSHeader currentHeader;
@@ -33,13 +34,13 @@ public class NetworkManager : SingletonMonoBehaviour<NetworkManager>
 		}
 	}
 
-	public void InitQueue(System.Action onEnd)
+	public void InitQueue(System.Action onEnd = null)
 	{
 		ClearQueue();
 		onQueueEnd = onEnd;
 	}
 
-	public void Enqueue(string ip, int port, int pnum, System.Action<string, int> onsuc, Dictionary<string, object> dic, bool eventblk = true, bool force = false, int[] rets = null)
+	public void Enqueue(string ip, int port, int pnum, System.Action<string, int> onsuc, Dictionary<string, object> dic, bool eventblk = true, bool force = false, params int[] rets)
 	{
 		CSHeader ne = CSHeader.Create(ip, port, pnum);
 		ne.onSuccess = onsuc;
@@ -47,7 +48,7 @@ public class NetworkManager : SingletonMonoBehaviour<NetworkManager>
 		ne.eventBlock = eventblk;
 		ne.forceResend = force;
 		ne.popupType = PopupType.OK;
-		if (rets == null)
+		if (rets == null || rets.Length == 0)
 			ne.rets = new int[] { 1 };
 		else
 			ne.rets = rets;
@@ -89,13 +90,13 @@ public class NetworkManager : SingletonMonoBehaviour<NetworkManager>
 		ne.dictionary = dic;
 		return ne;
 	}
-	public void SendWithDictionary(string ip, int port, int pnum, System.Action<string, int> onsuc, Dictionary<string, object> dic, bool eventblk = true, bool force = true, PopupType type = PopupType.YES_NO)
+	public void SendWithDictionary(string ip, int port, int pnum, System.Action<string, int> onsuc, Dictionary<string, object> dic, bool isOpenLoding = true, bool isOpenError = true, PopupType type = PopupType.YES_NO)
 	{
 		CSHeader ne = CSHeader.Create(ip, port, pnum);
 		ne.onSuccess = onsuc;
 		ne.dictionary = dic;
-		ne.eventBlock = eventblk;
-		ne.forceResend = force;
+		ne.eventBlock = isOpenLoding;
+		ne.forceResend = isOpenError;
 		ne.popupType = type;
 		SendPacket(ne);
 	}

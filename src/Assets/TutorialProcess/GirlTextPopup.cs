@@ -1,5 +1,4 @@
 using System.Collections;
-using ProtocolOfSharedHeap;
 using UnityEngine;
 
 public class GirlTextPopup : CachedMonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using UnityEngine.Experimental.PlayerLoop;
 
 [System.Serializable]
 public class CollectDataList

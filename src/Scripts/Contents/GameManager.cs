@@ -5,9 +5,7 @@ using System.Net.NetworkInformation;
 using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
 using JsonFx.Json;
-using UI;
 using UnityEngine;
-using UnityEngine.Networking;
 
 public class GameManager : SingletonMonoBehaviour<GameManager>
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
-using Assets.Contents.UI.Dialog.Elements;
 
 [Serializable]
 public struct GuildInfo

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PvP;
+using static PvP;
 
 public class LogListItem : MonoBehaviour
 {

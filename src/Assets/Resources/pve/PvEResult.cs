@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using MiniJSON;
 
 public class PvEResult : MonoBehaviour
 {

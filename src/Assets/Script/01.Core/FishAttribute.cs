@@ -31,7 +31,7 @@ public class FishAttribute
     public bool Wild { get { return appearID == 2; } }
     public bool Big { get { return Star == 5; } }
     public bool Prize { get { return appearID == 3 || appearID == 4; } }
-    public AppearType AType { get { return (AppearType)appearID; } }
+    public AppearType AType { get { return (AppearType)(byte)appearID; } }
     public uint HP
     {
         get { return hp; }
@@ -142,7 +142,7 @@ public class FishAttribute
 
     void SetServerData()
     {
-        var type = (AppearType)appearID;
+        var type = (AppearType)(byte)appearID;
         switch(type)
         {
             case AppearType.NORMAL:

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 public sealed class Collect : Singleton<Collect> 
 {
+    public enum APPEAR_TYPE { NORMAL = 0, RARE = 1, WILD = 2 }
     public static string unknownName = "???";
     public static string[] stampName = new string[]{ "bad_rare", "bad_wild" };
     
@@ -171,6 +172,14 @@ public sealed class Collect : Singleton<Collect>
             NewCollect = fishbooklist.Reward;
         }
             
+    }
+
+    public byte AddFishbook(FishbookInfo fish_info, ref uint fish_weight)
+    {
+        int w = (int)fish_weight;
+        int r = AddFishbook(fish_info, ref w);
+        fish_weight = (uint)w;
+        return (byte)r;
     }
 
     public int AddFishbook(FishbookInfo fish_info, ref int fish_weight)

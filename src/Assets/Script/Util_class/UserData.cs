@@ -365,6 +365,7 @@ public class UserData : Singleton<UserData>
         NORMAL,
         SILVER,
         GOLD,
+        NONE = NORMAL,
     }
     
     void OnEndMemberShip()

@@ -42,7 +42,7 @@ public class FishTankListItem : ListItem
 	}
 
 	// Sets------------------------------
-	public void SetFish(AquaFishData fish, GameObject model)
+	public void SetFish(AquaFishData fish, GameObject model = null)
 	{
 		_data = fish;
 		_model = model;

@@ -5,6 +5,7 @@ using UnityEngine;
 
 public class GuildUpgradeUI : StackableUI
 {
+    public enum Type { Grade, Fishery, Gotcha, GoldBuff, ExpBuff }
 
     public enum Tab
     {

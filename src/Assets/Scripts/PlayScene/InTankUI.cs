@@ -84,7 +84,7 @@ public class InTankUI : CachedMonoBehaviour
 		}
     }
 
-    public void SetCursor(bool enable, Transform parent)
+    public void SetCursor(bool enable, Transform parent = null)
     {
         if (enable)
         {

@@ -8,6 +8,7 @@ using System;
 
 public class Aquarium : StackableUI
 {
+    public enum AquariumMode { VIEW, ADMIN }
     public AquaListUI tankList;
     public InTankUI inTank;
     public FishDetailPopup detailPopup;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using UnityEngine.EventSystems;
-using PvP;
+using static PvP;
 
 public class LobbyUI : SingletonMonoBehaviour<LobbyUI> {
     #region static

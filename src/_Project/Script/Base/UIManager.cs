@@ -4,10 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using JsonFx.Json;
-using DG.Tweening;
-using BestHTTP;
 using System.Linq;
-using Assets.Script.Common;
 
 /**
  *  UI와 관련된 전역적인 처리를 하는 클래스

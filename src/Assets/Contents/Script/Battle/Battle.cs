@@ -82,6 +82,7 @@ public class Battle : SingletonMonoBehaviour<Battle>
         BATTLE,
         CEREMONY,
         RESULT,
+        SETTING,
     }
     public BattleState battleState { get; set; }
 

@@ -66,7 +66,7 @@ public class ProfileSelectPopup : DisappearPopupUI
 			}
 			else
 			{
-				if (GameManager.SocialType != SOCIAL_TYPE.NONE)
+				if ((SOCIAL_TYPE)GameManager.SocialType != SOCIAL_TYPE.NONE)
 				{
 					if (i == 0)
 					{
@@ -167,7 +167,7 @@ public class ProfileSelectPopup : DisappearPopupUI
 	private void Init(byte ptype, int pid)
 	{
 		this.SetProfileInfo(ptype, pid);
-		this.profile_count = ((GameManager.SocialType == SOCIAL_TYPE.NONE) ? 5 : 6);
+		this.profile_count = (((SOCIAL_TYPE)GameManager.SocialType == SOCIAL_TYPE.NONE) ? 5 : 6);
 		this.SetIconList();
 		this.focus.gameObject.SetActive(false);
 		this.Open();

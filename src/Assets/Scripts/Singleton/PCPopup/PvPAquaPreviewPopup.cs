@@ -1,4 +1,3 @@
-using com.fenvibex.messages;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -69,7 +69,7 @@ public class GuildGotchaUI : StackableUI {
 
             GotchaResult result = new GotchaResult();
             result.invenIDX = MUtil.SafeGetValue<long>( dic, "invenIDX" );
-            result.sortID = MUtil.SafeGetValue<byte>( dic, "sortID" );
+            result.sortID = (SortID)MUtil.SafeGetValue<byte>( dic, "sortID" );
             result.itemID = MUtil.SafeGetValue<uint>( dic, "itemID" );
             result.itemAmount = MUtil.SafeGetValue<uint>( dic, "amount" );
             result.option1ID = MUtil.SafeGetValue<byte>( dic, "opType1" );

@@ -4,6 +4,7 @@ public class BaitIcon : MonoBehaviour {
 
 	public UILabel idLb;
 
+    public static void Create(GameObject parent, byte iconid, uint id, int adddepth) { Create(parent, iconid, id, adddepth, parent.layer); }
     public static void Create(GameObject parent, byte iconid, uint id, int adddepth, int layer)
     {
         GameObject listPrefab = AssetManager.LoadPrefab("uiprefab",

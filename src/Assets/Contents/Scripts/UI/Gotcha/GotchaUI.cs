@@ -1,5 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Network;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -26,7 +26,7 @@ public class ContestListItem : ListItem
     public UISprite imgAraeCircle;
     public UILabel txtAreaNumber;
 
-    Contest.TournamentInfo _info = null;
+    Contest.TournamentInfo _info = default;
 
     bool isOpen { get; set; }
 

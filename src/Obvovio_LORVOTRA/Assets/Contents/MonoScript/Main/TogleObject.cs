@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class TogleObject : MonoBehaviour
 {
+	public enum State { LOCK, OPEN, ACTIVE }
 	public GameObject[] obj;
 	public void SetTogleObject(int index)
 	{

@@ -102,7 +102,7 @@ public class InventoryUI : StackableUI {
         }
 
         //설명창 오픈
-        if (PlayerPrefs.GetInt("helppage_" + (int)PageType.INVENTORY_DETAIL, 0) == 0) {
+        if (PlayerPrefs.GetInt("helppage_" + (int)HelpPageIDs.INVETORY_DETAIL, 0) == 0) {
             inventoryDetailHelp.Init();
         }
     }

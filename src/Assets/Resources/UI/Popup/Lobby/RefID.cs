@@ -1,0 +1,5 @@
+// Goods ids of event offers bought through IAPManager.Purchase.
+public enum RefID
+{
+	LEVEL_UP = 101,
+}

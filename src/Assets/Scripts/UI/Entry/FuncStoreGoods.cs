@@ -1,0 +1,17 @@
+using System;
+
+/// 기능 상점 상품 (1702 data): 즉시완료, 가방확장 등의 가격
+[Serializable]
+public class FuncStoreGoods
+{
+	public enum ID
+	{
+		GROW_BOOST = 1,		// 수족관 성장 즉시완료
+		INVEN_EXPAND = 2,
+		MAKEBAIT = 3,		// 미끼 제작 즉시완료
+	}
+
+	public int goodsID;
+	public byte paySortID;
+	public uint payAmount;
+}

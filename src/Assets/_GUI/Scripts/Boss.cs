@@ -1,0 +1,10 @@
+/// 길드 보스
+public static class Boss
+{
+	// BossBattleInfo.battleEnd
+	public enum Battle : byte
+	{
+		BATTLE_ING = 0,
+		BATTLE_END = 1,
+	}
+}

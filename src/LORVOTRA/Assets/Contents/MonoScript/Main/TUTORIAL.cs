@@ -1,0 +1,5 @@
+// Step numbers of TutorialPopup ("tutorial" + step + "text")
+public enum TUTORIAL
+{
+	STEP4 = 4,
+}

@@ -1,0 +1,5 @@
+// Kind of MapDetailPopup, passed as its depth above the list
+public enum DetailMapType
+{
+	SUBAREA = 1,
+}

@@ -1,0 +1,5 @@
+// "ret" of a request: 1 is success.
+public enum ErrorCode
+{
+	ERROR_NONE = 1,
+}

@@ -1,0 +1,212 @@
+// Stands in for the game server's packet handlers: answers each packet number from the state (seed data and players), keeping what a request changed.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		// Packets answered with a part of the player (merged over the fixed answer of the same number, if any).
+		static readonly Dictionary<int, string> PlayerParts = new Dictionary<int, string>
+		{
+			{ 1105, "info" }, { 1106, "info" }, { 1300, "inven" }, { 1400, "aqua" }, { 1501, "quest" }, { 1320, "fishbook" },
+			{ 1323, "collect" }, { 1111, "tutorial" }, { 1600, "mail" }, { 9100, "pvp" }, { 9200, "guild" },
+		};
+
+		bool dirty;
+		string pendingNick;
+		readonly HashSet<int> unknown = new HashSet<int>();
+
+		static JObject Ret(int ret, JObject fields = null)
+		{
+			JObject a = new JObject { ["ret"] = ret };
+			if (fields != null)
+				a.Merge(fields);
+			return a;
+		}
+
+		JObject Player(long id) { return state["players"].Children<JObject>().FirstOrDefault(p => (long)p["userID"] == id); }
+
+		JObject PlayerBySocial(string sid)
+		{
+			return sid == null || sid == "-1" ? null : state["players"].Children<JObject>().FirstOrDefault(p => (string)p["socialID"] == sid);
+		}
+
+		static JObject Who(JObject p, bool lv = false)
+		{
+			JObject a = new JObject { ["userID"] = p["userID"], ["userName"] = p["userName"] };
+			if (lv)
+				a["userLV"] = p["info"]["userLV"];
+			return a;
+		}
+
+		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
+
+		JObject Answer(int num, JObject q)
+		{
+			JObject p = Player((long?)q["userID"] ?? -1);
+			string sid = (string)q["socialID"];
+			JObject fixedAnswer = state["answers"][num.ToString()] as JObject;
+			if (q["receiptdata"] != null || q["purchaseId"] != null)
+				return Ret(2);	// a store receipt: the stand-in verifies none, no purchase completes
+			switch (num)
+			{
+				case 1000: return Ret(1, new JObject { ["status"] = state["serverStatus"], ["message"] = state["serverMessage"], ["serverIP"] = "127.0.0.1" });
+				case 1001: return BundleInfo();
+				case 1101: // join: a new player, or the one this social account already has
+					return Ret(1, Who(PlayerBySocial(sid) ?? NewPlayer(q)));
+				case 1102: // check id: 2 known account, 3 unknown but a player to link it to, 1 unknown
+					JObject known = PlayerBySocial(sid);
+					return known != null ? Ret(2, Who(known, true)) : Ret(p != null ? 3 : 1);
+				case 1103: // sync id: useNew 0 takes the known account; 1 links the account to this player (or a new one)
+					JObject old = PlayerBySocial(sid);
+					if ((int?)q["useNew"] == 0 && old != null)
+						return Ret(1, Who(old));
+					if (p == null)
+						return Ret(1, Who(NewPlayer(q)));
+					if (old != null && old != p)
+						old["socialID"] = old["socialIDX"] = "-1";
+					p["socialType"] = q["socialType"];
+					p["socialID"] = sid;
+					p["socialIDX"] = q["socialIDX"];
+					dirty = true;
+					return Ret(1, Who(p));
+				case 1109: // nickname: 2 taken
+					string nick = (string)q["userName"];
+					if (state["players"].Any(o => (string)o["userName"] == nick && o != p))
+						return Ret(2);
+					if (p == null)
+						pendingNick = nick;
+					else
+					{
+						p["userName"] = nick;
+						dirty = true;
+					}
+					return Ret(1);
+			}
+			if (PlayerParts.TryGetValue(num, out string part))
+			{
+				if (p == null)
+					return Ret(num == 1105 ? 2 : 99);
+				JObject a = Ret(1, fixedAnswer);
+				a.Merge(p[part]);
+				if (part == "info")
+				{
+					a["serverTime"] = Now;
+					a["dayInitTime"] = new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds();
+				}
+				if (part == "guild")
+					a["ret"] = string.IsNullOrEmpty((string)a["myGuild"]) ? 1 : 2;
+				return a;
+			}
+			if (p != null)
+			{
+				JObject info = (JObject)p["info"];
+				switch (num)
+				{
+					case 1112: // tutorial done
+						JArray t = (JArray)p["tutorial"]["data"];
+						int n = (int)q["tutorialNum"];
+						if (n >= 0 && n < t.Count)
+							t[n] = 1;
+						dirty = true;
+						return Ret(1);
+					case 1204: // enter fishing
+						return Ret(1, new JObject { ["castingEnergy"] = state["answers"]["1110"]["castingEnergy"] });
+					case 1302: // equip the rod, line or lure of that inventory index
+						long idx = (long)q["invenIDX"];
+						foreach (string g in new[] { "rod", "line", "lure" })
+							if (p["inven"][g + "Data"].Any(i => (long)i[g + "IDX"] == idx))
+							{
+								info["on" + char.ToUpper(g[0]) + g.Substring(1) + "IDX"] = idx;
+								dirty = true;
+								return Ret(1);
+							}
+						return Ret(2);
+					case 1601: // take a mail item: 2 no such item, 3 already taken
+						JObject item = p["mail"]["itemData"].Children<JObject>().FirstOrDefault(i => (long)i["itemIDX"] == (long)q["itemIDX"]);
+						if (item == null)
+							return Ret(2);
+						if ((int)item["received"] == 1)
+							return Ret(3);
+						item["received"] = 1;
+						Pay(info, (int)item["sortID"], -(long)item["amount"]);
+						dirty = true;
+						return Ret(1, Wallet(info, new JObject { ["itemID"] = item["itemID"], ["itemAmount"] = item["amount"], ["invenIDX"] = 0 }));
+					case 1602: // delete a letter
+						long lidx = (long)q["letterIDX"];
+						JObject mail = (JObject)p["mail"];
+						mail["letterData"] = new JArray(mail["letterData"].Where(l => (long)l["letterIDX"] != lidx));
+						mail["itemData"] = new JArray(mail["itemData"].Where(i => (long)i["letterIDX"] != lidx));
+						dirty = true;
+						return Ret(1);
+					case 1603: // read a letter
+						foreach (JToken l in p["mail"]["letterData"].Where(l => (long)l["letterIDX"] == (long)q["letterIDX"]))
+							l["checkRead"] = 1;
+						dirty = true;
+						return Ret(1);
+					case 1604: // any unread letter
+						return Ret(1, new JObject { ["checkNew"] = p["mail"]["letterData"].Any(l => (int)l["checkRead"] == 0) ? 1 : 0 });
+					case 1701: // buy goods of the shop with gold (1) or jewels (2): 2 not enough, 91 old store version
+						if ((int?)q["storeVer"] != (int)state["answers"]["1700"]["storeVer"])
+							return Ret(91);
+						JToken goods = state["answers"]["1700"]["data"].FirstOrDefault(g => (int)g["goodsID"] == (int)q["goodsID"]);
+						if (goods == null || (int)goods["paySortID"] > 2)
+							return Ret(3);
+						if (!Pay(info, (int)goods["paySortID"], (long)goods["payAmount"]))
+							return Ret(2, Wallet(info));
+						Pay(info, (int)goods["getSortID"], -(long)goods["getAmount"]);
+						dirty = true;
+						return Ret(1, Wallet(info));
+				}
+			}
+			if (fixedAnswer != null)
+				return Ret(1, fixedAnswer);
+			if (unknown.Add(num))
+				Log("no handler for packet " + num + ", answered {\"ret\":1}");
+			return Ret(1);
+		}
+
+		// Takes amount (gives, if negative) of gold (1), jewels (2) or energy (3); false if there is not enough.
+		static bool Pay(JObject info, int sort, long amount)
+		{
+			string key = sort == 1 ? "userGold" : sort == 2 ? "userJewel" : sort == 3 ? "energy" : null;
+			if (key == null)
+				return true;
+			long have = (long)info[key];
+			if (have < amount)
+				return false;
+			info[key] = have - amount;
+			return true;
+		}
+
+		static JObject Wallet(JObject info, JObject more = null)
+		{
+			JObject a = new JObject();
+			foreach (string k in new[] { "userGold", "userJewel", "energy", "energyTime", "userEXP", "userNextEXP" })
+				a[k] = info[k];
+			if (more != null)
+				a.Merge(more);
+			return a;
+		}
+
+		JObject NewPlayer(JObject q)
+		{
+			JObject p = (JObject)state["newPlayer"].DeepClone();
+			long id = (long)state["nextUserID"];
+			state["nextUserID"] = id + 1;
+			string sid = (string)q["socialID"] ?? "-1";
+			p["userID"] = id;
+			p["userName"] = pendingNick ?? (sid != "-1" ? sid : (string)p["userName"] + id);
+			p["socialType"] = q["socialType"];
+			p["socialID"] = sid;
+			p["socialIDX"] = q["socialIDX"] ?? "-1";
+			pendingNick = null;
+			((JArray)state["players"]).Add(p);
+			dirty = true;
+			return p;
+		}
+	}
+}

@@ -1,0 +1,45 @@
+// Stands in for Google Play Games sign-in (GooglePlayGames.PlayGamesPlatform, BasicApi.PlayGamesClientConfiguration): plain; the player is the engine stand-in's Social.localUser.
+namespace GooglePlayGames
+{
+	public class PlayGamesPlatform
+	{
+		static PlayGamesPlatform instance;
+		static BasicApi.PlayGamesClientConfiguration configuration;
+
+		public static bool DebugLogEnabled { get; set; }
+
+		public static PlayGamesPlatform Instance
+		{
+			get { return instance ?? (instance = new PlayGamesPlatform()); }
+		}
+
+		public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration config)
+		{
+			configuration = config;
+		}
+
+		public static PlayGamesPlatform Activate()
+		{
+			return Instance;
+		}
+
+		// No Google session is held here; Social.localUser keeps its state.
+		public void SignOut()
+		{
+		}
+	}
+}
+
+namespace GooglePlayGames.BasicApi
+{
+	public class PlayGamesClientConfiguration
+	{
+		public class Builder
+		{
+			public PlayGamesClientConfiguration Build()
+			{
+				return new PlayGamesClientConfiguration();
+			}
+		}
+	}
+}

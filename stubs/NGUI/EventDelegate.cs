@@ -1,0 +1,63 @@
+// Replaces NGUI's EventDelegate: serialized fields `target` (MonoBehaviour) and `methodName` (string), e.g. {"target": "@:Main", "methodName": "OnEndLogo"}; parameterless methods found by name (private too).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+[Serializable]
+public class EventDelegate
+{
+	public delegate void Callback();
+
+	public MonoBehaviour target;
+	public string methodName;
+
+	[NonSerialized] Callback mCallback;
+
+	public EventDelegate() { }
+	public EventDelegate(Callback call) { mCallback = call; target = call.Target as MonoBehaviour; methodName = call.Method.Name; }
+	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+
+	public void Execute()
+	{
+		if (mCallback != null) { mCallback(); return; }
+		if (target == null || string.IsNullOrEmpty(methodName)) return;
+		MethodInfo mi = null;
+		for (Type t = target.GetType(); t != null && mi == null; t = t.BaseType)
+			mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+		if (mi == null) { Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()"); return; }
+		try { mi.Invoke(target, null); }
+		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+	}
+
+	public static void Execute(List<EventDelegate> list)
+	{
+		if (list == null) return;
+		foreach (EventDelegate del in list.ToArray())
+		{
+			if (del == null) continue;
+			try { del.Execute(); }
+			catch (Exception e) { Debug.LogException(e); }
+		}
+	}
+
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+	{
+		EventDelegate ed = new EventDelegate(callback);
+		list.Add(ed);
+		return ed;
+	}
+
+	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+	{
+		list.Clear();
+		return Add(list, callback);
+	}
+}
+
+// UnityEvent-style calls that the project makes on NGUI delegate lists (button.onClick.Invoke(), RemoveAllListeners()).
+public static class EventDelegateListExtensions
+{
+	public static void Invoke(this List<EventDelegate> list) { EventDelegate.Execute(list); }
+	public static void RemoveAllListeners(this List<EventDelegate> list) { list.Clear(); }
+}

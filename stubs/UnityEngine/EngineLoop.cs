@@ -1,0 +1,342 @@
+// The stand-in's frame loop (no Unity counterpart): life cycle calls, Invoke timers, end-of-frame Destroy, Post from other threads.
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public static class EngineLoop
+	{
+		internal sealed class Timer
+		{
+			public double at; public float repeat; public MonoBehaviour owner; public string method; public Action action; public bool dead;
+		}
+
+		internal const float Frame = 1f / 30f;
+		internal static readonly List<GameObject> objects = new List<GameObject>();
+		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static readonly List<Object> pendingDestroy = new List<Object>();
+		internal static readonly List<Timer> timers = new List<Timer>();
+		static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+		static double time, unscaled;
+
+		// The scene's root objects (for the start's listing).
+		public static GameObject[] SceneRoots() { return objects.FindAll(g => !g.destroyed && (object)g.transform._parent == null).ToArray(); }
+
+		// Queues an action from any thread; it runs on the loop's thread at the start of the next frame.
+		public static void Post(Action action) { posted.Enqueue(action); }
+
+		public static void Run(float seconds)
+		{
+			int n = (int)Math.Ceiling(seconds / Frame - 1e-4);
+			for (int i = 0; i < n; i++) Step();
+		}
+
+		// One frame: posted actions, Start, FixedUpdate, Update, Invoke timers, coroutines, LateUpdate, end of frame, Destroy.
+		public static void Step()
+		{
+			Time.frameCount++;
+			Time.unscaledDeltaTime = Frame;
+			Time.deltaTime = Frame * Time.timeScale;
+			unscaled += Frame;
+			time += Time.deltaTime;
+			Time.time = (float)time;
+			Time.fixedTime = (float)time;
+			Time.unscaledTime = Time.realtimeSinceStartup = (float)unscaled;
+			Time.timeSinceLevelLoad += Time.deltaTime;
+
+			for (int n = posted.Count; n > 0 && posted.TryDequeue(out Action a); n--)
+				Guard(a);
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (!mb.started && mb.awoken && !mb.destroyed && mb._enabled && mb.go.Live)
+				{
+					mb.started = true;
+					Call(mb, "Start");
+				}
+			Broadcast("FixedUpdate");
+			Coroutines.Resume(Coroutines.Phase.Fixed);
+			Broadcast("Update");
+			RunTimers();
+			Coroutines.Resume(Coroutines.Phase.Normal);
+			Broadcast("LateUpdate");
+			Coroutines.Resume(Coroutines.Phase.EndOfFrame);
+			FlushDestroy();
+			objects.RemoveAll(g => g.destroyed);
+			behaviours.RemoveAll(b => b.destroyed);
+		}
+
+		// Destroys every scene object (DontDestroyOnLoad ones too) and clears queues and caches, for a new boot in the same process.
+		public static void Reset()
+		{
+			for (int pass = 0; pass < 5 && objects.Count > 0; pass++)
+			{
+				foreach (GameObject g in objects.ToArray())
+					if (!g.destroyed && (object)g.transform._parent == null) DestroyNow(g);
+				FlushDestroy();
+				objects.RemoveAll(g => g.destroyed);
+			}
+			objects.Clear();
+			behaviours.Clear();
+			pendingDestroy.Clear();
+			timers.Clear();
+			Coroutines.all.Clear();
+			while (posted.TryDequeue(out _)) { }
+			Resources.ClearCache();
+			time = unscaled = 0;
+			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
+			Time.frameCount = 0;
+			Time.timeScale = 1f;
+		}
+
+		static void Guard(Action a)
+		{
+			try { a(); }
+			catch (Exception e) { Debug.LogException(e); }
+		}
+
+		static void Broadcast(string method)
+		{
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+				if (mb.started && !mb.destroyed && mb._enabled && mb.go.Live && Method(mb.GetType(), method) != null)
+					Call(mb, method);
+		}
+
+		internal static void Schedule(float delay, MonoBehaviour owner, string method, float repeat, Action action)
+		{
+			timers.Add(new Timer { at = time + delay, owner = owner, method = method, repeat = repeat, action = action });
+		}
+		internal static void Cancel(MonoBehaviour owner, string method)
+		{
+			foreach (Timer t in timers)
+				if (ReferenceEquals(t.owner, owner) && (method == null || t.method == method)) t.dead = true;
+			timers.RemoveAll(t => t.dead);
+		}
+		static void RunTimers()
+		{
+			foreach (Timer t in timers.ToArray())
+			{
+				if (t.dead || t.at > time + 1e-5) continue;
+				if ((object)t.owner != null)
+				{
+					if (t.owner.destroyed) { t.dead = true; continue; }
+					if (t.repeat > 0f) t.at += t.repeat; else t.dead = true;
+					if (Method(t.owner.GetType(), t.method) == null) Debug.LogError("Trying to Invoke method: " + t.owner.GetType().Name + "." + t.method + " couldn't be called.");
+					else Call(t.owner, t.method);
+				}
+				else
+				{
+					t.dead = true;
+					Guard(t.action);
+				}
+			}
+			timers.RemoveAll(t => t.dead);
+		}
+
+		static void FlushDestroy()
+		{
+			while (pendingDestroy.Count > 0)
+			{
+				Object[] list = pendingDestroy.ToArray();
+				pendingDestroy.Clear();
+				foreach (Object o in list) DestroyNow(o);
+			}
+		}
+
+		// --- life cycle ---
+
+		// Awake (once) then OnEnable, for a behaviour whose object is active in the scene.
+		internal static void Wake(MonoBehaviour mb)
+		{
+			if (!mb.awoken)
+			{
+				mb.awoken = true;
+				Call(mb, "Awake");
+			}
+			if (mb._enabled && !mb.onEnabled && !mb.destroyed && mb.go.Live)
+			{
+				mb.onEnabled = true;
+				Call(mb, "OnEnable");
+			}
+		}
+
+		// g has just become active in the scene.
+		internal static void Activated(GameObject g)
+		{
+			foreach (Component c in g.comps.ToArray())
+			{
+				if (!g.Live) return;
+				if (c is MonoBehaviour mb && !mb.destroyed) Wake(mb);
+			}
+			if (g.events != null && !g.eventsFired)
+			{
+				g.eventsFired = true;
+				foreach (Prefab.Event e in g.events)
+				{
+					string m = e.method;
+					Schedule(e.delay, null, null, 0f, () => { if (g.Live) g.SendMessage(m); });
+				}
+			}
+			foreach (Transform ch in g.transform.children.ToArray())
+				if (g.Live && ch.go._active && !ch.go.destroyed) Activated(ch.go);
+		}
+
+		// g has just stopped being active in the scene.
+		internal static void Deactivated(GameObject g)
+		{
+			foreach (Component c in g.comps.ToArray())
+				if (c is MonoBehaviour mb)
+				{
+					Coroutines.Stop(mb, co => true);
+					if (mb.onEnabled)
+					{
+						mb.onEnabled = false;
+						Call(mb, "OnDisable");
+					}
+				}
+			foreach (Transform ch in g.transform.children.ToArray())
+				if (ch.go._active) Deactivated(ch.go);
+		}
+
+		internal static void EnabledChanged(MonoBehaviour mb)
+		{
+			if (mb.destroyed || (object)mb.go == null || !mb.go.Live || !mb.awoken) return;
+			if (mb._enabled && !mb.onEnabled) { mb.onEnabled = true; Call(mb, "OnEnable"); }
+			else if (!mb._enabled && mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+		}
+
+		internal static void DestroyNow(Object o)
+		{
+			if ((object)o == null || o.destroyed) return;
+			if (o is GameObject g)
+			{
+				List<GameObject> all = new List<GameObject>();
+				Subtree(g, all);
+				if (g.Live) Deactivated(g);
+				foreach (GameObject x in all)
+					foreach (Component c in x.comps.ToArray())
+						if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
+				foreach (GameObject x in all)
+				{
+					x.destroyed = true;
+					foreach (Component c in x.comps) c.destroyed = true;
+				}
+				g.transform._parent?.children.Remove(g.transform);
+			}
+			else if (o is Component c)
+			{
+				if (c is Transform) { Debug.LogError("Destroying the transform component is not permitted."); return; }
+				if (c is MonoBehaviour mb)
+				{
+					Coroutines.Stop(mb, co => true);
+					if (mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+					if (mb.awoken) Call(mb, "OnDestroy");
+				}
+				c.destroyed = true;
+				c.go.comps.Remove(c);
+			}
+			else o.destroyed = true;
+		}
+		static void Subtree(GameObject g, List<GameObject> all)
+		{
+			all.Add(g);
+			foreach (Transform ch in g.transform.children) Subtree(ch.go, all);
+		}
+
+		// Puts an inert (template-built) tree into the scene and runs its life cycle.
+		internal static void Promote(GameObject root)
+		{
+			List<GameObject> all = new List<GameObject>();
+			Subtree(root, all);
+			foreach (GameObject g in all)
+			{
+				g.asset = false;
+				objects.Add(g);
+				foreach (Component c in g.comps) if (c is MonoBehaviour mb) behaviours.Add(mb);
+			}
+			if (root.Live) Activated(root);
+		}
+
+		// --- messages by reflection ---
+
+		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		// The method of that name (no or one parameter) on the type or its bases, private ones too.
+		internal static MethodInfo Method(Type type, string name)
+		{
+			lock (methods)
+			{
+				if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
+				for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+					foreach (MethodInfo mi in t.GetMethods(Any))
+						if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.ContainsGenericParameters) { m = mi; break; }
+				methods[(type, name)] = m;
+				return m;
+			}
+		}
+
+		internal static void Call(MonoBehaviour mb, string name)
+		{
+			MethodInfo m = Method(mb.GetType(), name);
+			if (m == null || m.GetParameters().Length != 0) return;
+			try
+			{
+				object r = m.Invoke(mb, null);
+				if (r is IEnumerator e && !mb.destroyed) mb.StartCoroutine(e);
+			}
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+		}
+
+		// Calls the method on every MonoBehaviour of an active g (disabled ones too); false when none has it.
+		internal static bool Send(GameObject g, string name, object value)
+		{
+			bool any = false;
+			if (!g.activeInHierarchy) return false;
+			foreach (Component c in g.comps.ToArray())
+			{
+				if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
+				MethodInfo m = Method(mb.GetType(), name);
+				if (m == null) continue;
+				any = true;
+				ParameterInfo[] ps = m.GetParameters();
+				object[] args = null;
+				if (ps.Length == 1)
+				{
+					Type pt = ps[0].ParameterType;
+					args = new object[] { value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null) };
+				}
+				try
+				{
+					object r = m.Invoke(mb, args);
+					if (r is IEnumerator e && g.Live) mb.StartCoroutine(e);
+				}
+				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+				catch (ArgumentException e) { Debug.LogException(e); }
+			}
+			return any;
+		}
+
+		static readonly Dictionary<Type, List<Type>> required = new Dictionary<Type, List<Type>>();
+		// Types named by [RequireComponent] on the type and its bases.
+		internal static List<Type> Required(Type type)
+		{
+			lock (required)
+			{
+				if (required.TryGetValue(type, out List<Type> l)) return l;
+				l = new List<Type>();
+				foreach (object a in type.GetCustomAttributes(true))
+				{
+					if (a.GetType().Name != "RequireComponent") continue;
+					foreach (FieldInfo f in a.GetType().GetFields())
+						if (f.FieldType == typeof(Type) && f.GetValue(a) is Type t) l.Add(t);
+					foreach (PropertyInfo p in a.GetType().GetProperties())
+						if (p.PropertyType == typeof(Type) && p.GetValue(a) is Type t && !l.Contains(t)) l.Add(t);
+				}
+				required[type] = l;
+				return l;
+			}
+		}
+	}
+}

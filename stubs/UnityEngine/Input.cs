@@ -1,0 +1,19 @@
+// Stands in for UnityEngine.Input, KeyCode and Gyroscope: no device, nothing pressed.
+namespace UnityEngine
+{
+	public enum KeyCode { None = 0, Escape = 27 }
+
+	public class Gyroscope
+	{
+		public bool enabled { get; set; }
+		public Vector3 rotationRate { get { return Vector3.zero; } }
+	}
+
+	public static class Input
+	{
+		static readonly Gyroscope gyroscope = new Gyroscope();
+		public static Gyroscope gyro { get { return gyroscope; } }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+	}
+}
