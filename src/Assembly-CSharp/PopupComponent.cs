@@ -89,6 +89,8 @@ public class PopupComponent : CachedMonoBehaviour, IStackable
 		}
 	}
 
+	public bool isTop { get; set; }
+	public void Open() { cachedGameObject.SetActive(true); }
 	public void OnTop(){}
 	public void OnBottom(bool ispopup){}
 

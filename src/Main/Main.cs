@@ -213,6 +213,7 @@ public class Main : SingletonMonoBehaviour<Main> {
 			);
 		} else {
 			SingletonMonoBehaviour<ToastManager>.Instance.SetToast("Google login is Failed!!");
+			loginPopup = LoginPopup.Create();
 		}
 	}
 

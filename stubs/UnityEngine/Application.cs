@@ -70,6 +70,10 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+		// Quit asks the host (the start) to stop; it reads isQuitting.
+		public static bool isQuitting { get; set; }
+		public static void Quit() { isQuitting = true; }
 	}
 
 	public static class SleepTimeout

@@ -105,7 +105,7 @@ namespace UnityEngine
 		}
 
 		// Omitted serialized fields: strings "", arrays and lists empty, [Serializable] classes made;
-		// a GameObject/Component field gets a child named after it holding that component (not a type already on the path; depth-limited).
+		// a GameObject/Component field holds the listed child of its name, else gets a child named after it holding that component (not a type already on the path; depth-limited).
 		static void AutoFill(GameObject root, Dictionary<Component, JObject> given)
 		{
 			List<(GameObject, int)> work = new List<(GameObject, int)>();
@@ -123,6 +123,13 @@ namespace UnityEngine
 						Type ft = f.FieldType;
 						if (!typeof(Object).IsAssignableFrom(ft)) { f.SetValue(c, Default(ft, 0)); continue; }
 						if (gf != null && gf.ContainsKey(f.Name)) continue;
+						Transform named = g.transform.children.Find(t => t.go.name == f.Name);
+						if ((object)named != null && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)))
+						{
+							// a listed child named after the field is the one it holds
+							f.SetValue(c, ft == typeof(GameObject) ? named.go : (object)(named.go.GetComponent(ft) ?? (ft.IsAbstract ? null : named.go.AddComponent(ft))));
+							continue;
+						}
 						if (depth >= AutoDepth || ft.IsAbstract || ft == typeof(Component) || ft == typeof(Behaviour) || ft == typeof(MonoBehaviour)) continue;
 						if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 						if (ft != typeof(GameObject) && ft != typeof(Transform) && OnPath(g, ft)) continue;

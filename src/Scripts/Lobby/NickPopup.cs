@@ -50,6 +50,10 @@ public class NickPopup : PopupUI {
     {
 		if(ret == 1) {
 			GameManager.NickName = tempNickName;
+			if(LoginPopup.Instance != null) {
+				LoginPopup.tempNick = tempNickName;
+				LoginPopup.Instance.JoinGame();
+			} else
 			UserInfo.Instance.userinfo.SetNickName(tempNickName);
 			
 			Back();

@@ -24,14 +24,6 @@ public class CachedMonoBehaviour : MonoBehaviour
 		}
 	}
 
-	// IStackable members for a component that is stacked as itself (PopupComponent); Stackable<T> has its own.
-	public bool isTop { get; set; }
-
-	public void Open()
-	{
-		cachedGameObject.SetActive(true);
-	}
-
 	protected virtual void OnDestroy()
 	{
 	}

@@ -119,6 +119,6 @@ public static class MUtil
 
 	public static void QuitGame()
 	{
-		Debug.Log("MUtil.QuitGame: the game quits");
+		Application.Quit();
 	}
 }
