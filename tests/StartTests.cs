@@ -1,0 +1,91 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The way from the title to the lobby, played through the start as a player would (its commands on standard input).
+public class StartTests
+{
+	const string Download = "wait 4\ntap okButton\nwait 5\n";
+	const string JoinAsGuest = Download + "tap GuestBtn\nwait 1\ntype NickInput Angler\nwait 8\nshow\n";
+
+	static string NewDataDir()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "program-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	// Runs the start with the commands; returns what it printed, and fails on an exception in its log.
+	static string Play(string dataDir, string commands, string googleUser = null)
+	{
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\"")
+		{
+			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
+			WorkingDirectory = AppContext.BaseDirectory,
+		};
+		psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = dataDir;
+		psi.Environment.Remove("UNITY_SOCIAL_USER");
+		if (googleUser != null) psi.Environment["UNITY_SOCIAL_USER"] = googleUser;
+		using (Process p = Process.Start(psi))
+		{
+			var errors = p.StandardError.ReadToEndAsync();
+			p.StandardInput.Write(commands);
+			p.StandardInput.Close();
+			string output = p.StandardOutput.ReadToEnd();
+			Assert.True(p.WaitForExit(120000));
+			Assert.DoesNotContain("Exception", errors.Result);
+			return output;
+		}
+	}
+
+	static string Label(string output, string path)
+	{
+		Match m = Regex.Match(output, Regex.Escape(path) + " \"([^\"]*)\"");
+		Assert.True(m.Success, path + " is not on screen");
+		return m.Groups[1].Value;
+	}
+
+	[Fact]
+	public void NewGuestJoinsAndReachesTheLobby()
+	{
+		string output = Play(NewDataDir(), "wait 1\nshow\n" + JoinAsGuest);
+		Assert.Equal("1.2.3(L)", Label(output, "TitlePanel(Clone)/versionLabel"));
+		Assert.Equal("1", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
+		Assert.Equal("1000", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("50", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+	}
+
+	[Fact]
+	public void ReturningPlayerLogsInWithoutJoiningAgain()
+	{
+		string dir = NewDataDir();
+		Play(dir, JoinAsGuest);
+		string players = File.ReadAllText(Path.Combine(dir, "server-state.json"));
+		string output = Play(dir, "wait 8\ntap ProfileBtn\nwait 3\nshow\n");
+		Assert.DoesNotContain("GuestBtn", output);
+		Assert.Equal("Angler", Label(output, "UserInfo(Clone)/userinfo/userName"));
+		Assert.Equal(players, File.ReadAllText(Path.Combine(dir, "server-state.json")));
+	}
+
+	[Fact]
+	public void KnownGoogleAccountLogsInAtOnce()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\nshow\n", "mira.google");
+		Assert.DoesNotContain("GuestBtn", output);
+		Assert.Equal("12", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
+		Assert.Equal("123450", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+	}
+
+	[Fact]
+	public void MaintenanceShowsAPopupAndQuits()
+	{
+		string dir = NewDataDir();
+		File.WriteAllText(Path.Combine(dir, "server-state.json"), "{\"serverStatus\":0}");
+		string output = Play(dir, "wait 4\nshow\ntap okButton\nwait 60\nshow\n");
+		Assert.NotEqual("", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Single(Regex.Matches(output, "versionLabel"));
+		Assert.DoesNotContain("TopUserInfo", output);
+	}
+}
