@@ -40,11 +40,12 @@ public class StartTests
 		}
 	}
 
+	// The label's text in the last screen that shows it.
 	static string Label(string output, string path)
 	{
-		Match m = Regex.Match(output, Regex.Escape(path) + " \"([^\"]*)\"");
-		Assert.True(m.Success, path + " is not on screen");
-		return m.Groups[1].Value;
+		MatchCollection m = Regex.Matches(output, Regex.Escape(path) + " \"([^\"]*)\"");
+		Assert.True(m.Count > 0, path + " is not on screen");
+		return m[m.Count - 1].Groups[1].Value;
 	}
 
 	[Fact]
@@ -75,6 +76,16 @@ public class StartTests
 		string output = Play(NewDataDir(), Download + "wait 3\nshow\n", "mira.google");
 		Assert.DoesNotContain("GuestBtn", output);
 		Assert.Equal("12", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
+		Assert.Equal("123450", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+	}
+
+	[Fact]
+	public void GuestLinkingAKnownGoogleAccountChoosesItInAccountSelect()
+	{
+		string dir = NewDataDir();
+		Play(dir, JoinAsGuest);
+		string output = Play(dir, "wait 8\ntap MenuBtn\nwait 1\ntap ConfigBtn\nwait 2\ntap ggloginbtn\nwait 3\nshow\ntap UseOldBtn\nwait 10\nshow\n", "mira.google");
+		Assert.Equal("12", Label(output, "AccountSelectPopup(Clone)/lvLb"));
 		Assert.Equal("123450", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 	}
 

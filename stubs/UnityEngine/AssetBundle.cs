@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.AssetBundle in the stand-in's plain JSON format (notes/COMMON.md), with its requests, AssetBundleManifest, Hash128, Caching.
+// Stands in for UnityEngine.AssetBundle in the stand-in's plain JSON format (README.md, "Prefabs"), with its requests, AssetBundleManifest, Hash128, Caching.
 // WWW/UnityWebRequest make a bundle from downloaded bytes with AssetBundle.FromBytes(byte[]).
 using System;
 using System.Collections.Generic;

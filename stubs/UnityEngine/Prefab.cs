@@ -1,4 +1,4 @@
-// The stand-in's prefab loader (no Unity counterpart): builds GameObjects from the plain JSON prefab files (format in notes/COMMON.md).
+// The stand-in's prefab loader (no Unity counterpart): builds GameObjects from the plain JSON prefab files (format in README.md, "Prefabs").
 // Prefab.FromJson(json, assetName) -> a template (an asset: no life cycle until instantiated);
 // Prefab.Make(type or type name) -> a scene object made as a prefab's root, from Resources/<TypeName>.prefab if there is one.
 using System;
@@ -77,6 +77,7 @@ namespace UnityEngine
 					if (c == null) continue;
 					first = first ?? c;
 					if (item is JObject o && o["fields"] is JObject f) given[c] = f;
+					if (item is JObject d && d["enabled"] != null && c is Behaviour b) b._enabled = (bool)d["enabled"];
 				}
 			}
 			else if (isRoot)
