@@ -55,7 +55,7 @@ namespace UnityEngine
 			if (type == typeof(AssetBundleManifest) && manifest != null) return new AssetBundleManifest(manifest) { name = "AssetBundleManifest" };
 			string key = Key(name);
 			if (!assets.TryGetValue(key, out JObject e)) return null;
-			if (e["prefab"] is JObject node)
+			if (e["prefab"] is JObject node && !typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				if (!loaded.TryGetValue(key, out Object o)) loaded[key] = o = Prefab.Build(node, key);
 				GameObject g = (GameObject)o;
