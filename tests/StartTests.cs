@@ -18,7 +18,7 @@ public class StartTests
 	}
 
 	// Runs the start with the commands; returns what it printed, and fails on an exception in its log.
-	static string Play(string dataDir, string commands, string googleUser = null)
+	static string Play(string dataDir, string commands, string googleUser = null, string language = null)
 	{
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\"")
 		{
@@ -28,6 +28,7 @@ public class StartTests
 		psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = dataDir;
 		psi.Environment.Remove("UNITY_SOCIAL_USER");
 		if (googleUser != null) psi.Environment["UNITY_SOCIAL_USER"] = googleUser;
+		psi.Environment["UNITY_LANGUAGE"] = language ?? "English";
 		using (Process p = Process.Start(psi))
 		{
 			var errors = p.StandardError.ReadToEndAsync();
@@ -56,6 +57,23 @@ public class StartTests
 		Assert.Equal("1", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
 		Assert.Equal("1000", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal("50", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+	}
+
+	[Fact]
+	public void TakenNicknameIsRefused()
+	{
+		string output = Play(NewDataDir(), Download + "tap GuestBtn\ntype NickInput Mira\nwait 2\nshow\n");
+		Assert.NotEqual("", Label(output, "ToastManager/toast(Clone)/mentLb"));
+		Assert.Equal("Mira", Label(output, "NickPopup(Clone)/NickInput/label"));
+		Assert.DoesNotContain("TopUserInfo", output);
+	}
+
+	[Fact]
+	public void KoreanDeviceMustAgreeToTheTermsBeforeSignIn()
+	{
+		string output = Play(NewDataDir(), Download + "tap ConfirmBtn\nwait 1\nshow\ntap okButton\ntap AllAgreeBtn\ntap ConfirmBtn\nwait 5\nshow\n", null, "Korean");
+		Assert.NotEqual("", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Contains("LoginPopup(Clone)/GuestBtn", output.Substring(output.LastIndexOf("termToggle")));
 	}
 
 	[Fact]
