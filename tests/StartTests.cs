@@ -89,6 +89,16 @@ public class StartTests
 	}
 
 	[Fact]
+	public void NewGooglePlayerIsCheckedJoinedAndLoggedIn()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Download + "wait 3\nshow\n", "new.google");
+		Assert.DoesNotContain("GuestBtn", output);
+		Assert.Equal("1000", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Contains("new.google", File.ReadAllText(Path.Combine(dir, "server-state.json")));
+	}
+
+	[Fact]
 	public void KnownGoogleAccountLogsInAtOnce()
 	{
 		string output = Play(NewDataDir(), Download + "wait 3\nshow\n", "mira.google");
