@@ -17,7 +17,7 @@ public static class Start
 	};
 
 	// Frames run at this many a real second, so that network answers arrive within the code's time-outs.
-	const int FramesPerSecond = 200;
+	const int FramesPerSecond = 100;
 
 	public static GameServer.Server Server { get; private set; }
 

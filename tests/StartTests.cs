@@ -7,8 +7,8 @@ using Xunit;
 // The way from the title to the lobby, played through the start as a player would (its commands on standard input).
 public class StartTests
 {
-	const string Download = "wait 4\ntap okButton\nwait 5\n";
-	const string JoinAsGuest = Download + "tap GuestBtn\nwait 1\ntype NickInput Angler\nwait 8\nshow\n";
+	const string Download = "wait 8\ntap okButton\nwait 8\n";
+	const string JoinAsGuest = Download + "tap GuestBtn\nwait 1\ntype NickInput Angler\nwait 10\nshow\n";
 
 	static string NewDataDir()
 	{
