@@ -16,14 +16,6 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-		public static event LogCallback logMessageReceived;
-		internal static void RaiseLog(string condition, string stackTrace, LogType type)
-		{
-			var h = logMessageReceived;
-			if (h != null) h(condition, stackTrace, type);
-		}
-
 		static string data, persistent;
 
 		// UNITY_DATA_PATH, else the first src/Assets found walking up from the current folder, then from the program's folder.

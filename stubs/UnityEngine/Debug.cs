@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Debug: raises Application.logMessageReceived; errors to stderr, Log/LogWarning only with UNITY_VERBOSE.
+// Stands in for UnityEngine.Debug: errors to stderr, Log/LogWarning only with UNITY_VERBOSE.
 using System;
 
 namespace UnityEngine
@@ -11,7 +11,6 @@ namespace UnityEngine
 		{
 			if (verbose || type == LogType.Error || type == LogType.Exception || type == LogType.Assert)
 				Console.Error.WriteLine(type + ": " + message + (type == LogType.Exception ? "\n" + stack : ""));
-			Application.RaiseLog(message, stack, type);
 		}
 
 		public static void Log(object message) { Write(LogType.Log, message + "", ""); }
