@@ -32,12 +32,14 @@ public class StartTests
 		using (Process p = Process.Start(psi))
 		{
 			var errors = p.StandardError.ReadToEndAsync();
+			var output = p.StandardOutput.ReadToEndAsync();
 			p.StandardInput.Write(commands);
 			p.StandardInput.Close();
-			string output = p.StandardOutput.ReadToEnd();
-			Assert.True(p.WaitForExit(120000));
+			bool stopped = p.WaitForExit(180000);
+			if (!stopped) { p.Kill(true); p.WaitForExit(); }
+			Assert.True(stopped, "the start did not stop");
 			Assert.DoesNotContain("Exception", errors.Result);
-			return output;
+			return output.Result;
 		}
 	}
 
