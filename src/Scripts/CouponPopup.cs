@@ -42,9 +42,4 @@ public class CouponPopup : DisappearPopupUI
 			SingletonMonoBehaviour<ToastManager>.Instance.SetToast(Localization.Get("couponwarn" + ret));
 		}
 	}
-
-	public void OnCancelBtn()
-	{
-		Back();
-	}
 }

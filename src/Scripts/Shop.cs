@@ -11,7 +11,6 @@ public static class Shop
 		JEWEL = 1,
 		GOLD = 2,
 		ENERGY = 3,
-		MEMBERSHIP = 4,
 	}
 
 	[Serializable]

@@ -33,9 +33,4 @@ public class ShopAskPopup : DisappearPopupUI
 		if (Singleton<UserData>.Instance.CheckCharge(paySortID, payAmount) && onYes != null)
 			onYes();
 	}
-
-	public void OnNoBtn()
-	{
-		Back();
-	}
 }

@@ -72,7 +72,7 @@ public class ShopUI : StackableUI
 			ShowTab(Tab.SHOP_JEWEL + idx);
 	}
 
-	public void ShowTab(Tab tab)
+	private void ShowTab(Tab tab)
 	{
 		currentTab = tab;
 		tabTitleLabel.text = Localization.Get(TabSortID(tab) == 0 ? "specialshop" : "sortid" + (int)TabSortID(tab));

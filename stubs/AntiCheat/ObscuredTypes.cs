@@ -43,8 +43,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		object IObscured.Plain { get { return Value; } }
 		public static implicit operator ObscuredByte(byte v) { return new ObscuredByte(v); }
 		public static implicit operator byte(ObscuredByte o) { return o.Value; }
-		public static ObscuredByte operator ++(ObscuredByte o) { return (byte)(o.Value + 1); }
-		public static ObscuredByte operator --(ObscuredByte o) { return (byte)(o.Value - 1); }
 		public override string ToString() { return Value.ToString(); }
 		public bool Equals(ObscuredByte o) { return Value == o.Value; }
 		public override bool Equals(object o) { return o is ObscuredByte b && Equals(b); }
@@ -60,8 +58,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		object IObscured.Plain { get { return Value; } }
 		public static implicit operator ObscuredUShort(ushort v) { return new ObscuredUShort(v); }
 		public static implicit operator ushort(ObscuredUShort o) { return o.Value; }
-		public static ObscuredUShort operator ++(ObscuredUShort o) { return (ushort)(o.Value + 1); }
-		public static ObscuredUShort operator --(ObscuredUShort o) { return (ushort)(o.Value - 1); }
 		public override string ToString() { return Value.ToString(); }
 		public bool Equals(ObscuredUShort o) { return Value == o.Value; }
 		public override bool Equals(object o) { return o is ObscuredUShort b && Equals(b); }
@@ -77,8 +73,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		object IObscured.Plain { get { return Value; } }
 		public static implicit operator ObscuredInt(int v) { return new ObscuredInt(v); }
 		public static implicit operator int(ObscuredInt o) { return o.Value; }
-		public static ObscuredInt operator ++(ObscuredInt o) { return o.Value + 1; }
-		public static ObscuredInt operator --(ObscuredInt o) { return o.Value - 1; }
 		public override string ToString() { return Value.ToString(); }
 		public bool Equals(ObscuredInt o) { return Value == o.Value; }
 		public override bool Equals(object o) { return o is ObscuredInt b && Equals(b); }
@@ -94,8 +88,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		object IObscured.Plain { get { return Value; } }
 		public static implicit operator ObscuredUInt(uint v) { return new ObscuredUInt(v); }
 		public static implicit operator uint(ObscuredUInt o) { return o.Value; }
-		public static ObscuredUInt operator ++(ObscuredUInt o) { return o.Value + 1; }
-		public static ObscuredUInt operator --(ObscuredUInt o) { return o.Value - 1; }
 		public override string ToString() { return Value.ToString(); }
 		public bool Equals(ObscuredUInt o) { return Value == o.Value; }
 		public override bool Equals(object o) { return o is ObscuredUInt b && Equals(b); }
@@ -111,8 +103,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		object IObscured.Plain { get { return Value; } }
 		public static implicit operator ObscuredLong(long v) { return new ObscuredLong(v); }
 		public static implicit operator long(ObscuredLong o) { return o.Value; }
-		public static ObscuredLong operator ++(ObscuredLong o) { return o.Value + 1; }
-		public static ObscuredLong operator --(ObscuredLong o) { return o.Value - 1; }
 		public override string ToString() { return Value.ToString(); }
 		public bool Equals(ObscuredLong o) { return Value == o.Value; }
 		public override bool Equals(object o) { return o is ObscuredLong b && Equals(b); }
@@ -128,8 +118,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		object IObscured.Plain { get { return Value; } }
 		public static implicit operator ObscuredULong(ulong v) { return new ObscuredULong(v); }
 		public static implicit operator ulong(ObscuredULong o) { return o.Value; }
-		public static ObscuredULong operator ++(ObscuredULong o) { return o.Value + 1; }
-		public static ObscuredULong operator --(ObscuredULong o) { return o.Value - 1; }
 		public override string ToString() { return Value.ToString(); }
 		public bool Equals(ObscuredULong o) { return Value == o.Value; }
 		public override bool Equals(object o) { return o is ObscuredULong b && Equals(b); }
@@ -146,8 +134,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		object IObscured.Plain { get { return Value; } }
 		public static implicit operator ObscuredFloat(float v) { return new ObscuredFloat(v); }
 		public static implicit operator float(ObscuredFloat o) { return o.Value; }
-		public static ObscuredFloat operator ++(ObscuredFloat o) { return o.Value + 1; }
-		public static ObscuredFloat operator --(ObscuredFloat o) { return o.Value - 1; }
 		public override string ToString() { return Value.ToString(); }
 		public bool Equals(ObscuredFloat o) { return Value.Equals(o.Value); }
 		public override bool Equals(object o) { return o is ObscuredFloat b && Equals(b); }

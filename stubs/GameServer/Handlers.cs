@@ -49,8 +49,6 @@ namespace GameServer
 			JObject p = Player((long?)q["userID"] ?? -1);
 			string sid = (string)q["socialID"];
 			JObject fixedAnswer = state["answers"][num.ToString()] as JObject;
-			if (q["receiptdata"] != null || q["purchaseId"] != null)
-				return Ret(2);	// a store receipt: the stand-in verifies none, no purchase completes
 			switch (num)
 			{
 				case 1000: return Ret(1, new JObject { ["status"] = state["serverStatus"], ["message"] = state["serverMessage"], ["serverIP"] = "127.0.0.1" });
@@ -85,6 +83,9 @@ namespace GameServer
 						dirty = true;
 					}
 					return Ret(1);
+				case 1703: // store receipts (Google, OneStore): the stand-in verifies none, no purchase completes
+				case 1704:
+					return Ret(2);
 			}
 			if (PlayerParts.TryGetValue(num, out string part))
 			{

@@ -1,15 +1,14 @@
 // Stands in for the game's server: HTTP packets, asset bundles, the region answer, the localization sheet and socket.io (chat, PvP), on 127.0.0.1 only.
 // Use (the start and tests):
 //   var server = new GameServer.Server(decrypt, encrypt, contentsDir, statePath); // MUtil.Decrypt256, MUtil.AESEncrypt256, src/Assets/Contents, a JSON file
-//   server.ServerStatus = 0;   // optional: status of the server check 1000 (1 open, 0 maintenance, 2 update, 3 forced update, 4 notice); kept in the state
 //   server.Start();            // HTTP on HttpPorts and OutsidePort, socket.io on PvpPort and ChatPort
 //   env UNITY_HOSTS = server.HostsSetting;   // the outside addresses the code names -> OutsidePort
 //   server.Stop();
 // Packets: POST /<packet number>, body encrypt(JSON of the header and fields); answer encrypt(JSON with "ret" and the fields the client reads).
 // Unknown packet numbers answer {"ret":1} and are written once to standard error.
 // GET /bundles/<name>: an asset bundle made from contentsDir/<name>/ (*.prefab and *.asset: JSON nodes; other files but *.cs and *.meta: text assets).
-// State: the embedded seed.json (game data, a new player's start, the stored players); statePath keeps the players and the server status,
-// made from the seed when missing and saved after each change.
+// State: the embedded seed.json (game data, a new player's start, the stored players); statePath keeps the players and the server status
+// (serverStatus, the answer to the server check 1000: 1 open, 0 maintenance, ...), made from the seed when missing and saved after each change.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,12 +50,6 @@ namespace GameServer
 			if (File.Exists(statePath))
 				state.Merge(JObject.Parse(File.ReadAllText(statePath)), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
 			Save();
-		}
-
-		public int ServerStatus
-		{
-			get { lock (gate) return (int)state["serverStatus"]; }
-			set { lock (gate) { state["serverStatus"] = value; Save(); } }
 		}
 
 		public string HostsSetting

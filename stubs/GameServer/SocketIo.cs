@@ -53,6 +53,13 @@ namespace GameServer
 				Send(c, "42" + new JArray(ev, data).ToString(Formatting.None));
 		}
 
+		// To the player and the matched one.
+		static void EmitBoth(Conn c, string ev, JObject data)
+		{
+			Emit(c, ev, data);
+			Emit(c.foe, ev, data);
+		}
+
 		async Task Io(HttpListenerContext ctx, bool pvp)
 		{
 			WebSocket ws = (await ctx.AcceptWebSocketAsync(null)).WebSocket;
@@ -173,9 +180,7 @@ namespace GameServer
 						Emit(o, ev, Ret(2, new JObject { ["battleFishData"] = new JArray(o.fish), ["otherBattleFishData"] = new JArray(o.foe.fish) }));
 					break;
 				case "start_battle":
-					JObject room = Ret(1, new JObject { ["endTime"] = Now + 180000, ["fTime1"] = 3, ["fTime2"] = 3, ["fTime3"] = 3 });
-					Emit(c, ev, room);
-					Emit(c.foe, ev, room);
+					EmitBoth(c, ev, Ret(1, new JObject { ["endTime"] = Now + 180000, ["fTime1"] = 3, ["fTime2"] = 3, ["fTime3"] = 3 }));
 					break;
 				case "fish_battle":
 					int slot = (int?)q["slotNum"] ?? 0;
@@ -183,14 +188,9 @@ namespace GameServer
 					long hp = f == null ? 0 : Math.Max(0, (long)f["fishHP"] - ((long?)q["damage"] ?? 0));
 					if (f != null)
 						f["fishHP"] = hp;
-					JObject r = Ret(1, new JObject { ["userID"] = c.user?["userID"], ["slotNum"] = slot, ["remain_hp"] = hp, ["battleResult"] = q["battleResult"], ["battleTime"] = q["battleTime"] });
-					Emit(c, ev, r);
-					Emit(c.foe, ev, r);
+					EmitBoth(c, ev, Ret(1, new JObject { ["userID"] = c.user?["userID"], ["slotNum"] = slot, ["remain_hp"] = hp, ["battleResult"] = q["battleResult"], ["battleTime"] = q["battleTime"] }));
 					if (c.fish != null && c.fish.All(x => (long)x["fishHP"] == 0))
-					{
-						Emit(c, "battle_result", Ret(1));
-						Emit(c.foe, "battle_result", Ret(1));
-					}
+						EmitBoth(c, "battle_result", Ret(1));
 					break;
 				case "pvp_echo":
 					JObject j = q["jsondata"] as JObject ?? new JObject();

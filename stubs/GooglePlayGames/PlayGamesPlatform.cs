@@ -3,19 +3,12 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform
 	{
-		static PlayGamesPlatform instance;
-		static BasicApi.PlayGamesClientConfiguration configuration;
-
 		public static bool DebugLogEnabled { get; set; }
 
-		public static PlayGamesPlatform Instance
-		{
-			get { return instance ?? (instance = new PlayGamesPlatform()); }
-		}
+		public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
 		public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration config)
 		{
-			configuration = config;
 		}
 
 		public static PlayGamesPlatform Activate()

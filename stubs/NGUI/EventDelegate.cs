@@ -16,7 +16,6 @@ public class EventDelegate
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { mCallback = call; target = call.Target as MonoBehaviour; methodName = call.Method.Name; }
-	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
 	public void Execute()
 	{
@@ -41,17 +40,13 @@ public class EventDelegate
 		}
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+	// Runs the list with a widget's static `current` set to self meanwhile.
+	internal static void Execute<T>(List<EventDelegate> list, ref T current, T self) where T : class
 	{
-		EventDelegate ed = new EventDelegate(callback);
-		list.Add(ed);
-		return ed;
-	}
-
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		list.Clear();
-		return Add(list, callback);
+		T prev = current;
+		current = self;
+		Execute(list);
+		current = prev;
 	}
 }
 

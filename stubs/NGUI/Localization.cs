@@ -34,32 +34,22 @@ public static class Localization
 		}
 	}
 
+	// Replaces what was loaded (its one caller passes merge = false; merging is not done).
 	public static bool LoadCSV(byte[] bytes, bool merge)
 	{
 		List<List<string>> rows = ParseCSV(Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'));
 		if (rows.Count == 0 || rows[0].Count < 2) return false;
 		mLoaded = true;
-		List<string> header = rows[0];
-		if (!merge) { mLanguages.Clear(); mDictionary.Clear(); }
-		int[] column = new int[header.Count];
-		for (int c = 1; c < header.Count; ++c)
-		{
-			string lang = header[c].Trim();
-			column[c] = mLanguages.IndexOf(lang);
-			if (column[c] < 0) { mLanguages.Add(lang); column[c] = mLanguages.Count - 1; }
-		}
+		mLanguages.Clear();
+		mDictionary.Clear();
+		for (int c = 1; c < rows[0].Count; ++c) mLanguages.Add(rows[0][c].Trim());
 		for (int r = 1; r < rows.Count; ++r)
 		{
 			List<string> row = rows[r];
 			if (row.Count == 0 || string.IsNullOrEmpty(row[0])) continue;
 			string[] values;
-			if (!mDictionary.TryGetValue(row[0], out values) || values.Length < mLanguages.Count)
-			{
-				string[] grown = new string[mLanguages.Count];
-				if (values != null) values.CopyTo(grown, 0);
-				mDictionary[row[0]] = values = grown;
-			}
-			for (int c = 1; c < header.Count && c < row.Count; ++c) values[column[c]] = row[c];
+			if (!mDictionary.TryGetValue(row[0], out values)) mDictionary[row[0]] = values = new string[mLanguages.Count];
+			for (int c = 1; c <= mLanguages.Count && c < row.Count; ++c) values[c - 1] = row[c];
 		}
 		return true;
 	}
@@ -70,9 +60,7 @@ public static class Localization
 		EnsureLoaded();
 		string[] values;
 		if (!mDictionary.TryGetValue(key, out values)) return key;
-		int i = mLanguages.IndexOf(language);
-		if (i < 0) i = 0;
-		string v = i < values.Length ? values[i] : null;
+		string v = values[Mathf.Max(0, mLanguages.IndexOf(language))];
 		return string.IsNullOrEmpty(v) ? key : v;
 	}
 

@@ -6,7 +6,7 @@ public class SpringPanel : MonoBehaviour
 	public delegate void OnFinished();
 
 	public Vector3 target;
-	public float strength = 10f;
+	float strength = 10f;
 	public OnFinished onFinished;
 
 	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)

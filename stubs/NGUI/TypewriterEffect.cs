@@ -1,10 +1,11 @@
-// Replaces NGUI's TypewriterEffect: counts its label's characters in at charsPerSecond (the label keeps its whole text), then runs onFinished; Finish() ends at once.
+// Replaces NGUI's TypewriterEffect: counts its label's characters in at 20 a second (the label keeps its whole text), then runs onFinished; Finish() ends at once.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class TypewriterEffect : MonoBehaviour
 {
-	public int charsPerSecond = 20;
+	const int CharsPerSecond = 20;
+
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	float mShown;
@@ -18,7 +19,7 @@ public class TypewriterEffect : MonoBehaviour
 	{
 		if (!mActive) return;
 		UILabel label = GetComponent<UILabel>();
-		mShown += Mathf.Max(1, charsPerSecond) * Time.deltaTime;
+		mShown += CharsPerSecond * Time.deltaTime;
 		if (label == null || mShown >= (label.text ?? "").Length) Finish();
 	}
 

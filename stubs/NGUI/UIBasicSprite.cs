@@ -1,5 +1,4 @@
-// Replaces NGUI's UIBasicSprite: fill amount (with onFillChange delegates, `current` set while they run) and gradient colours.
-using System.Collections.Generic;
+// Replaces NGUI's UIBasicSprite: fill amount (0..1) and gradient colours, held as set; `current` is never set (nothing wires onFillChange).
 using UnityEngine;
 
 public abstract class UIBasicSprite : UIWidget
@@ -10,20 +9,6 @@ public abstract class UIBasicSprite : UIWidget
 	public bool applyGradient;
 	public Color gradientTop = Color.white;
 	public Color gradientBottom = Color.white;
-	public List<EventDelegate> onFillChange = new List<EventDelegate>();
 
-	public float fillAmount
-	{
-		get { return mFillAmount; }
-		set
-		{
-			float v = Mathf.Clamp01(value);
-			if (v == mFillAmount) return;
-			mFillAmount = v;
-			UIBasicSprite prev = current;
-			current = this;
-			EventDelegate.Execute(onFillChange);
-			current = prev;
-		}
-	}
+	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
 }

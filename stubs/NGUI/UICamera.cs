@@ -1,26 +1,15 @@
 // Replaces NGUI's UICamera: the current touch, and UICamera.Tap(go) to deliver a touch as NGUI's camera does (OnPress(true), OnPress(false), OnClick by SendMessage).
 using UnityEngine;
 
-public class UICamera : MonoBehaviour
+public static class UICamera
 {
 	public static int currentTouchID = -1;
 	static GameObject mPressed;
 
-	static UICamera mFirst;
-
-	void Awake() { if (mFirst == null) mFirst = this; }
-
-	// The UI camera: the camera beside the first UICamera, else the main camera.
-	public static Camera mainCamera { get { return mFirst != null ? mFirst.GetComponent<Camera>() : Camera.main; } }
+	// No UI camera is set apart: the main camera.
+	public static Camera mainCamera { get { return Camera.main; } }
 
 	public static bool IsPressed(GameObject go) { return go != null && mPressed == go; }
-
-	public static void Notify(GameObject go, string funcName, object obj)
-	{
-		if (go == null || !go.activeInHierarchy) return;
-		if (obj == null) go.SendMessage(funcName, SendMessageOptions.DontRequireReceiver);
-		else go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-	}
 
 	// A touch on go; false when go is inactive or its button is disabled (its collider would not be hit).
 	public static bool Tap(GameObject go)
@@ -30,10 +19,10 @@ public class UICamera : MonoBehaviour
 		if (button != null && !button.clickable) return false;
 		currentTouchID = 0;
 		mPressed = go;
-		Notify(go, "OnPress", true);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		mPressed = null;
-		Notify(go, "OnPress", false);
-		Notify(go, "OnClick", null);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		currentTouchID = -1;
 		return true;
 	}

@@ -5,7 +5,8 @@ public class UICenterOnChild : MonoBehaviour
 {
 	public delegate void OnCenterCallback(GameObject centeredObject);
 
-	public float springStrength = 8f;
+	const float SpringStrength = 8f;
+
 	public OnCenterCallback onCenter;
 	public SpringPanel.OnFinished onFinished;
 
@@ -41,7 +42,7 @@ public class UICenterOnChild : MonoBehaviour
 		if (sv != null && sv.movement == UIScrollView.Movement.Horizontal) offset.y = 0f;
 		if (sv != null && sv.movement == UIScrollView.Movement.Vertical) offset.x = 0f;
 		offset.z = 0f;
-		SpringPanel.Begin(panel.gameObject, pt.localPosition - offset, springStrength).onFinished = onFinished;
+		SpringPanel.Begin(panel.gameObject, pt.localPosition - offset, SpringStrength).onFinished = onFinished;
 		if (onCenter != null) onCenter(target.gameObject);
 	}
 

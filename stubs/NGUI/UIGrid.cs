@@ -1,18 +1,12 @@
-// Replaces NGUI's UIGrid: lays its active children out in cells in child order (on Start, Reposition(), or the next update after repositionNow), then calls onReposition.
+// Replaces NGUI's UIGrid: lays its active children out in a row, CellWidth apart in child order (on Start, Reposition(), or the next update after repositionNow).
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public delegate void OnReposition();
-	public enum Arrangement { Horizontal, Vertical }
+	const float CellWidth = 200f;
 
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool repositionNow = false;
-	public OnReposition onReposition;
 
 	void Start() { Reposition(); }
 
@@ -31,15 +25,6 @@ public class UIGrid : MonoBehaviour
 	public void Reposition()
 	{
 		List<Transform> list = GetChildList();
-		for (int i = 0; i < list.Count; ++i)
-		{
-			int line = maxPerLine > 0 ? i / maxPerLine : 0;
-			int slot = maxPerLine > 0 ? i % maxPerLine : i;
-			float z = list[i].localPosition.z;
-			list[i].localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * slot, -cellHeight * line, z)
-				: new Vector3(cellWidth * line, -cellHeight * slot, z);
-		}
-		if (onReposition != null) onReposition();
+		for (int i = 0; i < list.Count; ++i) list[i].localPosition = new Vector3(CellWidth * i, 0f, list[i].localPosition.z);
 	}
 }

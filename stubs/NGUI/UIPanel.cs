@@ -1,4 +1,4 @@
-// Replaces NGUI's UIPanel: depth (or depthTargetPanel's depth + depthDiff), alpha and a clip region (baseClipRegion centre/size, clipOffset, worldCorners); a clip move tells onClipMove. Draws nothing.
+// Replaces NGUI's UIPanel: depth (or depthTargetPanel's depth + depthDiff), alpha and a clip region the size of the screen (clipOffset, worldCorners); a clip move tells onClipMove. Draws nothing.
 using UnityEngine;
 
 public class UIPanel : UIRect
@@ -9,7 +9,6 @@ public class UIPanel : UIRect
 	[System.NonSerialized] public UIPanel depthTargetPanel;
 	[System.NonSerialized] public int depthDiff;
 	[SerializeField] float mAlpha = 1f;
-	public Vector4 baseClipRegion;
 	[SerializeField] Vector2 mClipOffset;
 	public OnClippingMoved onClipMove;
 
@@ -32,16 +31,14 @@ public class UIPanel : UIRect
 		}
 	}
 
-	// Bottom-left, top-left, top-right, bottom-right of the clip region (the screen when unclipped), in world space.
+	// Bottom-left, top-left, top-right, bottom-right of the clip region (the screen, moved by clipOffset), in world space.
 	public Vector3[] worldCorners
 	{
 		get
 		{
-			float w = baseClipRegion.z > 0f ? baseClipRegion.z : Screen.width;
-			float h = baseClipRegion.w > 0f ? baseClipRegion.w : Screen.height;
-			float x = baseClipRegion.x + mClipOffset.x, y = baseClipRegion.y + mClipOffset.y;
+			float w = Screen.width * 0.5f, h = Screen.height * 0.5f;
+			float x = mClipOffset.x, y = mClipOffset.y;
 			Transform t = transform;
-			w *= 0.5f; h *= 0.5f;
 			return new Vector3[] {
 				t.TransformPoint(new Vector3(x - w, y - h, 0f)), t.TransformPoint(new Vector3(x - w, y + h, 0f)),
 				t.TransformPoint(new Vector3(x + w, y + h, 0f)), t.TransformPoint(new Vector3(x + w, y - h, 0f)) };

@@ -1,4 +1,4 @@
-// Replaces NGUI's UIPlayTween: plays the tweens of tweenTarget (and its children if includeChildren) whose tweenGroup matches, calling onFinished (UIPlayTween.current set) when all have finished.
+// Replaces NGUI's UIPlayTween: plays the tweens on tweenTarget whose tweenGroup matches, calling onFinished (UIPlayTween.current set) when all have finished.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,7 +9,6 @@ public class UIPlayTween : MonoBehaviour
 
 	public GameObject tweenTarget;
 	public int tweenGroup = 0;
-	public bool includeChildren = false;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	int mActive;
@@ -17,12 +16,12 @@ public class UIPlayTween : MonoBehaviour
 	// The direction of the last Play (true: forward).
 	public bool nowDirection { get; private set; }
 
+	GameObject Target { get { return tweenTarget != null ? tweenTarget : gameObject; } }
+
 	List<UITweener> Tweens()
 	{
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		List<UITweener> list = new List<UITweener>();
-		foreach (UITweener tw in includeChildren ? go.GetComponentsInChildren<UITweener>(true) : go.GetComponents<UITweener>())
-			if (tw.tweenGroup == tweenGroup) list.Add(tw);
+		List<UITweener> list = new List<UITweener>(Target.GetComponents<UITweener>());
+		list.RemoveAll(tw => tw.tweenGroup != tweenGroup);
 		return list;
 	}
 
@@ -30,8 +29,7 @@ public class UIPlayTween : MonoBehaviour
 	public void Play(bool forward = true)
 	{
 		nowDirection = forward;
-		GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-		if (!go.activeSelf) go.SetActive(true);
+		if (!Target.activeSelf) Target.SetActive(true);
 		List<UITweener> tweens = Tweens();
 		mActive = tweens.Count;
 		if (mActive == 0) { EngineLoop.Post(() => { if (this != null) Finish(); }); return; }
@@ -47,13 +45,7 @@ public class UIPlayTween : MonoBehaviour
 		if (--mActive == 0) Finish();
 	}
 
-	void Finish()
-	{
-		UIPlayTween prev = current;
-		current = this;
-		EventDelegate.Execute(onFinished);
-		current = prev;
-	}
+	void Finish() { EventDelegate.Execute(onFinished, ref current, this); }
 
 	public void DelayPlay(bool forward, float delay) { StartCoroutine(PlayLater(forward, delay)); }
 

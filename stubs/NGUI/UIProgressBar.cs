@@ -20,12 +20,6 @@ public class UIProgressBar : MonoBehaviour
 		mValue = value;
 		UIBasicSprite fg = foregroundWidget as UIBasicSprite;
 		if (fg != null) fg.fillAmount = value;
-		if (notify)
-		{
-			UIProgressBar prev = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = prev;
-		}
+		if (notify) EventDelegate.Execute(onChange, ref current, this);
 	}
 }

@@ -16,7 +16,7 @@ public class UITable : MonoBehaviour
 		if (repositionNow) { repositionNow = false; Reposition(); }
 	}
 
-	public void Reposition()
+	void Reposition()
 	{
 		float y = 0f;
 		foreach (Transform t in transform)

@@ -45,12 +45,6 @@ public class UIToggle : MonoBehaviour
 			foreach (UIToggle t in list.ToArray())
 				if (t != null && t != this && t.group == group && t.mStarted && t.mIsActive) t.Set(false, notify);
 		mIsActive = state;
-		if (notify)
-		{
-			UIToggle prev = current;
-			current = this;
-			EventDelegate.Execute(onChange);
-			current = prev;
-		}
+		if (notify) EventDelegate.Execute(onChange, ref current, this);
 	}
 }

@@ -7,7 +7,7 @@ public class UIWrapContent : MonoBehaviour
 	public delegate void OnInitializeItem(GameObject go, int wrapIndex, int realIndex);
 
 	public int itemSize = 100;
-	public bool cullContent = false;	// culling only saves drawing; off unless a prefab sets it
+	public bool cullContent = false;	// read by UIWrapTable; culling only saves drawing, so it is not done here
 	public int minIndex = 0;
 	public int maxIndex = 0;
 	public OnInitializeItem onInitializeItem;
@@ -19,7 +19,7 @@ public class UIWrapContent : MonoBehaviour
 	protected bool mFirstTime = true;
 	protected List<Transform> mChildren = new List<Transform>();
 
-	protected virtual void Start()
+	void Start()
 	{
 		mTrans = transform;
 		mPanel = GetComponentInParent<UIPanel>();
@@ -51,40 +51,25 @@ public class UIWrapContent : MonoBehaviour
 		}
 		float extents = itemSize * mChildren.Count * 0.5f, ext2 = extents * 2f;
 		Vector3[] corners = mPanel.worldCorners;
-		for (int i = 0; i < 4; ++i) corners[i] = mTrans.InverseTransformPoint(corners[i]);
-		Vector3 center = Vector3.Lerp(corners[0], corners[2], 0.5f);
 		int axis = mHorizontal ? 0 : 1;
-		float min = corners[0][axis] - itemSize, max = corners[2][axis] + itemSize;
-		bool allWithinRange = true;
+		float center = Vector3.Lerp(mTrans.InverseTransformPoint(corners[0]), mTrans.InverseTransformPoint(corners[2]), 0.5f)[axis];
 
 		for (int i = 0; i < mChildren.Count; ++i)
 		{
 			Transform t = mChildren[i];
-			float distance = t.localPosition[axis] - center[axis];
+			float distance = t.localPosition[axis] - center;
 			if (mFirstTime) UpdateItem(t, i);
 			else if (distance < -extents || distance > extents)
 			{
 				Vector3 pos = t.localPosition;
 				pos[axis] += distance < 0f ? ext2 : -ext2;
-				distance = pos[axis] - center[axis];
 				int realIndex = Mathf.RoundToInt(pos[axis] / itemSize);
 				if (minIndex == maxIndex || (minIndex <= realIndex && realIndex <= maxIndex))
 				{
 					t.localPosition = pos;
 					UpdateItem(t, i);
 				}
-				else allWithinRange = false;
 			}
-			if (cullContent)
-			{
-				distance += (mHorizontal ? mPanel.clipOffset.x : mPanel.clipOffset.y) - mTrans.localPosition[axis];
-				if (!UICamera.IsPressed(t.gameObject)) NGUITools.SetActive(t.gameObject, distance > min && distance < max, false);
-			}
-		}
-		if (mScroll != null)
-		{
-			mScroll.restrictWithinPanel = !allWithinRange;
-			mScroll.InvalidateBounds();
 		}
 	}
 

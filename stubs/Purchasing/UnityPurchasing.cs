@@ -1,12 +1,12 @@
-// Stands in for UnityEngine.Purchasing (Unity IAP): a billing stand-in that answers unpaid; no purchase completes unless a test sets TestPaidReceipt.
+// Stands in for UnityEngine.Purchasing (Unity IAP): a billing stand-in that answers unpaid; every purchase fails PaymentDeclined.
 using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
 	public enum ProductType { Consumable }
 	public enum PurchaseProcessingResult { Complete }
-	public enum InitializationFailureReason { PurchasingUnavailable }
-	public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
+	public enum InitializationFailureReason { }
+	public enum PurchaseFailureReason { PaymentDeclined }
 
 	public static class GooglePlay { public const string Name = "GooglePlay"; }
 	public static class MacAppStore { public const string Name = "MacAppStore"; }
@@ -40,7 +40,7 @@ namespace UnityEngine.Purchasing
 	public class ProductDefinition
 	{
 		public string id { get; private set; }
-		public ProductDefinition(string id) { this.id = id; }
+		internal ProductDefinition(string id) { this.id = id; }
 	}
 
 	// No store is reached: no price is known.
@@ -49,12 +49,13 @@ namespace UnityEngine.Purchasing
 		public string localizedPriceString { get; private set; } = string.Empty;
 	}
 
+	// Nothing is bought, so there is no receipt.
 	public class Product
 	{
 		public ProductDefinition definition { get; private set; }
 		public ProductMetadata metadata { get; private set; }
-		public string receipt { get; internal set; }
-		internal Product(ProductDefinition definition) { this.definition = definition; metadata = new ProductMetadata(); }
+		public string receipt { get; }
+		internal Product(string id) { definition = new ProductDefinition(id); metadata = new ProductMetadata(); }
 	}
 
 	public class ProductCollection
@@ -64,30 +65,26 @@ namespace UnityEngine.Purchasing
 		public Product WithID(string id) { return System.Array.Find(all, p => p.definition.id == id); }
 	}
 
+	// Never raised: nothing is bought.
 	public class PurchaseEventArgs
 	{
-		public Product purchasedProduct { get; private set; }
-		internal PurchaseEventArgs(Product p) { purchasedProduct = p; }
+		public Product purchasedProduct { get; }
 	}
 
 	public class ConfigurationBuilder
 	{
-		internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
+		internal readonly List<Product> products = new List<Product>();
 		public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
-		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) { definitions.Add(new ProductDefinition(id)); return this; }
+		public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs) { products.Add(new Product(id)); return this; }
 	}
 
 	public static class UnityPurchasing
 	{
-		// Tests only: when set, a purchase completes with this receipt (ProcessPurchase) instead of failing PaymentDeclined.
-		public static string TestPaidReceipt;
-
+		// The listener gets no extensions (it keeps them, using none).
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
-			listener.OnInitialized(new Controller(listener, builder.definitions.ConvertAll(d => new Product(d)).ToArray()), new Extensions());
+			listener.OnInitialized(new Controller(listener, builder.products.ToArray()), null);
 		}
-
-		class Extensions : IExtensionProvider { }
 
 		class Controller : IStoreController
 		{
@@ -95,19 +92,7 @@ namespace UnityEngine.Purchasing
 			public ProductCollection products { get; private set; }
 			public Controller(IStoreListener listener, Product[] all) { this.listener = listener; products = new ProductCollection(all); }
 
-			public void InitiatePurchase(string productId)
-			{
-				Product p = products.WithID(productId);
-				if (p == null)
-					listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable);
-				else if (TestPaidReceipt == null)
-					listener.OnPurchaseFailed(p, PurchaseFailureReason.PaymentDeclined);
-				else
-				{
-					p.receipt = TestPaidReceipt;
-					listener.ProcessPurchase(new PurchaseEventArgs(p));
-				}
-			}
+			public void InitiatePurchase(string productId) { listener.OnPurchaseFailed(products.WithID(productId), PurchaseFailureReason.PaymentDeclined); }
 
 			public void ConfirmPendingPurchase(Product product) { }
 		}

@@ -48,17 +48,15 @@ namespace SocketIO
 			connecting = false;
 			int gen = ++generation;
 			Uri u = new Uri(url);
-			string scheme = (u.Scheme == "wss" || u.Scheme == "https") ? "https" : "http";
-			string path = u.AbsolutePath.TrimEnd('/');
 			SocketIOOptions options = new SocketIOOptions
 			{
-				EIO = u.Query.Contains("EIO=3") ? EngineIO.V3 : EngineIO.V4,
+				EIO = EngineIO.V4,
 				Transport = TransportProtocol.WebSocket,
 				AutoUpgrade = false,
 				Reconnection = false,
-				Path = path.Length == 0 ? "/socket.io" : path,
+				Path = u.AbsolutePath.TrimEnd('/'),
 			};
-			socket = new SocketIOClient.SocketIO(new Uri(scheme + "://" + u.Host + ":" + u.Port), options);
+			socket = new SocketIOClient.SocketIO(new Uri("http://" + u.Host + ":" + u.Port), options);
 			socket.OnConnected += (s, e) => Post(gen, () => { connecting = false; IsConnected = true; Raise("open", null); });
 			socket.OnDisconnected += (s, e) => Post(gen, Closed);
 			socket.OnError += (s, e) => Post(gen, () => Raise("error", e));
@@ -143,7 +141,7 @@ namespace SocketIO
 			List<Action<SocketIOEvent>> list;
 			if (!handlers.TryGetValue(ev, out list))
 				return;
-			SocketIOEvent e = new SocketIOEvent(ev, data);
+			SocketIOEvent e = new SocketIOEvent(data);
 			foreach (Action<SocketIOEvent> h in list.ToArray())
 			{
 				try { h(e); }

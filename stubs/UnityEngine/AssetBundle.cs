@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.AssetBundle in the stand-in's plain JSON format (README.md, "Prefabs"), with its requests, AssetBundleManifest, Hash128, Caching.
-// WWW/UnityWebRequest make a bundle from downloaded bytes with AssetBundle.FromBytes(byte[]).
+// WWW makes a bundle from downloaded bytes with AssetBundle.FromBytes(byte[]).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,7 @@ namespace UnityEngine
 		JObject manifest;
 		readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
-		public static AssetBundle FromBytes(byte[] data)
+		internal static AssetBundle FromBytes(byte[] data)
 		{
 			try
 			{
@@ -29,14 +29,12 @@ namespace UnityEngine
 			catch (JsonException e) { Debug.LogError("AssetBundle: not a bundle file: " + e.Message); return null; }
 		}
 
-		public static AssetBundle LoadFromFile(string path)
-		{
-			if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
-			return FromBytes(File.ReadAllBytes(path));
-		}
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
 		{
-			return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path), isDone = true, progress = 1f };
+			AssetBundle b = null;
+			if (File.Exists(path)) b = FromBytes(File.ReadAllBytes(path));
+			else Debug.LogError("Unable to open archive file: " + path);
+			return new AssetBundleCreateRequest { assetBundle = b, isDone = true, progress = 1f };
 		}
 
 		static string Key(string name)
@@ -49,19 +47,16 @@ namespace UnityEngine
 		public bool Contains(string name) { return assets != null && assets.ContainsKey(Key(name)); }
 
 		public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
-		public Object LoadAsset(string name, Type type)
+		Object LoadAsset(string name, Type type)
 		{
 			if (assets == null) return null;
 			if (type == typeof(AssetBundleManifest) && manifest != null) return new AssetBundleManifest(manifest) { name = "AssetBundleManifest" };
 			string key = Key(name);
 			if (!assets.TryGetValue(key, out JObject e)) return null;
-			if (e["prefab"] is JObject node && !typeof(ScriptableObject).IsAssignableFrom(type))
+			if (e["prefab"] is JObject node && Prefab.IsPart(type))
 			{
 				if (!loaded.TryGetValue(key, out Object o)) loaded[key] = o = Prefab.Build(node, key);
-				GameObject g = (GameObject)o;
-				if (type == typeof(Object) || type == typeof(GameObject)) return g;
-				if (type == typeof(Transform)) return g.transform;
-				if (typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type);
+				return Prefab.Part((GameObject)o, type);
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
 			{
@@ -70,7 +65,7 @@ namespace UnityEngine
 			}
 			if (e["text"] != null && (type == typeof(Object) || type == typeof(TextAsset)))
 				return new TextAsset(Encoding.UTF8.GetBytes((string)e["text"]), key);
-			if (type == typeof(Object) || type == typeof(GameObject) || type == typeof(TextAsset) || typeof(Component).IsAssignableFrom(type)) return null;
+			if (Prefab.IsPart(type) || type == typeof(TextAsset)) return null;
 			return Prefab.Placeholder(type, key);
 		}
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object

@@ -32,17 +32,11 @@ namespace UnityEngine
 					{
 						if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 						if (t.Assembly == engine) { l.Add(f); continue; }
-						if (!f.IsPublic && !HasAttr(f, "SerializeField")) continue;
+						if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
 						if (SerializableType(f.FieldType)) l.Add(f);
 					}
 				return fieldCache[type] = l.ToArray();
 			}
-		}
-		static bool HasAttr(MemberInfo m, string name)
-		{
-			foreach (CustomAttributeData a in m.CustomAttributes)
-				if (a.AttributeType.Name == name || a.AttributeType.Name == name + "Attribute") return true;
-			return false;
 		}
 
 		internal static bool SerializableType(Type t)
@@ -108,13 +102,12 @@ namespace UnityEngine
 			GameObject g = new GameObject(s.name, true);
 			g._active = s._active;
 			g.layer = s.layer;
-			g.tag = s.tag;
 			g.events = s.events;
 			Transform st = s.transform, gt = g.transform;
 			gt._lp = st._lp; gt._lr = st._lr; gt._ls = st._ls;
 			map[s] = g;
 			map[st] = gt;
-			if ((object)parent != null) { gt._parent = parent; parent.children.Add(gt); }
+			if ((object)parent != null) gt.Attach(parent);
 			foreach (Component c in s.comps)
 			{
 				if (c is Transform || c.destroyed) continue;
@@ -129,7 +122,7 @@ namespace UnityEngine
 			return g;
 		}
 
-		internal static T Instantiate<T>(T original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot) where T : Object
+		internal static T Instantiate<T>(T original, Vector3? pos, Quaternion? rot) where T : Object
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
@@ -150,14 +143,8 @@ namespace UnityEngine
 					CopyFields(sc, p.Value, map, 0);
 				}
 			root.name = src.name + "(Clone)";
-			Transform rt = root.transform;
-			if ((object)parent != null)
-			{
-				if (worldStays && pos == null) { Vector3 wp = src.transform.position; Quaternion wr = src.transform.rotation; rt._parent = parent; parent.children.Add(rt); rt.position = wp; rt.rotation = wr; }
-				else { rt._parent = parent; parent.children.Add(rt); }
-			}
-			if (pos != null) { rt.position = pos.Value; rt.rotation = rot.Value; }
-			if (!((object)parent != null && parent.go.asset)) EngineLoop.Promote(root);
+			if (pos != null) { root.transform.position = pos.Value; root.transform.rotation = rot.Value; }
+			EngineLoop.Promote(root);
 			return (T)map[original];
 		}
 	}

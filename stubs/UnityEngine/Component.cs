@@ -1,7 +1,5 @@
 // Stands in for UnityEngine.Component, Behaviour and MonoBehaviour (coroutines, Invoke).
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -10,30 +8,21 @@ namespace UnityEngine
 		internal GameObject go;
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return (object)go != null ? go.transform : null; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
-		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) { return go.GetComponentInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return go.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-
-		public void SendMessage(string methodName) { go.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object value) { go.BroadcastMessage(methodName, value); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; (object)t != null; t = t._parent)
+			{
+				T c = t.go.GetComponent<T>();
+				if (c != null) return c;
+			}
+			return default(T);
+		}
 	}
 
 	public class Behaviour : Component
@@ -57,13 +46,12 @@ namespace UnityEngine
 		internal bool awoken, onEnabled, started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
 			var m = EngineLoop.Method(GetType(), methodName);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			object r;
-			try { r = m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { value } : null); }
+			try { r = m.Invoke(this, m.GetParameters().Length == 1 ? new object[] { null } : null); }
 			catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
 			return r is IEnumerator e2 ? Coroutines.Start(this, e2, methodName) : null;
 		}
@@ -76,8 +64,5 @@ namespace UnityEngine
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.Schedule(time, this, methodName, repeatRate, null); }
 		public void CancelInvoke() { EngineLoop.Cancel(this, null); }
 		public void CancelInvoke(string methodName) { EngineLoop.Cancel(this, methodName); }
-		public bool IsInvoking(string methodName) { return EngineLoop.timers.Exists(t => !t.dead && ReferenceEquals(t.owner, this) && t.method == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

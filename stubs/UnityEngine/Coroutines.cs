@@ -2,55 +2,31 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float until;
-		public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < until - 1e-5f; } }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> p;
-		public WaitUntil(Func<bool> predicate) { p = predicate; }
-		public override bool keepWaiting { get { return !p(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> p;
-		public WaitWhile(Func<bool> predicate) { p = predicate; }
-		public override bool keepWaiting { get { return p(); } }
+		public void Reset() { }
 	}
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -65,7 +41,7 @@ namespace UnityEngine
 
 	internal static class Coroutines
 	{
-		internal enum Phase { Normal, Fixed, EndOfFrame }
+		internal enum Phase { Normal, EndOfFrame }
 		internal static readonly List<Coroutine> all = new List<Coroutine>();
 		static Phase? running;
 
@@ -107,7 +83,6 @@ namespace UnityEngine
 				co.phase = Phase.Normal;
 				co.readyFrame = Time.frameCount + 1;
 				if (cur is WaitForSeconds w) co.resumeAt = Time.time + (double)w.seconds;
-				else if (cur is WaitForFixedUpdate) co.phase = Phase.Fixed;
 				else if (cur is WaitForEndOfFrame)
 				{
 					co.phase = Phase.EndOfFrame;
@@ -117,24 +92,15 @@ namespace UnityEngine
 			}
 		}
 
-		static readonly Dictionary<Type, PropertyInfo> isDone = new Dictionary<Type, PropertyInfo>();
 		static bool Ready(Coroutine co)
 		{
 			switch (co.wait)
 			{
-				case null: return true;
 				case WaitForSeconds _: return Time.time + 1e-4 >= co.resumeAt;
 				case Coroutine c: return c.done;
 				case AsyncOperation a: return a.isDone;
+				default: return true;
 			}
-			Type t = co.wait.GetType();
-			if (!isDone.TryGetValue(t, out PropertyInfo p))
-			{
-				p = t.GetProperty("isDone", BindingFlags.Public | BindingFlags.Instance);
-				if (p != null && p.PropertyType != typeof(bool)) p = null;
-				isDone[t] = p;
-			}
-			return p == null || (bool)p.GetValue(co.wait);
 		}
 
 		internal static void Resume(Phase phase)
@@ -146,10 +112,7 @@ namespace UnityEngine
 				{
 					if (co.done || co.phase != phase || Time.frameCount < co.readyFrame) continue;
 					if (co.owner.destroyed || !co.owner.go.Live) { co.done = true; continue; }
-					bool ready;
-					try { ready = Ready(co); }
-					catch (Exception e) { Debug.LogException(e); co.done = true; continue; }
-					if (ready) Advance(co);
+					if (Ready(co)) Advance(co);
 				}
 				all.RemoveAll(c => c.done);
 			}

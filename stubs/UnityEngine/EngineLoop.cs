@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public static class EngineLoop
 	{
-		internal sealed class Timer
+		sealed class Timer
 		{
 			public double at; public float repeat; public MonoBehaviour owner; public string method; public Action action; public bool dead;
 		}
@@ -18,9 +18,9 @@ namespace UnityEngine
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
-		internal static readonly List<Timer> timers = new List<Timer>();
+		static readonly List<Timer> timers = new List<Timer>();
 		static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
-		static double time, unscaled;
+		static double time;
 
 		// The scene's root objects (for the start's listing).
 		public static GameObject[] SceneRoots() { return objects.FindAll(g => !g.destroyed && (object)g.transform._parent == null).ToArray(); }
@@ -28,24 +28,13 @@ namespace UnityEngine
 		// Queues an action from any thread; it runs on the loop's thread at the start of the next frame.
 		public static void Post(Action action) { posted.Enqueue(action); }
 
-		public static void Run(float seconds)
-		{
-			int n = (int)Math.Ceiling(seconds / Frame - 1e-4);
-			for (int i = 0; i < n; i++) Step();
-		}
-
 		// One frame: posted actions, Start, FixedUpdate, Update, Invoke timers, coroutines, LateUpdate, end of frame, Destroy.
 		public static void Step()
 		{
 			Time.frameCount++;
-			Time.unscaledDeltaTime = Frame;
 			Time.deltaTime = Frame * Time.timeScale;
-			unscaled += Frame;
 			time += Time.deltaTime;
 			Time.time = (float)time;
-			Time.fixedTime = (float)time;
-			Time.unscaledTime = Time.realtimeSinceStartup = (float)unscaled;
-			Time.timeSinceLevelLoad += Time.deltaTime;
 
 			for (int n = posted.Count; n > 0 && posted.TryDequeue(out Action a); n--)
 				Guard(a);
@@ -56,7 +45,6 @@ namespace UnityEngine
 					Call(mb, "Start");
 				}
 			Broadcast("FixedUpdate");
-			Coroutines.Resume(Coroutines.Phase.Fixed);
 			Broadcast("Update");
 			RunTimers();
 			Coroutines.Resume(Coroutines.Phase.Normal);
@@ -72,8 +60,7 @@ namespace UnityEngine
 		{
 			for (int pass = 0; pass < 5 && objects.Count > 0; pass++)
 			{
-				foreach (GameObject g in objects.ToArray())
-					if (!g.destroyed && (object)g.transform._parent == null) DestroyNow(g);
+				foreach (GameObject g in SceneRoots()) DestroyNow(g);
 				FlushDestroy();
 				objects.RemoveAll(g => g.destroyed);
 			}
@@ -84,8 +71,8 @@ namespace UnityEngine
 			Coroutines.all.Clear();
 			while (posted.TryDequeue(out _)) { }
 			Resources.ClearCache();
-			time = unscaled = 0;
-			Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.fixedTime = 0f;
+			time = 0;
+			Time.time = 0f;
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
 		}
@@ -161,8 +148,16 @@ namespace UnityEngine
 			}
 		}
 
+		// Runs the life cycle if g has become active or inactive in the scene (was: whether it was before the change).
+		internal static void LiveChanged(GameObject g, bool was)
+		{
+			bool now = g.Live;
+			if (was && !now) Deactivated(g);
+			else if (!was && now) Activated(g);
+		}
+
 		// g has just become active in the scene.
-		internal static void Activated(GameObject g)
+		static void Activated(GameObject g)
 		{
 			foreach (Component c in g.comps.ToArray())
 			{
@@ -183,20 +178,23 @@ namespace UnityEngine
 		}
 
 		// g has just stopped being active in the scene.
-		internal static void Deactivated(GameObject g)
+		static void Deactivated(GameObject g)
 		{
 			foreach (Component c in g.comps.ToArray())
-				if (c is MonoBehaviour mb)
-				{
-					Coroutines.Stop(mb, co => true);
-					if (mb.onEnabled)
-					{
-						mb.onEnabled = false;
-						Call(mb, "OnDisable");
-					}
-				}
+				if (c is MonoBehaviour mb) Disable(mb);
 			foreach (Transform ch in g.transform.children.ToArray())
 				if (ch.go._active) Deactivated(ch.go);
+		}
+
+		// Stops mb's coroutines; OnDisable if it is enabled.
+		static void Disable(MonoBehaviour mb)
+		{
+			Coroutines.Stop(mb, co => true);
+			if (mb.onEnabled)
+			{
+				mb.onEnabled = false;
+				Call(mb, "OnDisable");
+			}
 		}
 
 		internal static void EnabledChanged(MonoBehaviour mb)
@@ -229,8 +227,7 @@ namespace UnityEngine
 				if (c is Transform) { Debug.LogError("Destroying the transform component is not permitted."); return; }
 				if (c is MonoBehaviour mb)
 				{
-					Coroutines.Stop(mb, co => true);
-					if (mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+					Disable(mb);
 					if (mb.awoken) Call(mb, "OnDestroy");
 				}
 				c.destroyed = true;
@@ -238,7 +235,8 @@ namespace UnityEngine
 			}
 			else o.destroyed = true;
 		}
-		static void Subtree(GameObject g, List<GameObject> all)
+		// g and the objects under it, parents first.
+		internal static void Subtree(GameObject g, List<GameObject> all)
 		{
 			all.Add(g);
 			foreach (Transform ch in g.transform.children) Subtree(ch.go, all);
@@ -326,14 +324,8 @@ namespace UnityEngine
 			{
 				if (required.TryGetValue(type, out List<Type> l)) return l;
 				l = new List<Type>();
-				foreach (object a in type.GetCustomAttributes(true))
-				{
-					if (a.GetType().Name != "RequireComponent") continue;
-					foreach (FieldInfo f in a.GetType().GetFields())
-						if (f.FieldType == typeof(Type) && f.GetValue(a) is Type t) l.Add(t);
-					foreach (PropertyInfo p in a.GetType().GetProperties())
-						if (p.PropertyType == typeof(Type) && p.GetValue(a) is Type t && !l.Contains(t)) l.Add(t);
-				}
+				foreach (RequireComponent a in type.GetCustomAttributes(typeof(RequireComponent), true))
+					if (a.type != null) l.Add(a.type);
 				required[type] = l;
 				return l;
 			}

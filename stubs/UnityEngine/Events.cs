@@ -10,7 +10,6 @@ namespace UnityEngine.Events
 	{
 		UnityAction calls;
 		public void AddListener(UnityAction call) { calls += call; }
-		public void RemoveAllListeners() { calls = null; }
 		public void Invoke() { if (calls != null) calls(); }
 	}
 }

@@ -14,11 +14,9 @@ namespace UnityEngine
 		internal bool eventsFired;
 
 		public int layer { get; set; }
-		public string tag { get; set; } = "Untagged";
 		public Transform transform { get { return (Transform)comps[0]; } }
 		public GameObject gameObject { get { return this; } }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { asset = false; EngineLoop.objects.Add(this); }
 		public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
 		internal GameObject(string name, bool inert)
@@ -43,15 +41,11 @@ namespace UnityEngine
 			if (_active == value) return;
 			bool was = Live;
 			_active = value;
-			bool now = Live;
-			if (was && !now) EngineLoop.Deactivated(this);
-			else if (!was && now) EngineLoop.Activated(this);
+			EngineLoop.LiveChanged(this, was);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type type)
+		internal Component AddComponent(Type type)
 		{
 			if (type == typeof(Transform)) return transform;
 			foreach (Type req in EngineLoop.Required(type))
@@ -74,26 +68,15 @@ namespace UnityEngine
 			foreach (Component c in comps) if (c is T t) return t;
 			return default(T);
 		}
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in comps) if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in comps) if (c.GetType().Name == type || c.GetType().FullName == type) return c;
 			return null;
 		}
 		public T[] GetComponents<T>()
 		{
 			List<T> l = new List<T>();
 			foreach (Component c in comps) if (c is T t) l.Add(t);
-			return l.ToArray();
-		}
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> l = new List<Component>();
-			foreach (Component c in comps) if (type.IsInstanceOfType(c)) l.Add(c);
 			return l.ToArray();
 		}
 
@@ -104,22 +87,10 @@ namespace UnityEngine
 			Collect(this, includeInactive, l, true);
 			return l.Count > 0 ? l[0] : default(T);
 		}
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			foreach (Component c in GetComponentsInChildren<Component>(includeInactive)) if (type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> l = new List<T>();
 			Collect(this, includeInactive, l, false);
-			return l.ToArray();
-		}
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> l = new List<Component>();
-			foreach (Component c in GetComponentsInChildren<Component>(includeInactive)) if (type.IsInstanceOfType(c)) l.Add(c);
 			return l.ToArray();
 		}
 		static bool Collect<T>(GameObject g, bool inactive, List<T> l, bool first)
@@ -130,37 +101,23 @@ namespace UnityEngine
 				if (Collect(ch.go, inactive, l, first) && first) return true;
 			return false;
 		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; (object)t != null; t = t._parent)
-			{
-				T c = t.go.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!EngineLoop.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
+		public void BroadcastMessage(string methodName)
 		{
-			if (!Broadcast(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+			if (!Broadcast(this, methodName)) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
-		static bool Broadcast(GameObject g, string m, object v)
+		static bool Broadcast(GameObject g, string m)
 		{
 			if (!g.activeInHierarchy) return false;
-			bool any = EngineLoop.Send(g, m, v);
-			foreach (Transform ch in g.transform.children.ToArray()) any |= Broadcast(ch.go, m, v);
+			bool any = EngineLoop.Send(g, m, null);
+			foreach (Transform ch in g.transform.children.ToArray()) any |= Broadcast(ch.go, m);
 			return any;
 		}
 	}

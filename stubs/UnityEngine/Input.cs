@@ -1,7 +1,7 @@
 // Stands in for UnityEngine.Input, KeyCode and Gyroscope: no device, nothing pressed.
 namespace UnityEngine
 {
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public class Gyroscope
 	{

@@ -3,28 +3,24 @@ namespace UnityEngine
 {
 	public struct Bounds
 	{
-		public Vector3 center, size;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Vector3 center;
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
-		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		public Bounds bounds { get { return new Bounds { center = transform.position }; } }
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
-		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), size); } }
+		public Vector3 size { get; } = Vector3.one;
 	}
 
 	public class Rigidbody : Component
 	{
 		public bool useGravity { get; set; } = true;
-		public Vector3 velocity { get; set; }
 		public void AddForce(Vector3 force) { }
 	}
 
@@ -35,6 +31,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+		public static Vector3 gravity { get; } = new Vector3(0, -9.81f, 0);
 	}
 }

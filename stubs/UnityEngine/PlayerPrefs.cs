@@ -29,7 +29,7 @@ namespace UnityEngine
 			lock (gate) { JToken t = Prefs[key]; return t != null && t.Type == type ? t : null; }
 		}
 
-		public static void Save() { lock (gate) File.WriteAllText(FilePath, Prefs.ToString()); }
+		static void Save() { lock (gate) File.WriteAllText(FilePath, Prefs.ToString()); }
 		public static bool HasKey(string key) { lock (gate) return Prefs[key] != null; }
 		public static void DeleteKey(string key) { lock (gate) { Prefs.Remove(key); Save(); } }
 		public static void DeleteAll() { lock (gate) { Prefs.RemoveAll(); Save(); } }

@@ -1,6 +1,6 @@
 // The stand-in's prefab loader (no Unity counterpart): builds GameObjects from the plain JSON prefab files (format in README.md, "Prefabs").
 // Prefab.FromJson(json, assetName) -> a template (an asset: no life cycle until instantiated);
-// Prefab.Make(type or type name) -> a scene object made as a prefab's root, from Resources/<TypeName>.prefab if there is one.
+// Prefab.Make(type) -> a scene object made as a prefab's root, from Resources/<TypeName>.prefab if there is one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,7 +18,7 @@ namespace UnityEngine
 		static readonly Assembly engine = typeof(Object).Assembly;
 		static readonly Dictionary<(Type, string), Object> placeholders = new Dictionary<(Type, string), Object>();
 
-		public static GameObject FromJson(string json, string assetName)
+		internal static GameObject FromJson(string json, string assetName)
 		{
 			JObject node;
 			try { node = JObject.Parse(json); }
@@ -26,12 +26,6 @@ namespace UnityEngine
 			return Build(node, assetName);
 		}
 
-		public static GameObject Make(string typeName)
-		{
-			Type t = FindType(typeName);
-			if (t == null) { Debug.LogError("Prefab.Make: no type " + typeName); return null; }
-			return Make(t);
-		}
 		public static GameObject Make(Type type)
 		{
 			string file = Resources.FindFile(type.Name, ".prefab");
@@ -44,7 +38,7 @@ namespace UnityEngine
 			if (node["components"] is JArray list)
 			{
 				bool has = false;
-				foreach (JToken c in list) has |= FindType(c.Type == JTokenType.String ? (string)c : (string)c["type"]) == type;
+				foreach (JToken c in list) has |= FindType(TypeName(c)) == type;
 				if (!has) list.Insert(0, type.FullName);
 			}
 			GameObject g = Build(node, type.Name);
@@ -61,6 +55,13 @@ namespace UnityEngine
 			return root;
 		}
 
+		// Whether a template answers a load of that type (itself or one of its components), and that answer.
+		internal static bool IsPart(Type type) { return type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type); }
+		internal static Object Part(GameObject template, Type type) { return type == typeof(Object) || type == typeof(GameObject) ? template : template?.GetComponent(type); }
+
+		// A "components" item: "Type" or {"type": "Type", ...}.
+		static string TypeName(JToken item) { return item.Type == JTokenType.String ? (string)item : (string)item["type"]; }
+
 		static GameObject Node(JObject node, string assetName, bool isRoot, Dictionary<Component, JObject> given)
 		{
 			GameObject g = new GameObject((string)node["name"] ?? assetName, true);
@@ -70,7 +71,7 @@ namespace UnityEngine
 			{
 				foreach (JToken item in comps)
 				{
-					string tn = item.Type == JTokenType.String ? (string)item : (string)item["type"];
+					string tn = TypeName(item);
 					Type t = FindType(tn);
 					if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogError("Prefab " + assetName + ": no component type " + tn); continue; }
 					Component c = g.GetComponent(t) is Component had && had.GetType() == t ? had : g.AddComponent(t);
@@ -96,12 +97,7 @@ namespace UnityEngine
 				foreach (JToken e in ev) g.events.Add(new Event { method = (string)e["method"], delay = (float?)e["delay"] ?? 0f });
 			}
 			if (node["children"] is JArray ch)
-				foreach (JToken c in ch)
-				{
-					GameObject k = Node((JObject)c, "GameObject", false, given);
-					k.transform._parent = g.transform;
-					g.transform.children.Add(k.transform);
-				}
+				foreach (JToken c in ch) Node((JObject)c, "GameObject", false, given).transform.Attach(g.transform);
 			return g;
 		}
 
@@ -109,8 +105,9 @@ namespace UnityEngine
 		// a GameObject/Component field holds the listed child of its name, else gets a child named after it holding that component (not a type already on the path; depth-limited).
 		static void AutoFill(GameObject root, Dictionary<Component, JObject> given)
 		{
-			List<(GameObject, int)> work = new List<(GameObject, int)>();
-			Walk(root, work);
+			List<GameObject> tree = new List<GameObject>();
+			EngineLoop.Subtree(root, tree);
+			List<(GameObject, int)> work = tree.ConvertAll(g => (g, 0));
 			for (int i = 0; i < work.Count; i++)
 			{
 				(GameObject g, int depth) = work[i];
@@ -135,18 +132,12 @@ namespace UnityEngine
 						if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
 						if (ft != typeof(GameObject) && ft != typeof(Transform) && OnPath(g, ft)) continue;
 						GameObject k = new GameObject(f.Name, true);
-						k.transform._parent = g.transform;
-						g.transform.children.Add(k.transform);
-						f.SetValue(c, ft == typeof(GameObject) ? k : ft == typeof(Transform) ? k.transform : (object)k.AddComponent(ft));
+						k.transform.Attach(g.transform);
+						f.SetValue(c, ft == typeof(GameObject) ? k : (object)k.AddComponent(ft));
 						work.Add((k, depth + 1));
 					}
 				}
 			}
-		}
-		static void Walk(GameObject g, List<(GameObject, int)> work)
-		{
-			work.Add((g, 0));
-			foreach (Transform t in g.transform.children) Walk(t.go, work);
 		}
 		static bool OnPath(GameObject g, Type t)
 		{
@@ -168,14 +159,22 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		internal static void FillDefaults(object o, int depth)
+		static void FillDefaults(object o, int depth)
 		{
 			foreach (FieldInfo f in Cloner.Fields(o.GetType()))
 				if (!typeof(Object).IsAssignableFrom(f.FieldType) && f.GetValue(o) == null) f.SetValue(o, Default(f.FieldType, depth));
 		}
 
+		// Fills the omitted serialized fields of o (see FillDefaults), then sets the given ones.
+		internal static object Fill(object o, JObject fields, GameObject root, string ctx)
+		{
+			if (!o.GetType().IsValueType) FillDefaults(o, 0);
+			SetMembers(o, fields, root, ctx);
+			return o;
+		}
+
 		// Sets fields (or properties) of target from a JSON object.
-		internal static void SetMembers(object target, JObject fields, GameObject root, string ctx)
+		static void SetMembers(object target, JObject fields, GameObject root, string ctx)
 		{
 			Type t = target.GetType();
 			foreach (KeyValuePair<string, JToken> p in fields)
@@ -206,7 +205,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static object Convert(JToken tok, Type t, GameObject root)
+		static object Convert(JToken tok, Type t, GameObject root)
 		{
 			if (tok == null || tok.Type == JTokenType.Null) return t.IsValueType ? Activator.CreateInstance(t) : null;
 			if (typeof(Object).IsAssignableFrom(t)) return Ref(tok, t, root);
@@ -232,19 +231,12 @@ namespace UnityEngine
 					object box = Activator.CreateInstance(t);
 					List<FieldInfo> fs = new List<FieldInfo>();
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.Instance)) if (f.FieldType.IsPrimitive) fs.Add(f);
-					if (t.Name == "Color" && ja.Count == 3 && fs.Count == 4) fs[3].SetValue(box, 1f);
-					if (t.Name == "Color32" && ja.Count == 3 && fs.Count == 4) fs[3].SetValue(box, (byte)255);
+					if (t == typeof(Color) && ja.Count == 3) fs[3].SetValue(box, 1f);
 					for (int i = 0; i < ja.Count && i < fs.Count; i++) fs[i].SetValue(box, ja[i].ToObject(fs[i].FieldType));
 					return box;
 				}
 			}
-			if (tok is JObject jo && !t.IsPrimitive)
-			{
-				object o = Cloner.New(t);
-				if (!t.IsValueType) FillDefaults(o, 0);
-				SetMembers(o, jo, root, root?.name);
-				return o;
-			}
+			if (tok is JObject jo && !t.IsPrimitive) return Fill(Cloner.New(t), jo, root, root?.name);
 			if (tok is JValue jv && !t.IsPrimitive && t != typeof(decimal) && Nullable.GetUnderlyingType(t) == null)
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
 					if (m.Name == "op_Implicit" && m.ReturnType == t && m.GetParameters()[0].ParameterType.IsPrimitive)
@@ -257,13 +249,7 @@ namespace UnityEngine
 		{
 			if (tok is JObject jo)
 			{
-				if (typeof(ScriptableObject).IsAssignableFrom(t))
-				{
-					object so = Cloner.New(t);
-					FillDefaults(so, 0);
-					SetMembers(so, jo, root, t.Name);
-					return so;
-				}
+				if (typeof(ScriptableObject).IsAssignableFrom(t)) return Fill(Cloner.New(t), jo, root, t.Name);
 				return Pick(Build(jo, (string)jo["name"] ?? t.Name), t, null);
 			}
 			string s = (string)tok;
@@ -281,7 +267,6 @@ namespace UnityEngine
 			Type ct = typeName != null ? FindType(typeName) : t;
 			if (ct == null) { Debug.LogError("Prefab: no type " + typeName); return null; }
 			if (ct == typeof(GameObject) || (typeName == null && t == typeof(Object))) return g;
-			if (ct == typeof(Transform)) return g.transform;
 			Component c = g.GetComponent(ct);
 			if (c == null && !ct.IsAbstract && ct != typeof(Component) && ct != typeof(Behaviour) && ct != typeof(MonoBehaviour) && typeof(Component).IsAssignableFrom(ct))
 				c = g.AddComponent(ct);
@@ -315,22 +300,20 @@ namespace UnityEngine
 		// A blank asset of that name: a prefab of that name from Resources if any, else an empty object (with the component), or a bare asset.
 		internal static Object Placeholder(Type t, string name)
 		{
+			if (placeholders.TryGetValue((t, name), out Object o)) return o;
+			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
-				if (placeholders.TryGetValue((t, name), out Object o)) return o;
-				if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
-				{
-					GameObject g = Resources.Load(name, typeof(GameObject)) as GameObject;
-					if (g == null)
-						g = t == typeof(GameObject) || t.IsAbstract ? new GameObject(name, true) : Build(new JObject { ["name"] = name, ["components"] = new JArray(t.FullName) }, name);
-					o = Pick(g, t, null) as Object;
-				}
-				else if (!t.IsAbstract)
-				{
-					o = (Object)Cloner.New(t);
-					o.name = name;
-				}
-				return placeholders[(t, name)] = o;
+				GameObject g = Resources.Load(name, typeof(GameObject)) as GameObject;
+				if (g == null)
+					g = t == typeof(GameObject) || t.IsAbstract ? new GameObject(name, true) : Build(new JObject { ["name"] = name, ["components"] = new JArray(t.FullName) }, name);
+				o = Pick(g, t, null) as Object;
 			}
+			else if (!t.IsAbstract)
+			{
+				o = (Object)Cloner.New(t);
+				o.name = name;
+			}
+			return placeholders[(t, name)] = o;
 		}
 		internal static void ClearCache() { placeholders.Clear(); }
 

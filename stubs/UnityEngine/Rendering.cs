@@ -5,13 +5,11 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 		public int sortingOrder { get; set; }
 		public Material[] materials { get; set; } = new Material[0];
 		public Material material
 		{
 			get { if (materials.Length == 0 || materials[0] == null) materials = new[] { new Material() }; return materials[0]; }
-			set { materials = new[] { value }; }
 		}
 	}
 
@@ -31,22 +29,15 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
-		public Material() { }
+		internal Material() { }
 		public Material(Material source) { name = source.name; props = new Dictionary<string, object>(source.props); }
 		public void SetFloat(string name, float value) { props[name] = value; }
 		public void SetTexture(string name, Texture value) { props[name] = value; }
 	}
 
-	public class Texture : Object
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-	}
+	public class Texture : Object { }
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	// A camera with a simple projection: unrotated, half a view's height is one unit at its position.
 	public class Camera : Behaviour
@@ -68,14 +59,8 @@ namespace UnityEngine
 			}
 		}
 
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
-				return null;
-			}
-		}
+		// No object is tagged MainCamera.
+		public static Camera main { get { return null; } }
 
 		float Aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
 

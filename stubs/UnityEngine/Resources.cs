@@ -13,8 +13,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
 		internal TextAsset(byte[] bytes, string name) { data = bytes; this.name = name; }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
 		public byte[] bytes { get { return data; } }
@@ -64,8 +62,7 @@ namespace UnityEngine
 		}
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static Object Load(string path, Type type)
+		internal static Object Load(string path, Type type)
 		{
 			lock (cache)
 			{
@@ -80,16 +77,10 @@ namespace UnityEngine
 		static Object Find(string path, Type type)
 		{
 			string name = path.Substring(path.LastIndexOf('/') + 1);
-			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			if (Prefab.IsPart(type))
 			{
 				string f = FindFile(path, ".prefab");
-				if (f != null)
-				{
-					GameObject g = Template(path, f, name);
-					if (type == typeof(Object) || type == typeof(GameObject)) return g;
-					if (type == typeof(Transform)) return g?.transform;
-					return g?.GetComponent(type);
-				}
+				if (f != null) return Prefab.Part(Template(path, f, name), type);
 				if (type != typeof(Object)) return null;
 			}
 			if (type == typeof(Object) || type == typeof(TextAsset))
@@ -120,16 +111,12 @@ namespace UnityEngine
 		// A ScriptableObject from JSON of its fields ({"fields": {...}} or the fields alone).
 		internal static Object FromFields(Type type, string json, string name)
 		{
+			JObject j;
+			try { j = JObject.Parse(json); }
+			catch (JsonException e) { Debug.LogError("Asset " + name + ": " + e.Message); j = new JObject(); }
 			Object o = (Object)Cloner.New(type);
 			o.name = name;
-			Prefab.FillDefaults(o, 0);
-			try
-			{
-				JObject j = JObject.Parse(json);
-				Prefab.SetMembers(o, j["fields"] as JObject ?? j, null, name);
-			}
-			catch (JsonException e) { Debug.LogError("Asset " + name + ": " + e.Message); }
-			return o;
+			return (Object)Prefab.Fill(o, j["fields"] as JObject ?? j, null, name);
 		}
 
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }

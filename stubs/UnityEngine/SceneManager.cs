@@ -12,11 +12,8 @@ namespace UnityEngine.SceneManagement
 
 		static void Load(AsyncOperation op)
 		{
-			op.progress = 0.9f;
-			if (!op.allowSceneActivation) { EngineLoop.Post(() => Load(op)); return; }
-			foreach (GameObject g in EngineLoop.objects.ToArray())
-				if (!g.destroyed && (object)g.transform._parent == null && !g.dontDestroy) EngineLoop.DestroyNow(g);
-			Time.timeSinceLevelLoad = 0f;
+			foreach (GameObject g in EngineLoop.SceneRoots())
+				if (!g.dontDestroy) EngineLoop.DestroyNow(g);
 			op.progress = 1f;
 			op.isDone = true;
 		}

@@ -29,7 +29,7 @@ namespace UnityEngine
 				string user = Environment.GetEnvironmentVariable("UNITY_SOCIAL_USER");
 				authenticated = !string.IsNullOrEmpty(user);
 				id = userName = authenticated ? user : null;
-				image = authenticated ? new Texture2D(2, 2) { name = user } : null;
+				image = authenticated ? new Texture2D { name = user } : null;
 				if (callback != null) callback(authenticated);
 			}
 		}

@@ -4,14 +4,9 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; } = 1f / 30f;
-		public static float unscaledDeltaTime { get; internal set; } = 1f / 30f;
+		public static float unscaledDeltaTime { get { return EngineLoop.Frame; } }
 		public static float time { get; internal set; }
-		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
-		public static float timeSinceLevelLoad { get; internal set; }
-		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float timeScale { get; set; } = 1f;
-		public static float fixedDeltaTime { get; set; } = 1f / 30f;
 	}
 }

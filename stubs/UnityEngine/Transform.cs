@@ -12,14 +12,16 @@ namespace UnityEngine
 		internal Quaternion _lr = new Quaternion(0f, 0f, 0f, 1f);
 		internal Vector3 _ls = new Vector3(1f, 1f, 1f);
 
-		public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-		public Transform root { get { Transform t = this; while ((object)t._parent != null) t = t._parent; return t; } }
+		public Transform parent { get { return _parent; } set { SetParent(value); } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
-		public void SetParent(Transform p) { SetParent(p, true); }
-		public void SetParent(Transform p, bool worldPositionStays)
+		// Hangs the transform under p as it is (building an inert tree: no life cycle).
+		internal void Attach(Transform p) { _parent = p; p.children.Add(this); }
+
+		// Keeps the world placement.
+		public void SetParent(Transform p)
 		{
 			if (ReferenceEquals(p, _parent)) return;
 			for (Transform t = p; (object)t != null; t = t._parent)
@@ -30,22 +32,17 @@ namespace UnityEngine
 			_parent?.children.Remove(this);
 			_parent = p;
 			p?.children.Add(this);
-			if (worldPositionStays)
-			{
-				position = wp;
-				rotation = wr;
-				Vector3 ps = (object)p != null ? p.lossyScale : new Vector3(1f, 1f, 1f);
-				_ls = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
-			}
-			bool now = go.Live;
-			if (was && !now) EngineLoop.Deactivated(go);
-			else if (!was && now) EngineLoop.Activated(go);
+			position = wp;
+			rotation = wr;
+			Vector3 ps = (object)p != null ? p.lossyScale : new Vector3(1f, 1f, 1f);
+			_ls = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z));
+			EngineLoop.LiveChanged(go, was);
 		}
 
 		public Vector3 localPosition { get { return _lp; } set { _lp = value; } }
 		public Quaternion localRotation { get { return _lr; } set { _lr = value; } }
 		public Vector3 localScale { get { return _ls; } set { _ls = value; } }
-		public Vector3 localEulerAngles { get { return _lr.eulerAngles; } set { _lr = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return _lr.eulerAngles; } }
 		public Vector3 position
 		{
 			get { return (object)_parent == null ? _lp : _parent.TransformPoint(_lp); }
@@ -56,8 +53,7 @@ namespace UnityEngine
 			get { return (object)_parent == null ? _lr : _parent.rotation * _lr; }
 			set { _lr = (object)_parent == null ? value : Inv(_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale
+		Vector3 lossyScale
 		{
 			get
 			{

@@ -14,6 +14,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(20) };
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
+		readonly string url;
 		volatile bool done;
 		string err;
 		byte[] data;
@@ -26,7 +27,6 @@ namespace UnityEngine
 			Task.Run(() => Fetch(url, postData, headers));
 		}
 
-		public string url { get; private set; }
 		public override bool keepWaiting { get { return !done; } }
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
@@ -41,7 +41,7 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
 			}
 		}
-		public Texture2D texture { get { return new Texture2D(2, 2) { name = url }; } }
+		public Texture2D texture { get { return new Texture2D { name = url }; } }
 		public AssetBundle assetBundle { get { return bundle ?? (bundle = AssetBundle.FromBytes(bytes)); } }
 
 		public void Dispose() { cancel.Cancel(); }
@@ -86,7 +86,7 @@ namespace UnityEngine
 		}
 
 		// UNITY_HOSTS: "name=127.0.0.1:port;name2=127.0.0.1:port2"; a name may carry a port; a name alone maps to 127.0.0.1 keeping the port.
-		internal static Uri MapHost(Uri uri)
+		static Uri MapHost(Uri uri)
 		{
 			if (uri.IsFile) return uri;
 			string hosts = Environment.GetEnvironmentVariable("UNITY_HOSTS");

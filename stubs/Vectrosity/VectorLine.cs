@@ -8,23 +8,15 @@ public enum LineType
 
 public class VectorLine
 {
-	Vector3[] points;
-	Color color;
-	Material material;
-	float width;
-	float[] widths;
-	LineType lineType;
+	readonly Vector3[] points;
 
 	public int layer;
 	public GameObject vectorObject;
 
+	// Colour, material, width and type only draw.
 	public VectorLine(string name, Vector3[] points, Color color, Material material, float width, LineType lineType)
 	{
 		this.points = points;
-		this.color = color;
-		this.material = material;
-		this.width = width;
-		this.lineType = lineType;
 		vectorObject = new GameObject(name);
 	}
 
@@ -38,7 +30,6 @@ public class VectorLine
 
 	public void SetWidths(float[] widths)
 	{
-		this.widths = widths;
 	}
 
 	// Fills the line's points with a Catmull-Rom spline through the given points.

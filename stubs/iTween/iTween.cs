@@ -10,7 +10,6 @@ public class iTween : MonoBehaviour
 		linear,
 		easeInQuad,
 		easeOutQuad,
-		easeOutQuart,
 		easeInOutQuart,
 	}
 
@@ -23,12 +22,6 @@ public class iTween : MonoBehaviour
 	{
 		end -= start;
 		return end * value * value + start;
-	}
-
-	public static float easeOutQuad(float start, float end, float value)
-	{
-		end -= start;
-		return -end * value * (value - 2) + start;
 	}
 
 	public static float easeOutQuart(float start, float end, float value)
@@ -48,34 +41,21 @@ public class iTween : MonoBehaviour
 		return -end * 0.5f * (value * value * value * value - 2) + start;
 	}
 
-	static float Ease(EaseType type, float start, float end, float value)
-	{
-		switch (type)
-		{
-		case EaseType.easeInQuad: return easeInQuad(start, end, value);
-		case EaseType.easeOutQuad: return easeOutQuad(start, end, value);
-		case EaseType.easeOutQuart: return easeOutQuart(start, end, value);
-		case EaseType.easeInOutQuart: return easeInOutQuart(start, end, value);
-		default: return linear(start, end, value);
-		}
-	}
-
-	// Keys read: "position" (Vector3, world), "time" (seconds), "easetype" (EaseType name), "oncomplete" (method name), "oncompletetarget" (GameObject, default target).
+	// Keys read: "position" (Vector3, world), "time" (seconds), "easetype" ("easeInOutQuart", its one caller's; else linear), "oncomplete" (method name), "oncompletetarget" (GameObject, default target).
 	public static void MoveTo(GameObject target, Hashtable args)
 	{
 		iTween tween = target.AddComponent<iTween>();
 		tween.from = target.transform.position;
 		tween.to = (Vector3)args["position"];
-		tween.duration = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
-		string ease = args["easetype"] as string;
-		tween.ease = ease != null ? (EaseType)Enum.Parse(typeof(EaseType), ease, true) : EaseType.linear;
+		tween.duration = Convert.ToSingle(args["time"]);
+		tween.inOutQuart = "easeInOutQuart".Equals(args["easetype"]);
 		tween.onComplete = args["oncomplete"] as string;
 		tween.onCompleteTarget = (args["oncompletetarget"] as GameObject) ?? target;
 	}
 
 	Vector3 from, to;
 	float duration, elapsed;
-	EaseType ease;
+	bool inOutQuart;
 	string onComplete;
 	GameObject onCompleteTarget;
 
@@ -83,7 +63,7 @@ public class iTween : MonoBehaviour
 	{
 		elapsed += Time.deltaTime;
 		float t = duration > 0f ? Mathf.Clamp01(elapsed / duration) : 1f;
-		transform.position = new Vector3(Ease(ease, from.x, to.x, t), Ease(ease, from.y, to.y, t), Ease(ease, from.z, to.z, t));
+		transform.position = Vector3.Lerp(from, to, inOutQuart ? easeInOutQuart(0f, 1f, t) : t);
 		if (t < 1f)
 			return;
 		Destroy(this);

@@ -10,7 +10,6 @@ public class ContestUI : StackableUI
 	public GameObject empty;
 
 	private int currentTab;
-	private List<ContestListItem> items = new List<ContestListItem>();
 
 	public void OpenContestUI(int tab)
 	{
@@ -31,12 +30,7 @@ public class ContestUI : StackableUI
 	private void SetTab(int tab)
 	{
 		currentTab = tab;
-
-		for (int i = 0; i < items.Count; i++)
-		{
-			NGUITools.Destroy(items[i].gameObject);
-		}
-		items.Clear();
+		GameObjectUtil.ClearChild(grid.transform);
 
 		Contest contest = Singleton<Contest>.Instance;
 		Contest.TournamentList list = tab == 0 ? contest.currentList : contest.resultList;
@@ -50,7 +44,6 @@ public class ContestUI : StackableUI
 				item.SetContest(list[i], list[i].stTime <= UtcTime.NowMillis);
 			else
 				item.SetResult(list[i]);
-			items.Add(item);
 		}
 
 		empty.SetActive(list.Count == 0);

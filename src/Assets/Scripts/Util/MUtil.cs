@@ -42,7 +42,7 @@ public static class MUtil
 
 	public static T Deserialize<T>(string json)
 	{
-		return JsonConvert.DeserializeObject<T>(json);
+		return JsonFx.Json.JsonReader.Deserialize<T>(json);
 	}
 
 	/// A JSON object as a dictionary: objects are Dictionary<string, object>, arrays of objects Dictionary<string, object>[],
@@ -80,7 +80,7 @@ public static class MUtil
 		}
 	}
 
-	/// dic[key] converted to T (numbers, strings, bools and enums into each other); missing, null or not convertible gives default(T).
+	/// dic[key] converted to T (numbers and strings into each other, numbers into enums); missing, null or not convertible gives default(T).
 	public static T SafeGetValue<T>(this Dictionary<string, object> dic, string key)
 	{
 		object value;
@@ -89,15 +89,11 @@ public static class MUtil
 		if (value is T)
 			return (T)value;
 
-		Type type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+		Type type = typeof(T);
 		try
 		{
 			if (type.IsEnum)
-			{
-				if (value is string)
-					return (T)Enum.Parse(type, (string)value, true);
 				return (T)Enum.ToObject(type, Convert.ChangeType(value, Enum.GetUnderlyingType(type), CultureInfo.InvariantCulture));
-			}
 			return (T)Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
 		catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is ArgumentException)

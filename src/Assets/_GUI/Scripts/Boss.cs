@@ -4,7 +4,6 @@ public static class Boss
 	// BossBattleInfo.battleEnd
 	public enum Battle : byte
 	{
-		BATTLE_ING = 0,
 		BATTLE_END = 1,
 	}
 }

@@ -6,7 +6,6 @@ public class FuncStoreGoods
 {
 	public enum ID
 	{
-		GROW_BOOST = 1,		// 수족관 성장 즉시완료
 		INVEN_EXPAND = 2,
 		MAKEBAIT = 3,		// 미끼 제작 즉시완료
 	}
