@@ -44,11 +44,30 @@ namespace GameServer
 
 		static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
 
+		// Each area's handlers, in a file of its own beside this one, set the answer of the packets that are theirs (p: the player, or null).
+		partial void Fishing(int num, JObject p, JObject q, ref JObject a);
+		partial void Maps(int num, JObject p, JObject q, ref JObject a);
+		partial void Inventory(int num, JObject p, JObject q, ref JObject a);
+		partial void Aquarium(int num, JObject p, JObject q, ref JObject a);
+		partial void QuestMail(int num, JObject p, JObject q, ref JObject a);
+		partial void ShopGacha(int num, JObject p, JObject q, ref JObject a);
+		partial void Lobby(int num, JObject p, JObject q, ref JObject a);
+		partial void Guilds(int num, JObject p, JObject q, ref JObject a);
+		partial void Contests(int num, JObject p, JObject q, ref JObject a);
+		partial void PvpChat(int num, JObject p, JObject q, ref JObject a);
+		partial void GuildPlay(int num, JObject p, JObject q, ref JObject a);
+
 		JObject Answer(int num, JObject q)
 		{
 			JObject p = Player((long?)q["userID"] ?? -1);
 			string sid = (string)q["socialID"];
 			JObject fixedAnswer = state["answers"][num.ToString()] as JObject;
+			JObject area = null;
+			Fishing(num, p, q, ref area); Maps(num, p, q, ref area); Inventory(num, p, q, ref area); Aquarium(num, p, q, ref area);
+			QuestMail(num, p, q, ref area); ShopGacha(num, p, q, ref area); Lobby(num, p, q, ref area); Guilds(num, p, q, ref area);
+			Contests(num, p, q, ref area); PvpChat(num, p, q, ref area); GuildPlay(num, p, q, ref area);
+			if (area != null)
+				return area;
 			switch (num)
 			{
 				case 1000: return Ret(1, new JObject { ["status"] = state["serverStatus"], ["message"] = state["serverMessage"], ["serverIP"] = "127.0.0.1" });
