@@ -145,30 +145,6 @@ namespace GameServer
 								return Ret(1);
 							}
 						return Ret(2);
-					case 1601: // take a mail item: 2 no such item, 3 already taken
-						JObject item = p["mail"]["itemData"].Children<JObject>().FirstOrDefault(i => (long)i["itemIDX"] == (long)q["itemIDX"]);
-						if (item == null)
-							return Ret(2);
-						if ((int)item["received"] == 1)
-							return Ret(3);
-						item["received"] = 1;
-						Pay(info, (int)item["sortID"], -(long)item["amount"]);
-						dirty = true;
-						return Ret(1, Wallet(info, new JObject { ["itemID"] = item["itemID"], ["itemAmount"] = item["amount"], ["invenIDX"] = 0 }));
-					case 1602: // delete a letter
-						long lidx = (long)q["letterIDX"];
-						JObject mail = (JObject)p["mail"];
-						mail["letterData"] = new JArray(mail["letterData"].Where(l => (long)l["letterIDX"] != lidx));
-						mail["itemData"] = new JArray(mail["itemData"].Where(i => (long)i["letterIDX"] != lidx));
-						dirty = true;
-						return Ret(1);
-					case 1603: // read a letter
-						foreach (JToken l in p["mail"]["letterData"].Where(l => (long)l["letterIDX"] == (long)q["letterIDX"]))
-							l["checkRead"] = 1;
-						dirty = true;
-						return Ret(1);
-					case 1604: // any unread letter
-						return Ret(1, new JObject { ["checkNew"] = p["mail"]["letterData"].Any(l => (int)l["checkRead"] == 0) ? 1 : 0 });
 					case 1701: // buy goods of the shop with gold (1) or jewels (2): 2 not enough, 91 old store version
 						if ((int?)q["storeVer"] != (int)state["answers"]["1700"]["storeVer"])
 							return Ret(91);
