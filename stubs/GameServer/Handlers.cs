@@ -11,7 +11,7 @@ namespace GameServer
 		// Packets answered with a part of the player (merged over the fixed answer of the same number, if any).
 		static readonly Dictionary<int, string> PlayerParts = new Dictionary<int, string>
 		{
-			{ 1105, "info" }, { 1106, "info" }, { 1300, "inven" }, { 1400, "aqua" }, { 1501, "quest" }, { 1320, "fishbook" },
+			{ 1105, "info" }, { 1106, "info" }, { 1300, "inven" }, { 1400, "aqua" }, { 1320, "fishbook" },
 			{ 1323, "collect" }, { 1111, "tutorial" }, { 1600, "mail" }, { 9100, "pvp" }, { 9200, "guild" },
 		};
 

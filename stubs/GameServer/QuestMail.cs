@@ -10,9 +10,94 @@ namespace GameServer
 		{
 			if (p == null)
 				return;
-			JObject info = (JObject)p["info"];
+			JObject info = (JObject)p["info"], quest = (JObject)p["quest"];
+			if (num >= 1501 && num <= 1505)
+				NewDay(quest);
 			switch (num)
 			{
+				case 1501: // the player's quests
+					a = Ret(1, quest);
+					break;
+				case 1502: // the main quest's reward, once its count is reached: 2 not reached, 3 energy full or 5 inventory full (sent by mail); then the next quest
+					JToken main = state["answers"]["1500"]["mainQuestData"].FirstOrDefault(d => (long)d["questID"] == (long)quest["mainQuestID"]);
+					int ret = 2;
+					if (main != null && (int)quest["mainQuestState"] != 2 && (int)quest["mainQuestCount"] >= (int)main["fishCount"])
+					{
+						int sort = (int)main["rewardSortID"];
+						long amount = (long)main["rewardAmount"];
+						JObject got = null;
+						if (sort == 3 && (long)info["energy"] + amount > (long)state["answers"]["1110"]["maxEnergy"])
+							ret = 3;
+						else
+							got = GiveSorted(p, sort, (long)main["rewardItemID"], amount);
+						if (got == null)
+						{
+							ret = ret == 3 ? 3 : 5;
+							SendLetter(p, "Quest reward", "Your main quest reward.", sort, (long)main["rewardItemID"], amount);
+						}
+						else
+							ret = 1;
+						JToken next = state["answers"]["1500"]["mainQuestData"].FirstOrDefault(d => (long)d["questID"] == (long)main["questID"] + 1);
+						quest["mainQuestCount"] = 0;
+						quest["mainQuestState"] = next == null ? 2 : 0;
+						if (next != null)
+						{
+							quest["mainQuestID"] = next["questID"];
+							if ((long)next["areaID"] / 100 > (long)info["licenseID"]) // the license's last quest raises the license
+								info["licenseID"] = (long)next["areaID"] / 100;
+						}
+						dirty = true;
+						a = Ret(ret, Wallet(info, new JObject { ["invenIDX"] = got?["invenIDX"] ?? 0 }));
+					}
+					else
+						a = Ret(ret, Wallet(info));
+					foreach (string k in new[] { "mainQuestID", "mainQuestCount", "mainQuestState" })
+						a[k] = quest[k];
+					a["userLV"] = info["userLV"];
+					a["licenseID"] = info["licenseID"];
+					break;
+				case 1503: // a daily quest's progress (questID 1..15), up to its count
+					int di = (int?)q["questID"] - 1 ?? -1;
+					JArray daily = (JArray)quest["dailyQuest"];
+					if (di >= 0 && di < daily.Count && (int)daily[di] >= 0 && (int)daily[di] < (int)state["dailyQuestCount"][di])
+					{
+						daily[di] = (int)daily[di] + 1;
+						dirty = true;
+					}
+					a = Ret(1, new JObject { ["dailyQuest"] = daily });
+					break;
+				case 1504: // a daily quest's reward, once a day: 3 not reached or taken; every 5th, 10th and 15th reward: attendance, then energy by mail (2)
+					int ri = (int?)q["questID"] - 1 ?? -1;
+					JArray dq = (JArray)quest["dailyQuest"];
+					if (ri < 0 || ri >= dq.Count || (int)dq[ri] < (int)state["dailyQuestCount"][ri])
+					{
+						a = Ret(3, new JObject { ["dailyQuestStep"] = quest["dailyQuestStep"] });
+						break;
+					}
+					dq[ri] = -1;
+					int step = (int)quest["dailyQuestStep"] + 1;
+					quest["dailyQuestStep"] = step;
+					if (step == 5)
+						quest["attendCount"] = (int)quest["attendCount"] + 1;
+					if (step == 10 || step == 15)
+						SendLetter(p, "Daily quests", "Your daily quest reward.", 3, 0, (long)quest[step == 10 ? "dailyRewardEnergy1" : "dailyRewardEnergy2"]);
+					dirty = true;
+					a = Ret(step == 10 || step == 15 ? 2 : 1, new JObject { ["dailyQuestStep"] = step });
+					break;
+				case 1505: // the hidden quest done: its reward by mail; 2 not today's quest, 3 done already
+					JToken hidden = state["hiddenQuestData"].FirstOrDefault(h => (long)h["questID"] == (long)quest["hiddenQuestID"]);
+					if (hidden == null || (long?)q["questID"] != (long)quest["hiddenQuestID"])
+						a = Ret(2);
+					else if ((int)quest["hiddenQuestState"] == 2)
+						a = Ret(3);
+					else
+					{
+						quest["hiddenQuestState"] = 2;
+						SendLetter(p, "Hidden quest", "Your hidden quest reward.", (int)hidden["rewardSortID"], (long)hidden["rewardItemID"], (long)hidden["rewardAmount"]);
+						dirty = true;
+						a = Ret(1);
+					}
+					break;
 				case 1601: // take a mail item: 2 no such letter or item, 3 already taken, 4 energy would pass the most, 5 inventory full
 					JObject item = p["mail"]["itemData"].Children<JObject>().FirstOrDefault(i => (long)i["itemIDX"] == (long?)q["itemIDX"]);
 					if (item == null)
@@ -54,6 +139,35 @@ namespace GameServer
 					a = Ret(1, new JObject { ["checkNew"] = p["mail"]["letterData"].Any(l => (int)l["checkRead"] == 0) ? 1 : 0 });
 					break;
 			}
+		}
+
+		// The daily quests and today's hidden quest start again at dayInitTime (the next midnight).
+		void NewDay(JObject quest)
+		{
+			long next = new System.DateTimeOffset(System.DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds();
+			if (quest["dailyInitTime"] != null && Now >= (long)quest["dailyInitTime"])
+			{
+				quest["dailyQuest"] = new JArray(Enumerable.Repeat(0, ((JArray)quest["dailyQuest"]).Count));
+				quest["dailyQuestStep"] = 0;
+				quest["hiddenQuestState"] = 0;
+			}
+			if ((long?)quest["dailyInitTime"] != next)
+			{
+				quest["dailyInitTime"] = next;
+				dirty = true;
+			}
+		}
+
+		// A letter with one item in the player's mailbox.
+		void SendLetter(JObject p, string title, string text, int sort, long id, long amount)
+		{
+			JObject mail = (JObject)p["mail"];
+			long l = mail["letterData"].Select(x => (long)x["letterIDX"]).DefaultIfEmpty(0).Max() + 1;
+			long i = mail["itemData"].Select(x => (long)x["itemIDX"]).DefaultIfEmpty(0).Max() + 1;
+			((JArray)mail["letterData"]).Add(new JObject { ["letterIDX"] = l, ["letterType"] = 1, ["checkRead"] = 0, ["title"] = title, ["document"] = text, ["shortCut"] = "",
+				["deleteTime"] = Now + 30L * 24 * 3600 * 1000 });
+			((JArray)mail["itemData"]).Add(new JObject { ["itemIDX"] = i, ["letterIDX"] = l, ["sortID"] = sort, ["itemID"] = id, ["buildUpLV"] = 0, ["option1ID"] = 0,
+				["option1Value"] = 0, ["option2ID"] = 0, ["option2Value"] = 0, ["option3ID"] = 0, ["option3Value"] = 0, ["amount"] = amount, ["received"] = 0 });
 		}
 
 		// Gives the player an item of any kind (the sortID of SortID); the fields GotchaResult reads, or null if its inventory is full.
