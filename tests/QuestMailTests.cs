@@ -11,6 +11,43 @@ public class QuestMailTests
 
 	static JObject Stored(string dir) { return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last; }
 
+	const string Ren = "ren.google"; // the seed player whose first main quest and two daily quests are done
+	const string Lobby = "wait 8\ntap okButton\nwait 11\n";
+
+	[Fact]
+	public void MainQuestRewardIsGivenAndTheNextQuestComes()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Lobby + "tap QuestBtn\nwait 3\nshow\ntap getrewardBtn\nwait 3\nshow\n", Ren);
+		Assert.Equal("1500", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("Largemouth Bass", Label(output, "licenseQuest/grid/00/fishinfo/fishName"));
+		Assert.Equal("0/3", Label(output, "licenseQuest/grid/00/progressLb"));
+		Assert.Contains("licenseQuest/grid/00/shortcutBtn", output.Substring(output.LastIndexOf("goldLabel")));
+		JObject quest = (JObject)Stored(dir)["quest"];
+		Assert.Equal(2, (int)quest["mainQuestID"]);
+		Assert.Equal(0, (int)quest["mainQuestState"]);
+	}
+
+	[Fact]
+	public void DailyRewardIsTakenOnceADay()
+	{
+		string dir = NewDataDir();
+		string open = "tap DailyQuestBtn\nwait 3\nshow\n";
+		Play(dir, Lobby + open + "tap d01/completeBtn\nwait 3\n", Ren);
+		string sameDay = Play(dir, "wait 8\n" + open, Ren);
+		Assert.Contains("dailyQuest/d01/clear", sameDay);
+		Assert.DoesNotContain("dailyQuest/d01/completeBtn", sameDay);
+		string file = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(file));
+		JObject quest = (JObject)state["players"].First(p => (string)p["userName"] == "Ren")["quest"];
+		Assert.Equal(1, (int)quest["dailyQuestStep"]);
+		quest["dailyInitTime"] = 1; // the day is over
+		File.WriteAllText(file, state.ToString());
+		string nextDay = Play(dir, "wait 8\n" + open, Ren);
+		Assert.Equal("0/1", Label(nextDay, "dailyQuest/d01/conditionLb"));
+		Assert.DoesNotContain("dailyQuest/d01/clear", nextDay);
+	}
+
 	[Fact]
 	public void MailIsReadItsRodTakenIntoTheInventoryAndALetterDeleted()
 	{
