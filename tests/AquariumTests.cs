@@ -1,0 +1,57 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using static Player;
+
+// The aquarium and the collection, played as Mira (the seed's Google player, past the tutorial) from the lobby.
+public class AquariumTests
+{
+	const string Mira = "mira.google";
+	const string Tank = Download + "wait 3\ntap AquariumBtn\nwait 3\ntap tank100\nwait 3\n";
+	const string Fish = "Aquarium(Clone)/inTank/list/scrollview/fishGrid/";
+
+	static JObject Stored(string dir)
+	{
+		return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Mira");
+	}
+
+	static JObject StoredFish(string dir, long idx)
+	{
+		return (JObject)Stored(dir)["aqua"]["fishData"].FirstOrDefault(f => (long)f["fishtankIDX"] == idx);
+	}
+
+	[Fact]
+	public void FeedingAFishPaysEnergyAndStartsItsGrowth()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Tank + "tap fishGrid/00\nwait 1\ntap FeedBtn\nwait 1\ntap ConfirmBtn\nwait 2\nshow\n", Mira);
+		Assert.Equal("23", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+		Assert.Equal("Crucian Carp", Label(output, "detailPopup/feedingInfo/feedingPreFishInfo/fishName"));
+		Assert.Matches(@"^0[12]:\d\d:\d\d$", Label(output, "detailPopup/feedingInfo/feedTimer/time"));
+		Assert.Equal(1, (int)StoredFish(dir, 12)["growState"]);
+	}
+
+	[Fact]
+	public void SellingAFishGivesItsValueAndTakesItFromTheTank()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Tank + "tap fishGrid/00\nwait 1\ntap SellBtn\nwait 2\ntap YesBtn\nwait 4\nshow\n", Mira);
+		Assert.Equal("123800", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("1/5", Label(output, "inTank/tankInfo/capacity"));
+		Assert.DoesNotContain(Fish + "00", output.Substring(output.LastIndexOf("goldLabel")));
+		Assert.Null(StoredFish(dir, 12));
+	}
+
+	[Fact]
+	public void ALockedFishIsNotSold()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Tank + "tap fishGrid/00\nwait 1\ntap unlockbtn\nwait 1\ntap SellBtn\nwait 2\nshow\n", Mira);
+		Assert.Contains("mentLb \"This fish is locked.\"", output);
+		Assert.Contains(Fish + "00/lockBtn", output);
+		Assert.DoesNotContain("FishSellPopup", output);
+		Assert.Equal(1, (int)StoredFish(dir, 12)["lockState"]);
+		Assert.Equal(123450, (long)Stored(dir)["info"]["userGold"]);
+	}
+}
