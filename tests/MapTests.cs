@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using static Player;
+
+// Choosing where to fish: the map select from the lobby, a sub-area's detail, opening the sub-area of the next quest.
+public class MapTests
+{
+	const string OpenMap = Download + "wait 3\ntap MapSelectBtn\nwait 3\nshow\n";
+
+	// A data folder whose stored players are the seed's, with the opening time of one of them set.
+	static string WithOpenAreaTime(string socialID, long time)
+	{
+		string dir = NewDataDir();
+		JObject seed;
+		using (StreamReader r = new StreamReader(typeof(GameServer.Server).Assembly.GetManifestResourceStream("seed.json")))
+			seed = JObject.Parse(r.ReadToEnd());
+		seed["players"].First(p => (string)p["socialID"] == socialID)["info"]["openAreaTime"] = time;
+		File.WriteAllText(Path.Combine(dir, "server-state.json"), new JObject { ["players"] = seed["players"] }.ToString());
+		return dir;
+	}
+
+	static JToken Info(string dir, string socialID)
+	{
+		JObject state = JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")));
+		return state["players"].First(p => (string)p["socialID"] == socialID)["info"];
+	}
+
+	[Fact]
+	public void ChoosingAndBoostingOpenASubAreaTakesItsPrice()
+	{
+		string dir = WithOpenAreaTime("rowan.google", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 5 * 60000);
+		string output = Play(dir, OpenMap + "tap 100/sub2/unlockState/boostBtn\nwait 1\nshow\ntap yesButton\nwait 3\nshow\n"
+			+ "tap NewMapOpenPopup(Clone)/BackBtn\nwait 1\ntap 100/sub2\nwait 2\ntap fishbookBtn\nwait 2\nshow\n", "rowan.google");
+		Assert.Contains("Grid/200/sub1/lockIcon [ico_lock]", output);
+		Assert.Contains("Grid/100/sub2/unlockState/boostBtn", output);
+		Assert.Equal("500", Label(output, "PopupComponent(Clone)/currency/currencyAmount"));
+		Assert.Equal("Reed Bank", Label(output, "NewMapOpenPopup(Clone)/mapName"));
+		Assert.Equal("500", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("Reed Bank", Label(output, "MapDetailPopup(Clone)/subAreaNameLb"));
+		Assert.Equal("???", Label(output, "AreaFishListPopup(Clone)/fish2/normal/fishName"));
+		Assert.DoesNotContain("Grid/100/sub2/unlockState", output.Substring(output.LastIndexOf("NewMapOpenPopup")));
+		Assert.Equal(0, (long)Info(dir, "rowan.google")["openAreaTime"]);
+		Assert.Equal(500, (long)Info(dir, "rowan.google")["userGold"]);
+	}
+
+	[Fact]
+	public void OpeningOnceTheWaitIsOverIsFree()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, OpenMap + "tap 100/sub2/unlockState/freeBtn\nwait 3\nshow\n", "rowan.google");
+		Assert.Contains("Grid/100/sub2/unlockState/freeBtn", output);
+		Assert.Equal("Reed Bank", Label(output, "NewMapOpenPopup(Clone)/mapName"));
+		Assert.Equal("1000", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal(0, (long)Info(dir, "rowan.google")["openAreaTime"]);
+	}
+
+	[Fact]
+	public void BoostingWithTooLittleGoldIsRefused()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, OpenMap + "tap 100/sub2/unlockState/boostBtn\nwait 1\ntap yesButton\nwait 3\nshow\ntap noButton\nwait 1\n", "sora.google");
+		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("100", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Contains("Grid/100/sub2/unlockState/boostBtn", output.Substring(output.LastIndexOf("PopupComponent")));
+		Assert.NotEqual(0, (long)Info(dir, "sora.google")["openAreaTime"]);
+	}
+}
