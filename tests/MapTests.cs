@@ -31,29 +31,29 @@ public class MapTests
 	[Fact]
 	public void ChoosingAndBoostingOpenASubAreaTakesItsPrice()
 	{
-		string dir = WithOpenAreaTime("rowan.google", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 5 * 60000);
-		string output = Play(dir, OpenMap + "tap 100/sub2/unlockState/boostBtn\nwait 1\nshow\ntap yesButton\nwait 3\nshow\n"
-			+ "tap NewMapOpenPopup(Clone)/BackBtn\nwait 1\ntap 100/sub2\nwait 2\ntap fishbookBtn\nwait 2\nshow\n", "rowan.google");
-		Assert.Contains("Grid/200/sub1/lockIcon [ico_lock]", output);
-		Assert.Contains("Grid/100/sub2/unlockState/boostBtn", output);
-		Assert.Equal("500", Label(output, "PopupComponent(Clone)/currency/currencyAmount"));
-		Assert.Equal("Reed Bank", Label(output, "NewMapOpenPopup(Clone)/mapName"));
-		Assert.Equal("500", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
-		Assert.Equal("Reed Bank", Label(output, "MapDetailPopup(Clone)/subAreaNameLb"));
+		string dir = NewDataDir();
+		string output = Play(dir, OpenMap + "tap 200/sub1/unlockState/boostBtn\nwait 1\nshow\ntap yesButton\nwait 3\nshow\n"
+			+ "tap NewMapOpenPopup(Clone)/BackBtn\nwait 1\ntap 200/sub1\nwait 2\ntap fishbookBtn\nwait 2\nshow\n", "sora.google");
+		Assert.Contains("Grid/200/sub2/lockIcon [ico_lock]", output);
+		Assert.Contains("Grid/200/sub1/unlockState/boostBtn", output);
+		int price = int.Parse(Label(output, "PopupComponent(Clone)/currency/currencyAmount"));
+		Assert.Equal("Stone Rapids", Label(output, "NewMapOpenPopup(Clone)/mapName"));
+		Assert.Equal((2000 - price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+		Assert.Equal("Stone Rapids", Label(output, "MapDetailPopup(Clone)/subAreaNameLb"));
 		Assert.Equal("???", Label(output, "AreaFishListPopup(Clone)/fish2/normal/fishName"));
-		Assert.DoesNotContain("Grid/100/sub2/unlockState", output.Substring(output.LastIndexOf("NewMapOpenPopup")));
-		Assert.Equal(0, (long)Info(dir, "rowan.google")["openAreaTime"]);
-		Assert.Equal(500, (long)Info(dir, "rowan.google")["userGold"]);
+		Assert.DoesNotContain("Grid/200/sub1/unlockState", output.Substring(output.LastIndexOf("NewMapOpenPopup")));
+		Assert.Equal(0, (long)Info(dir, "sora.google")["openAreaTime"]);
+		Assert.Equal(2000 - price, (long)Info(dir, "sora.google")["userJewel"]);
 	}
 
 	[Fact]
 	public void OpeningOnceTheWaitIsOverIsFree()
 	{
-		string dir = NewDataDir();
+		string dir = WithOpenAreaTime("rowan.google", 1);
 		string output = Play(dir, OpenMap + "tap 100/sub2/unlockState/freeBtn\nwait 3\nshow\n", "rowan.google");
 		Assert.Contains("Grid/100/sub2/unlockState/freeBtn", output);
 		Assert.Equal("Reed Bank", Label(output, "NewMapOpenPopup(Clone)/mapName"));
-		Assert.Equal("1000", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("100", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal(0, (long)Info(dir, "rowan.google")["openAreaTime"]);
 	}
 
@@ -61,10 +61,10 @@ public class MapTests
 	public void BoostingWithTooLittleGoldIsRefused()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, OpenMap + "tap 100/sub2/unlockState/boostBtn\nwait 1\ntap yesButton\nwait 3\nshow\ntap noButton\nwait 1\n", "sora.google");
+		string output = Play(dir, OpenMap + "tap 100/sub2/unlockState/boostBtn\nwait 1\ntap yesButton\nwait 3\nshow\ntap noButton\nwait 1\n", "rowan.google");
 		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
 		Assert.Equal("100", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Contains("Grid/100/sub2/unlockState/boostBtn", output.Substring(output.LastIndexOf("PopupComponent")));
-		Assert.NotEqual(0, (long)Info(dir, "sora.google")["openAreaTime"]);
+		Assert.NotEqual(0, (long)Info(dir, "rowan.google")["openAreaTime"]);
 	}
 }

@@ -1,4 +1,5 @@
-// Replaces NGUI's EventDelegate: serialized fields `target` (MonoBehaviour) and `methodName` (string), e.g. {"target": "@:Main", "methodName": "OnEndLogo"}; parameterless methods found by name (private too).
+// Replaces NGUI's EventDelegate: serialized fields `target` (MonoBehaviour) and `methodName` (string), e.g. {"target": "@:Main", "methodName": "OnEndLogo"}; methods found by name (private too),
+// their arguments from `parameters`: each the value of a field or property of `obj` ({"obj": "@path", "field": "name"}), or obj itself without a field.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -9,8 +10,27 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
+	[Serializable]
+	public class Parameter
+	{
+		public UnityEngine.Object obj;
+		public string field;
+
+		public object value
+		{
+			get
+			{
+				if (obj == null || string.IsNullOrEmpty(this.field)) return obj;
+				const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+				FieldInfo f = obj.GetType().GetField(this.field, any);
+				return f != null ? f.GetValue(obj) : obj.GetType().GetProperty(this.field, any)?.GetValue(obj);
+			}
+		}
+	}
+
 	public MonoBehaviour target;
 	public string methodName;
+	public Parameter[] parameters;
 
 	[NonSerialized] Callback mCallback;
 
@@ -21,11 +41,14 @@ public class EventDelegate
 	{
 		if (mCallback != null) { mCallback(); return; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return;
+		int n = parameters == null ? 0 : parameters.Length;
 		MethodInfo mi = null;
 		for (Type t = target.GetType(); t != null && mi == null; t = t.BaseType)
-			mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-		if (mi == null) { Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()"); return; }
-		try { mi.Invoke(target, null); }
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (m.Name == methodName && m.GetParameters().Length == n) { mi = m; break; }
+		if (mi == null) { Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + " of " + n + " parameters"); return; }
+		object[] args = n == 0 ? null : Array.ConvertAll(parameters, p => p.value);
+		try { mi.Invoke(target, args); }
 		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 	}
 
