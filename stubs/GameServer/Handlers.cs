@@ -135,16 +135,6 @@ namespace GameServer
 						return Ret(1);
 					case 1204: // enter fishing
 						return Ret(1, new JObject { ["castingEnergy"] = state["answers"]["1110"]["castingEnergy"] });
-					case 1302: // equip the rod, line or lure of that inventory index
-						long idx = (long)q["invenIDX"];
-						foreach (string g in new[] { "rod", "line", "lure" })
-							if (p["inven"][g + "Data"].Any(i => (long)i[g + "IDX"] == idx))
-							{
-								info["on" + char.ToUpper(g[0]) + g.Substring(1) + "IDX"] = idx;
-								dirty = true;
-								return Ret(1);
-							}
-						return Ret(2);
 					case 1601: // take a mail item: 2 no such item, 3 already taken
 						JObject item = p["mail"]["itemData"].Children<JObject>().FirstOrDefault(i => (long)i["itemIDX"] == (long)q["itemIDX"]);
 						if (item == null)
