@@ -16,4 +16,18 @@ public class InventoryTests
 		Assert.Contains("InventoryUI(Clone)/rodGrid/001/rodEquip", output.Substring(output.LastIndexOf("Equipped.")));
 		Assert.Contains("\"onRodIDX\": 8", File.ReadAllText(Path.Combine(dir, "server-state.json")));
 	}
+
+	[Fact]
+	public void SellALureButNotTheEquippedOne()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Download + "wait 3\n" + Inven + "tap tabs/lure\nwait 1\ntap lureGrid/001\nwait 1\ntap lureInfoPopup/dumpButton\nwait 2\ntap dumpBtn\nwait 2\n"
+			+ "tap lureGrid/000\nwait 1\ntap lureInfoPopup/dumpButton\nwait 2\nshow\n", "mira.google");
+		Assert.DoesNotContain("lureGrid/001/body", output);
+		Assert.Contains("lureGrid/000/lureEquip", output);
+		Assert.DoesNotContain("DumpPopup", output);
+		string state = File.ReadAllText(Path.Combine(dir, "server-state.json"));
+		Assert.DoesNotContain("\"lureIDX\": 11", state);
+		Assert.Contains("\"lureIDX\": 3", state);
+	}
 }

@@ -7,18 +7,94 @@ namespace GameServer
 {
 	public partial class Server
 	{
+		// The inventory list and its index field of a sortID (rod 11, line 12, lure 13, bait 14, fiber 20, flour 24, fishmeal 25).
+		static string Part(int sort)
+		{
+			switch (sort) { case 11: return "rod"; case 12: return "line"; case 13: return "lure"; case 14: return "bait"; case 20: return "fiber"; case 24: return "flour"; case 25: return "fishmeal"; }
+			return null;
+		}
+
+		static string IdxKey(string part) { return part == "rod" || part == "line" || part == "lure" || part == "bait" ? part + "IDX" : "othersIDX"; }
+
+		static JArray Items(JObject inven, string part) { return (JArray)inven[part + "Data"]; }
+
+		static JObject Item(JObject inven, string part, long idx)
+		{
+			return part == null ? null : Items(inven, part).Children<JObject>().FirstOrDefault(i => (long)i[IdxKey(part)] == idx);
+		}
+
+		// A new inventory index: one past the highest the player holds.
+		static long NextIdx(JObject inven)
+		{
+			long max = 0;
+			foreach (string part in new[] { "rod", "line", "lure", "bait", "fiber", "flour", "fishmeal" })
+				foreach (JToken i in Items(inven, part))
+					max = Math.Max(max, (long)i[IdxKey(part)]);
+			return max + 1;
+		}
+
+		// Adds amount of a fiber, flour, fishmeal or bait (by item id) to the player's stack of it.
+		static void AddStack(JObject inven, string part, uint id, long amount)
+		{
+			string idKey = part == "bait" ? "baitID" : "itemID";
+			JObject s = Items(inven, part).Children<JObject>().FirstOrDefault(i => (uint)i[idKey] == id);
+			if (s == null)
+				Items(inven, part).Add(new JObject { [IdxKey(part)] = NextIdx(inven), [idKey] = id, ["amount"] = amount, ["checkNew"] = 1 });
+			else
+				s["amount"] = (long)s["amount"] + amount;
+		}
+
+		JToken Row(string table, string key, long id)
+		{
+			return state["answers"]["1100"][table].FirstOrDefault(r => (long)r[key] == id);
+		}
+
 		partial void Inventory(int num, JObject p, JObject q, ref JObject a)
 		{
 			if (p == null)
 				return;
 			JObject info = (JObject)p["info"];
 			JObject inven = (JObject)p["inven"];
+			int sort = (int?)q["sortID"] ?? 0;
+			string part = Part(sort);
 			switch (num)
 			{
+				case 1301: // buy a rod or a line (one), fibers or flour (itemCount) for gold: 2 not enough gold, 3 no such item or license, 4 inventory full
+				{
+					long id = (long)q["itemID"];
+					JToken row = part == "rod" || part == "line" || part == "fiber" || part == "flour" ? Row(part + "Data", part + "ID", id) : null;
+					if (row == null || (row["licenseID"] != null && (int)row["licenseID"] > (int)info["licenseID"]))
+						a = Ret(3, Wallet(info));
+					else if ((part == "rod" || part == "line") && Items(inven, part).Count >= (int)inven[part + "InvenSize"])
+						a = Ret(4, Wallet(info));
+					else
+					{
+						long count = part == "rod" || part == "line" ? 1 : Math.Max(1, (long?)q["itemCount"] ?? 1);
+						if (!Pay(info, 1, (long)row["price"] * count))
+						{
+							a = Ret(2, Wallet(info));
+							return;
+						}
+						if (part == "rod" || part == "line")
+						{
+							JObject item = new JObject { [part + "IDX"] = NextIdx(inven), [part + "ID"] = id, [part + "EDR"] = row["baseEDR"], [part + "BuildUpLV"] = 1 };
+							foreach (string o in part == "rod" ? new[] { "areaAddDMG", "rareFishAddDMG", "feverAddDMG", "pvpAddDMG", "bossFishAddDMG" } : new[] { "crazyTEN", "crazyHPRecover", "rageTEN" })
+								item[o] = 0;
+							item["checkNew"] = 1;
+							Items(inven, part).Add(item);
+						}
+						else
+							AddStack(inven, part, (uint)id, count);
+						dirty = true;
+						a = Ret(1, Wallet(info));
+					}
+					return;
+				}
 				case 1302: // equip the rod, line or lure of that inventory index
+				{
 					long idx = (long)q["invenIDX"];
 					foreach (string g in new[] { "rod", "line", "lure" })
-						if (inven[g + "Data"].Any(i => (long)i[g + "IDX"] == idx))
+						if (Item(inven, g, idx) != null)
 						{
 							info["on" + char.ToUpper(g[0]) + g.Substring(1) + "IDX"] = idx;
 							dirty = true;
@@ -26,6 +102,45 @@ namespace GameServer
 							return;
 						}
 					a = Ret(2);
+					return;
+				}
+				case 1305: // throw away a lure or a bait: 2 no such item
+				{
+					JObject item = Item(inven, part, (long)q["invenIDX"]);
+					if (item == null || (part != "lure" && part != "bait"))
+						a = Ret(2);
+					else
+					{
+						item.Remove();
+						dirty = true;
+						a = Ret(1);
+					}
+					return;
+				}
+				case 1306: // expand the rod, line or lure bag by 5 slots, paid as the function store's goods 2 says: 3 not enough, 91 old store version
+				{
+					JObject store = (JObject)state["answers"]["1702"];
+					JToken goods = store["data"].First(g => (int)g["goodsID"] == 2);
+					if ((int?)q["storeVer"] != (int)store["storeVer"])
+						a = Ret(91);
+					else if (part != "rod" && part != "line" && part != "lure")
+						a = Ret(2, Wallet(info));
+					else if (!Pay(info, (int)goods["paySortID"], (long)goods["payAmount"]))
+						a = Ret(3, Wallet(info));
+					else
+					{
+						inven[part + "InvenSize"] = Math.Min((long)inven[part + "InvenSize"] + 5, (long)state["answers"]["1110"]["maxInventorySize"]);
+						dirty = true;
+						a = Ret(1, Wallet(info, new JObject { ["invenSize"] = inven[part + "InvenSize"] }));
+					}
+					return;
+				}
+				case 1311: // the tab was seen: its items are no longer new
+					if (part != null)
+						foreach (JToken i in Items(inven, part))
+							i["checkNew"] = 0;
+					dirty = true;
+					a = Ret(1);
 					return;
 			}
 		}
