@@ -30,4 +30,31 @@ public class InventoryTests
 		Assert.DoesNotContain("\"lureIDX\": 11", state);
 		Assert.Contains("\"lureIDX\": 3", state);
 	}
+
+	const string UpgradeFirstRod = "tap rodGrid/000\nwait 1\ntap rodLineInfoPopup/upgradeButton\nwait 2\nshow\ntap GoldUpgradeBtn\nwait 3\nshow\n";
+
+	[Fact]
+	public void UpgradeARodPaysGoldAndFibersThenLacksFibers()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Download + "wait 3\n" + Inven + UpgradeFirstRod + "tap GoldUpgradeBtn\nwait 2\nshow\n", "mira.google");
+		Assert.Equal("+2", Label(output, "rodGrid/000/body/normbuildupLb"));
+		Assert.Equal("122450", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("2", Label(output, "UpgradePopup(Clone)/txtMyFiberCount"));
+		Assert.Equal("Not enough Silk Fiber.", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Contains("\"rodBuildUpLV\": 3", File.ReadAllText(Path.Combine(dir, "server-state.json")));
+	}
+
+	[Fact]
+	public void UpgradeWithTooLittleGoldIsRefused()
+	{
+		string dir = NewDataDir();
+		Play(dir, Download, "mira.google");
+		string state = Path.Combine(dir, "server-state.json");
+		File.WriteAllText(state, File.ReadAllText(state).Replace("\"userGold\": 123450", "\"userGold\": 500"));
+		string output = Play(dir, "wait 8\n" + Inven + UpgradeFirstRod, "mira.google");
+		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("500", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Contains("\"rodBuildUpLV\": 2", File.ReadAllText(state));
+	}
 }

@@ -104,6 +104,30 @@ namespace GameServer
 					a = Ret(2);
 					return;
 				}
+				case 1304: // upgrade a rod or line one level, paying buildUpData's gold and fibers: 2 at the top level, 3 not enough gold, 4 not enough fibers
+				{
+					JObject item = part == "rod" || part == "line" ? Item(inven, part, (long)q["invenIDX"]) : null;
+					JToken gear = item == null ? null : Row(part + "Data", part + "ID", (long)item[part + "ID"]);
+					int lv = item == null ? 0 : (int)item[part + "BuildUpLV"];
+					JToken up = gear == null ? null : state["answers"]["1100"]["buildUpData"].FirstOrDefault(b =>
+						(int)b["itemLicenseID"] == (int)gear["licenseID"] && (int)b["itemGrade"] == (int)gear["grade"] && (int)b["buildUpLV"] == lv);
+					JObject fiber = up == null ? null : Items(inven, "fiber").Children<JObject>().FirstOrDefault(f => (long)f["itemID"] == (long)up["fiberID"]);
+					if (up == null || lv >= 11)
+						a = Ret(2);
+					else if ((long)info["userGold"] < (long)up["buildUpPrice"])
+						a = Ret(3);
+					else if (fiber == null || (long)fiber["amount"] < (long)up["fiberCount"])
+						a = Ret(4);
+					else
+					{
+						Pay(info, 1, (long)up["buildUpPrice"]);
+						fiber["amount"] = (long)fiber["amount"] - (long)up["fiberCount"];
+						item[part + "BuildUpLV"] = lv + 1;
+						dirty = true;
+						a = Ret(1, Wallet(info, new JObject { ["fiberData"] = inven["fiberData"] }));
+					}
+					return;
+				}
 				case 1305: // throw away a lure or a bait: 2 no such item
 				{
 					JObject item = Item(inven, part, (long)q["invenIDX"]);
