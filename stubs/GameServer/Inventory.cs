@@ -49,6 +49,8 @@ namespace GameServer
 			return state["answers"]["1100"][table].FirstOrDefault(r => (long)r[key] == id);
 		}
 
+		static readonly Random random = new Random();
+
 		partial void Inventory(int num, JObject p, JObject q, ref JObject a)
 		{
 			if (p == null)
@@ -156,6 +158,46 @@ namespace GameServer
 						inven[part + "InvenSize"] = Math.Min((long)inven[part + "InvenSize"] + 5, (long)state["answers"]["1110"]["maxInventorySize"]);
 						dirty = true;
 						a = Ret(1, Wallet(info, new JObject { ["invenSize"] = inven[part + "InvenSize"] }));
+					}
+					return;
+				}
+				case 1310: // option change with a ticket (changeType 1 new kinds, 2 new values, 3 back to the options before): 2 no ticket left, 3 no such item
+				{
+					string ticket = new[] { null, "optionKindChange", "optionCountChange", "optionBackChange" }[Math.Clamp((int?)q["changeType"] ?? 0, 0, 3)];
+					JObject item = part == "rod" || part == "line" || part == "lure" ? Item(inven, part, (long)q["invenIDX"]) : null;
+					if (item == null || ticket == null)
+						a = Ret(3);
+					else if ((long)inven[ticket] <= 0)
+						a = Ret(2);
+					else
+					{
+						string[] names = part == "rod" ? new[] { "areaAddDMG", "rareFishAddDMG", "feverAddDMG", "pvpAddDMG", "bossFishAddDMG" }
+							: part == "line" ? new[] { "crazyTEN", "crazyHPRecover", "rageTEN" } : new[] { "criticalRate", "criticalDMG", "hookSetDMG" };
+						JObject now = new JObject();
+						foreach (string n in names)
+							now[n] = item[n];
+						if (ticket == "optionBackChange")
+						{
+							if (item["lastOptions"] is JObject last)
+								item.Merge(last);
+						}
+						else
+						{
+							string[] on = names.Where(n => (double)item[n] != 0).ToArray();
+							string[] kinds = ticket == "optionKindChange" ? names.OrderBy(n => random.Next()).Take(on.Length).ToArray() : on;
+							foreach (string n in names)
+							{
+								JToken r = state["optionRanges"].First(o => (string)o["option"] == n);
+								item[n] = kinds.Contains(n) ? Math.Round((double)r["min"] + random.NextDouble() * ((double)r["max"] - (double)r["min"]), 1) : 0;
+							}
+						}
+						item["lastOptions"] = now;
+						inven[ticket] = (long)inven[ticket] - 1;
+						dirty = true;
+						JObject answer = new JObject();
+						foreach (string n in names)
+							answer[n] = item[n];
+						a = Ret(1, answer);
 					}
 					return;
 				}
