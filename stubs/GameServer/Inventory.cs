@@ -34,15 +34,19 @@ namespace GameServer
 		}
 
 		// Adds amount of a fiber, flour, fishmeal or bait (by item id) to the player's stack of it.
-		static void AddStack(JObject inven, string part, uint id, long amount)
+		static JObject AddStack(JObject inven, string part, uint id, long amount)
 		{
 			string idKey = part == "bait" ? "baitID" : "itemID";
 			JObject s = Items(inven, part).Children<JObject>().FirstOrDefault(i => (uint)i[idKey] == id);
 			if (s == null)
-				Items(inven, part).Add(new JObject { [IdxKey(part)] = NextIdx(inven), [idKey] = id, ["amount"] = amount, ["checkNew"] = 1 });
-			else
-				s["amount"] = (long)s["amount"] + amount;
+				Items(inven, part).Add(s = new JObject { [IdxKey(part)] = NextIdx(inven), [idKey] = id, ["amount"] = 0, ["checkNew"] = 1 });
+			s["amount"] = (long)s["amount"] + amount;
+			return s;
 		}
+
+		// Fibers a disassembly gives: from the least to the least plus the spread, by license and grade (as RodLineDisassemblePopup shows them).
+		static readonly int[,] fiberLeast = { { 2, 2, 1, 1 }, { 12, 12, 6, 4 }, { 80, 62, 24, 14 }, { 180, 180, 110, 45 }, { 850, 630, 240, 95 } };
+		static readonly int[,] fiberSpread = { { 2, 2, 2, 1 }, { 3, 3, 3, 2 }, { 18, 10, 10, 8 }, { 80, 80, 25, 15 }, { 150, 60, 70, 35 } };
 
 		JToken Row(string table, string key, long id)
 		{
@@ -104,6 +108,24 @@ namespace GameServer
 							return;
 						}
 					a = Ret(2);
+					return;
+				}
+				case 1303: // disassemble a rod or line that is not equipped into fibers of its grade + 1: 2 no such item or equipped
+				{
+					long idx = (long)q["invenIDX"];
+					JObject item = part == "rod" || part == "line" ? Item(inven, part, idx) : null;
+					if (item == null || (long)info["on" + char.ToUpper(part[0]) + part.Substring(1) + "IDX"] == idx)
+					{
+						a = Ret(2);
+						return;
+					}
+					JToken gear = Row(part + "Data", part + "ID", (long)item[part + "ID"]);
+					int lic = (int)gear["licenseID"] - 1, grade = (int)gear["grade"];
+					int count = fiberLeast[lic, grade] + random.Next(fiberSpread[lic, grade] + 1);
+					item.Remove();
+					JObject fiber = AddStack(inven, "fiber", (uint)(grade + 1), count);
+					dirty = true;
+					a = Ret(1, new JObject { ["invenIDX"] = fiber["othersIDX"], ["fiberID"] = grade + 1, ["getCount"] = count });
 					return;
 				}
 				case 1304: // upgrade a rod or line one level, paying buildUpData's gold and fibers: 2 at the top level, 3 not enough gold, 4 not enough fibers
@@ -208,6 +230,28 @@ namespace GameServer
 					dirty = true;
 					a = Ret(1);
 					return;
+				case 1312: // fibers into fibers of the next grade, upgradeCount for one: 2 at the top grade, 3 not enough
+				case 1313: // fishmeal into fishmeal of the next area, upgradeCount for one: 2 at the last, 3 not enough
+				{
+					string mat = num == 1312 ? "fiber" : "fishmeal";
+					JObject have = Item(inven, mat, (long)q["invenIDX"]);
+					long make = (long?)q["makeCount"] ?? 0;
+					JToken row = have == null ? null : Row(mat + "Data", mat + "ID", (long)have["itemID"]);
+					if (have == null || row == null || make <= 0)
+						a = Ret(3);
+					else if (Row(mat + "Data", mat + "ID", (long)have["itemID"] + 1) == null)
+						a = Ret(2);
+					else if ((long)have["amount"] < make * (long)row["upgradeCount"])
+						a = Ret(3);
+					else
+					{
+						have["amount"] = (long)have["amount"] - make * (long)row["upgradeCount"];
+						AddStack(inven, mat, (uint)have["itemID"] + 1, make);
+						dirty = true;
+						a = Ret(1, new JObject { ["fiberData"] = inven["fiberData"], ["flourData"] = inven["flourData"], ["fishmealData"] = inven["fishmealData"] });
+					}
+					return;
+				}
 			}
 		}
 	}
