@@ -135,16 +135,6 @@ namespace GameServer
 						return Ret(1);
 					case 1204: // enter fishing
 						return Ret(1, new JObject { ["castingEnergy"] = state["answers"]["1110"]["castingEnergy"] });
-					case 1302: // equip the rod, line or lure of that inventory index
-						long idx = (long)q["invenIDX"];
-						foreach (string g in new[] { "rod", "line", "lure" })
-							if (p["inven"][g + "Data"].Any(i => (long)i[g + "IDX"] == idx))
-							{
-								info["on" + char.ToUpper(g[0]) + g.Substring(1) + "IDX"] = idx;
-								dirty = true;
-								return Ret(1);
-							}
-						return Ret(2);
 					case 1701: // buy goods of the shop with gold (1) or jewels (2): 2 not enough, 91 old store version
 						if ((int?)q["storeVer"] != (int)state["answers"]["1700"]["storeVer"])
 							return Ret(91);
