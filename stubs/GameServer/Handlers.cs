@@ -102,9 +102,6 @@ namespace GameServer
 						dirty = true;
 					}
 					return Ret(1);
-				case 1703: // store receipts (Google, OneStore): the stand-in verifies none, no purchase completes
-				case 1704:
-					return Ret(2);
 			}
 			if (PlayerParts.TryGetValue(num, out string part))
 			{
@@ -169,17 +166,6 @@ namespace GameServer
 						return Ret(1);
 					case 1604: // any unread letter
 						return Ret(1, new JObject { ["checkNew"] = p["mail"]["letterData"].Any(l => (int)l["checkRead"] == 0) ? 1 : 0 });
-					case 1701: // buy goods of the shop with gold (1) or jewels (2): 2 not enough, 91 old store version
-						if ((int?)q["storeVer"] != (int)state["answers"]["1700"]["storeVer"])
-							return Ret(91);
-						JToken goods = state["answers"]["1700"]["data"].FirstOrDefault(g => (int)g["goodsID"] == (int)q["goodsID"]);
-						if (goods == null || (int)goods["paySortID"] > 2)
-							return Ret(3);
-						if (!Pay(info, (int)goods["paySortID"], (long)goods["payAmount"]))
-							return Ret(2, Wallet(info));
-						Pay(info, (int)goods["getSortID"], -(long)goods["getAmount"]);
-						dirty = true;
-						return Ret(1, Wallet(info));
 				}
 			}
 			if (fixedAnswer != null)
