@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static Player;
@@ -34,5 +35,59 @@ public class ShopGachaTests
 		Assert.Equal("Jewels 200", Label(output, "ShopUI(Clone)/scrollview/grid/1/txtName"));
 		Assert.Equal("50", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
 		Assert.Equal(50, (int)Info(dir)["userJewel"]);
+	}
+
+	[Fact]
+	public void EnergyOverTheMaximumIsMailed()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, JoinAsGuest + OpenShop + "tap EnergyTab\nwait 1\ntap grid/2/BuyBtn\nwait 1\ntap YesBtn\nwait 2\nshow\n");
+		Assert.Contains("mentLb \"Your energy is full. The extra energy was sent to your mailbox.\"", output);
+		Assert.Equal("100", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+		JObject player = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
+		Assert.Equal(10, (int)player["mail"]["itemData"].Last["amount"]);
+	}
+
+	[Fact]
+	public void TooFewJewelsAskToGoToTheJewelShop()
+	{
+		string output = Play(NewDataDir(), JoinAsGuest + "tap GotchaBtn\nwait 3\ntap premiumBtn\nwait 3\ntap OkBtn\nwait 2\ntap premiumBtn\nwait 1\nshow\ntap yesButton\nwait 3\nshow\n");
+		Assert.Equal("Not enough jewels. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Contains("ShopUI(Clone)/JewelTab (on)", output);
+	}
+
+	[Fact]
+	public void GachaDrawLandsInTheInventory()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, JoinAsGuest + "tap GotchaBtn\nwait 3\nshow\ntap premiumBtn\nwait 3\nshow\n");
+		Assert.Equal("30", Label(output, "GotchaUI(Clone)/premiumDcPrice"));
+		Assert.Equal("100", Label(output, "GotchaResultUI(Clone)/bonusGoldLb"));
+		Assert.Equal("20", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+		JObject inven = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last["inven"];
+		Assert.Equal(3, inven["rodData"].Count() + inven["lureData"].Count());
+		Assert.Contains("GotchaResultUI(Clone)/sp", output);
+	}
+
+	[Fact]
+	public void FreeDrawWaitsForItsCoolTime()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, JoinAsGuest + "tap GotchaBtn\nwait 3\ntap normalFreeBtn\nwait 3\nshow\ntap OkBtn\nwait 2\ntap normalBtn\nwait 1\nshow\n");
+		Assert.Contains("GotchaResultUI(Clone)/normal", output);
+		Assert.Equal("The free gotcha isn't ready yet.", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("1000", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.True((long)Info(dir)["normalCooltime"] > System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+	}
+
+	[Fact]
+	public void AdDrawGivesAnItemAndStartsItsCoolTime()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, JoinAsGuest + "tap GotchaBtn\nwait 3\ntap adBtn\nwait 3\nshow\ntap OkBtn\nwait 2\nshow\n");
+		Assert.Contains("GotchaResultUI(Clone)/normal", output);
+		Assert.True(int.Parse(Label(output, "GotchaUI(Clone)/adTimer/timerLabel")) > 1700);
+		JObject inven = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last["inven"];
+		Assert.Equal(3, inven["lineData"].Count() + inven["lureData"].Count());
 	}
 }
