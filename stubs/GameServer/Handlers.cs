@@ -102,9 +102,6 @@ namespace GameServer
 						dirty = true;
 					}
 					return Ret(1);
-				case 1703: // store receipts (Google, OneStore): the stand-in verifies none, no purchase completes
-				case 1704:
-					return Ret(2);
 			}
 			if (PlayerParts.TryGetValue(num, out string part))
 			{
@@ -135,17 +132,6 @@ namespace GameServer
 						return Ret(1);
 					case 1204: // enter fishing
 						return Ret(1, new JObject { ["castingEnergy"] = state["answers"]["1110"]["castingEnergy"] });
-					case 1701: // buy goods of the shop with gold (1) or jewels (2): 2 not enough, 91 old store version
-						if ((int?)q["storeVer"] != (int)state["answers"]["1700"]["storeVer"])
-							return Ret(91);
-						JToken goods = state["answers"]["1700"]["data"].FirstOrDefault(g => (int)g["goodsID"] == (int)q["goodsID"]);
-						if (goods == null || (int)goods["paySortID"] > 2)
-							return Ret(3);
-						if (!Pay(info, (int)goods["paySortID"], (long)goods["payAmount"]))
-							return Ret(2, Wallet(info));
-						Pay(info, (int)goods["getSortID"], -(long)goods["getAmount"]);
-						dirty = true;
-						return Ret(1, Wallet(info));
 				}
 			}
 			if (fixedAnswer != null)
