@@ -38,6 +38,8 @@ public class MainMenuUI : StackableUI {
 
 	public GameObject mapSelectEffect;
 
+	public UIScrollView eventScrollView; // the running events, listed on the single page
+
 	private byte vipMeritPage;
 	private byte preguildEmblem = 125;
 
@@ -120,6 +122,8 @@ public class MainMenuUI : StackableUI {
 			GameManager.ShowNotice = false;
 
 		_noticeCount = 0;
+
+		Singleton<GameEvent>.Instance.CreateEvents(eventScrollView.gameObject, centerOnChild.GetComponentInParent<UIScrollView>(), eventScrollView);
 	}
 
 	public override void Back ()
