@@ -71,6 +71,17 @@ public class LobbyTests
 	}
 
 	[Fact]
+	public void EnergyEventGivesARewardForEachTenEnergyUsed()
+	{
+		string recv = "tap RecvBtn\nwait 3\n";
+		string output = Play(NewDataDir(), Lobby + "tap UseEnergyEventListItem(Clone)\nwait 3\n" + recv + recv + recv + "show\n", Mira);
+		Assert.Equal("123650", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("0", Label(output, "UseEnergyEventPopup(Clone)/remaincnt"));
+		Assert.Contains("There is no reward to claim.", output);
+		Assert.DoesNotContain("RelaySpendEventListItem", output);
+	}
+
+	[Fact]
 	public void LogoutGoesBackToTheTitle()
 	{
 		string output = Play(NewDataDir(), Lobby + "tap MenuBtn\nwait 1\ntap ConfigBtn\nwait 3\ntap logoutBtn\nwait 2\nshow\n", Mira);

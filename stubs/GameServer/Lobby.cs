@@ -9,8 +9,8 @@ namespace GameServer
 	{
 		partial void Lobby(int num, JObject p, JObject q, ref JObject a)
 		{
-			if (p != null && Energy((JObject)p["info"]) && a != null && a["energyTime"] != null)
-				a["energyTime"] = p["info"]["energyTime"];
+			if (p != null)
+				EnergyUsed(p, ref a);
 			switch (num)
 			{
 				case 1120: // the notices running now
@@ -85,6 +85,22 @@ namespace GameServer
 			return true;
 		}
 
+		// Counts the energy that other packets took (for the energy event), then grows it.
+		void EnergyUsed(JObject p, ref JObject a)
+		{
+			JObject info = (JObject)p["info"], ev = Events(p);
+			long seen = (long?)ev["energySeen"] ?? -1, e = (long?)info["energy"] ?? 0;
+			if (seen > e)
+				ev["energyUsed"] = ((long?)ev["energyUsed"] ?? 0) + seen - e;
+			if (Energy(info) && a != null && a["energyTime"] != null)
+				a["energyTime"] = info["energyTime"];
+			if (seen != (long)info["energy"])
+			{
+				ev["energySeen"] = info["energy"];
+				dirty = true;
+			}
+		}
+
 		JObject Events(JObject p)
 		{
 			return (JObject)(p["event"] ?? (p["event"] = state["newPlayer"]["event"].DeepClone()));
@@ -96,6 +112,10 @@ namespace GameServer
 			switch (id)
 			{
 				case 1: return new JObject { ["supportLV"] = ev["supportLV"] };
+				case 2: return new JObject { ["totalChargeDay"] = 0, ["todayCharge"] = 0 }; // no purchase completes
+				case 5: // rewards earned by the energy used (one for each baseValue), not yet taken
+					JToken r = state["answers"]["1800"]["eventData"].First(e => (int)e["eventID"] == 5);
+					return new JObject { ["catchFishCount"] = ((long?)ev["energyUsed"] ?? 0) / (int)r["baseValue"] - ((int?)ev["energyRewards"] ?? 0) };
 				case 4: return new JObject { ["loginRewardTime"] = ev["loginRewardTime"], ["loginRewardCount"] = ev["loginRewardCount"] };
 				case 9:
 					JObject a = new JObject { ["PVPCount"] = ev["pvpCount"] };
@@ -111,7 +131,7 @@ namespace GameServer
 		{
 			JObject ev = Events(p), info = (JObject)p["info"];
 			JToken running = state["answers"]["1800"]["eventList"].FirstOrDefault(e => (int)e["eventID"] == id && (long)e["endTime"] > Now);
-			JToken row = state["answers"]["1800"]["eventData"].FirstOrDefault(e => (int)e["eventID"] == id && (int)e["baseValue"] == value);
+			JToken row = state["answers"]["1800"]["eventData"].FirstOrDefault(e => (int)e["eventID"] == id && (id == 5 || (int)e["baseValue"] == value));
 			if (running == null || row == null)
 				return Ret(4);
 			switch (id)
@@ -130,6 +150,11 @@ namespace GameServer
 						return Ret(2);
 					ev["loginRewardCount"] = value;
 					ev["loginRewardTime"] = new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds();
+					break;
+				case 5: // energy used
+					if ((long)EventInfo(p, 5)["catchFishCount"] <= 0)
+						return Ret(2);
+					ev["energyRewards"] = ((int?)ev["energyRewards"] ?? 0) + 1;
 					break;
 				case 9: // PvP games played
 					if ((int)ev["pvpCount"] < value)
