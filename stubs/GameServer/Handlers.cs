@@ -12,7 +12,7 @@ namespace GameServer
 		static readonly Dictionary<int, string> PlayerParts = new Dictionary<int, string>
 		{
 			{ 1105, "info" }, { 1106, "info" }, { 1300, "inven" }, { 1400, "aqua" }, { 1501, "quest" }, { 1320, "fishbook" },
-			{ 1323, "collect" }, { 1111, "tutorial" }, { 1600, "mail" }, { 9100, "pvp" }, { 9200, "guild" },
+			{ 1323, "collect" }, { 1111, "tutorial" }, { 1600, "mail" }, { 9100, "pvp" },
 		};
 
 		bool dirty;
@@ -117,8 +117,6 @@ namespace GameServer
 					a["serverTime"] = Now;
 					a["dayInitTime"] = new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds();
 				}
-				if (part == "guild")
-					a["ret"] = string.IsNullOrEmpty((string)a["myGuild"]) ? 1 : 2;
 				return a;
 			}
 			if (p != null)

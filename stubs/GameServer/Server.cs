@@ -30,7 +30,7 @@ namespace GameServer
 		static readonly string[] BundleNames = { "uiprefab", "uiatlas", "uidata", "uitexture", "mapprefab", "rodprefab", "sound" };
 
 		// What the state file keeps; the game data always comes from the seed.
-		static readonly string[] Kept = { "serverStatus", "serverMessage", "countryCode", "nextUserID", "players" };
+		static readonly string[] Kept = { "serverStatus", "serverMessage", "countryCode", "nextUserID", "players", "guilds" };
 
 		readonly Func<string, string> decrypt, encrypt;
 		readonly string contentsDir, statePath;

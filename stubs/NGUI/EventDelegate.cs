@@ -1,4 +1,5 @@
-// Replaces NGUI's EventDelegate: serialized fields `target` (MonoBehaviour) and `methodName` (string), e.g. {"target": "@:Main", "methodName": "OnEndLogo"}; parameterless methods found by name (private too).
+// Replaces NGUI's EventDelegate: serialized fields `target` (MonoBehaviour) and `methodName` (string), e.g. {"target": "@:Main", "methodName": "OnEndLogo"}; methods found by name (private too),
+// parameterless or taking the values of `parameters` (e.g. "parameters": ["2"] for OnPolicyBtn(int)).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,6 +12,7 @@ public class EventDelegate
 
 	public MonoBehaviour target;
 	public string methodName;
+	public string[] parameters;
 
 	[NonSerialized] Callback mCallback;
 
@@ -23,9 +25,11 @@ public class EventDelegate
 		if (target == null || string.IsNullOrEmpty(methodName)) return;
 		MethodInfo mi = null;
 		for (Type t = target.GetType(); t != null && mi == null; t = t.BaseType)
-			mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			mi = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
+				m => m.Name == methodName && m.GetParameters().Length == (parameters == null ? 0 : parameters.Length));
 		if (mi == null) { Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()"); return; }
-		try { mi.Invoke(target, null); }
+		object[] args = parameters == null ? null : Array.ConvertAll(mi.GetParameters(), p => Convert.ChangeType(parameters[p.Position], p.ParameterType));
+		try { mi.Invoke(target, args); }
 		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 	}
 
