@@ -1,5 +1,6 @@
 // Replaces NGUI's EventDelegate: serialized fields `target` (MonoBehaviour) and `methodName` (string), e.g. {"target": "@:Main", "methodName": "OnEndLogo"}; methods found by name (private too),
-// their arguments from `parameters`: each the value of a field or property of `obj` ({"obj": "@path", "field": "name"}), or obj itself without a field.
+// their arguments from `parameters`: each the value of a field or property of `obj` ({"obj": "@path", "field": "name"}), obj itself without a field,
+// or a value given as it is ("2"), converted to the parameter's type.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,11 +16,16 @@ public class EventDelegate
 	{
 		public UnityEngine.Object obj;
 		public string field;
+		[NonSerialized] object mValue;
+
+		public Parameter() { }
+		public Parameter(object val) { mValue = val; }
 
 		public object value
 		{
 			get
 			{
+				if (mValue != null) return mValue;
 				if (obj == null || string.IsNullOrEmpty(this.field)) return obj;
 				const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 				FieldInfo f = obj.GetType().GetField(this.field, any);
@@ -47,10 +53,12 @@ public class EventDelegate
 			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (m.Name == methodName && m.GetParameters().Length == n) { mi = m; break; }
 		if (mi == null) { Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + " of " + n + " parameters"); return; }
-		object[] args = n == 0 ? null : Array.ConvertAll(parameters, p => p.value);
+		object[] args = n == 0 ? null : Array.ConvertAll(mi.GetParameters(), p => Arg(parameters[p.Position].value, p.ParameterType));
 		try { mi.Invoke(target, args); }
 		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 	}
+
+	static object Arg(object v, Type t) { return v is string && t != typeof(string) && typeof(IConvertible).IsAssignableFrom(t) ? Convert.ChangeType(v, t) : v; }
 
 	public static void Execute(List<EventDelegate> list)
 	{

@@ -241,6 +241,7 @@ namespace UnityEngine
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Public | BindingFlags.Static))
 					if (m.Name == "op_Implicit" && m.ReturnType == t && m.GetParameters()[0].ParameterType.IsPrimitive)
 						return m.Invoke(null, new[] { jv.ToObject(m.GetParameters()[0].ParameterType) });
+			if (tok is JValue given && t.GetConstructor(new[] { typeof(object) }) != null) return Activator.CreateInstance(t, given.Value);
 			return tok.ToObject(t);
 		}
 
