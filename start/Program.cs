@@ -1,6 +1,7 @@
 // The start: the host's part. Starts the stand-in server, creates the first scene's manager objects
 // (UIManager.Awake then loads the title, as in the game), runs the frame loop and reads a player's
-// touches from standard input: show | tap <name or path> | type <name or path> <text> | wait <seconds>.
+// touches from standard input: show | tap <name or path> | type <name or path> <text> | wait <seconds>
+// | hold <name or path> <seconds> [<dx> <dy>] (a press held for that long, then moved by dx, dy pixels and released: a reel, a flick, a swipe).
 using System;
 using System.IO;
 using System.Linq;
@@ -14,6 +15,12 @@ public static class Start
 		typeof(GameManager), typeof(NetworkManager), typeof(PopupManager), typeof(SoundManager), typeof(ToastManager),
 		typeof(TimerManager), typeof(CoroutineManager), typeof(Chat), typeof(SocketIOManager), typeof(IAPManager),
 		typeof(UIPopup), typeof(AdbrixManager), typeof(AdsManager), typeof(UIManager)
+	};
+
+	// The Battle scene's objects: each class that the battle code reaches by Instance and no prefab holds. Battle comes last: its Awake sets the rod.
+	static readonly Type[] BattleScene = {
+		typeof(CameraMovement), typeof(FishLineRenderer), typeof(BowController), typeof(DamagePool), typeof(SpotPlusPool), typeof(FeverPlusPool),
+		typeof(BattleCeremony), typeof(FishingResult), typeof(BattleMap), typeof(Battle)
 	};
 
 	// Frames run at this many a real second, so that network answers arrive within the code's time-outs.
@@ -34,6 +41,7 @@ public static class Start
 				case "show": Console.Write(Show()); break;
 				case "tap": if (words.Length < 2 || !Tap(words[1])) Console.Error.WriteLine("tap: nothing to touch at " + line.Substring(3).Trim()); break;
 				case "type": if (words.Length < 2 || !Type(words[1], words.Length > 2 ? words[2] : string.Empty)) Console.Error.WriteLine("type: no input at " + line.Substring(4).Trim()); break;
+				case "hold": if (words.Length < 3 || !Hold(words[1], words[2])) Console.Error.WriteLine("hold: nothing to touch at " + line.Substring(4).Trim()); break;
 				case "wait": Wait(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f); break;
 				default: Console.Error.WriteLine("unknown command: " + words[0]); break;
 			}
@@ -49,9 +57,25 @@ public static class Start
 		if (configure != null) configure(Server);
 		Server.Start();
 		Environment.SetEnvironmentVariable("UNITY_HOSTS", Server.HostsSetting);
+		UnityEngine.SceneManagement.SceneManager.sceneObjects = scene => { if (scene == "Battle") MakeBattle(); };
 		foreach (Type type in Managers)
 			UnityEngine.Object.DontDestroyOnLoad(Prefab.Make(type));
 		EngineLoop.Step();
+	}
+
+	// The camera hangs under its rig (parentTrans) and a mover, as in the scene.
+	static void MakeBattle()
+	{
+		foreach (Type type in BattleScene)
+		{
+			GameObject go = Prefab.Make(type);
+			if (type != typeof(CameraMovement)) continue;
+			CameraMovement cam = go.GetComponent<CameraMovement>();
+			cam.parentTrans = new GameObject("CameraRig").transform;
+			cam.camMove = new GameObject("camMove").transform;
+			cam.camMove.parent = cam.parentTrans;
+			go.transform.parent = cam.camMove;
+		}
 	}
 
 	public static void Shutdown()
@@ -97,6 +121,21 @@ public static class Start
 	public static bool Tap(string nameOrPath)
 	{
 		return UICamera.Tap(Find(nameOrPath));
+	}
+
+	// A press on that object held for seconds; the touch then moves by dx, dy and is released.
+	public static bool Hold(string nameOrPath, string args)
+	{
+		string[] a = args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+		GameObject go = Find(nameOrPath);
+		if (go == null || !go.activeInHierarchy) return false;
+		Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 4f, 0f);
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Wait(float.Parse(a[0], inv));
+		if (a.Length > 2) Input.mousePosition += new Vector3(float.Parse(a[1], inv), float.Parse(a[2], inv), 0f);
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		return true;
 	}
 
 	public static bool Type(string nameOrPath, string text)

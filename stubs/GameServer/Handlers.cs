@@ -133,8 +133,6 @@ namespace GameServer
 							t[n] = 1;
 						dirty = true;
 						return Ret(1);
-					case 1204: // enter fishing
-						return Ret(1, new JObject { ["castingEnergy"] = state["answers"]["1110"]["castingEnergy"] });
 					case 1302: // equip the rod, line or lure of that inventory index
 						long idx = (long)q["invenIDX"];
 						foreach (string g in new[] { "rod", "line", "lure" })

@@ -13,7 +13,8 @@ namespace UnityEngine
 	{
 		static readonly Gyroscope gyroscope = new Gyroscope();
 		public static Gyroscope gyro { get { return gyroscope; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		// The touch's position, which the host moves (the start's hold command).
+		public static Vector3 mousePosition { get; set; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 	}
 }

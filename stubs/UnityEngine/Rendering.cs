@@ -59,8 +59,8 @@ namespace UnityEngine
 			}
 		}
 
-		// No object is tagged MainCamera.
-		public static Camera main { get { return null; } }
+		// Objects carry no tags: the first enabled camera stands for the one tagged MainCamera.
+		public static Camera main { get { Camera[] all = allCameras; return all.Length > 0 ? all[0] : null; } }
 
 		float Aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
 

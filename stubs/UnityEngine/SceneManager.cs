@@ -3,10 +3,13 @@ namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
+		// The host's part: makes a loaded scene's objects (the start sets it).
+		public static System.Action<string> sceneObjects;
+
 		public static AsyncOperation LoadSceneAsync(string sceneName)
 		{
 			AsyncOperation op = new AsyncOperation();
-			EngineLoop.Post(() => Load(op));
+			EngineLoop.Post(() => { Load(op); if (sceneObjects != null) sceneObjects(sceneName); });
 			return op;
 		}
 
