@@ -1,4 +1,5 @@
-// Fishing: enter an area (1204), cast (1200), the result (1201), the added reward (1202), the lost lure (1209), repair (1307), handle fish (1402).
+// Fishing: enter an area (1204), cast (1200), the result (1201), the added reward (1202), the lost lure recovered (1209),
+// repair (1307), the caught fish sold or kept (1402). The bite waits in the player's "catch" until its result.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -7,6 +8,8 @@ namespace GameServer
 {
 	public partial class Server
 	{
+		static readonly Random dice = new Random();
+
 		// The newest area open to the player: its main quest's area.
 		uint OpenArea(JObject p)
 		{
@@ -14,11 +17,25 @@ namespace GameServer
 			return quest == null ? 101u : (uint)quest["areaID"];
 		}
 
-		// The area asked for; none (0) is the newest open one.
-		uint AreaOf(JObject p, JObject q)
+		static uint AreaOf(JObject p, JObject q) { return (uint?)q["areaID"] ?? 0; }
+
+		// The equipped rod (g "rod"), line or lure of the inventory.
+		static JObject Equipped(JObject p, string g)
 		{
-			uint area = (uint?)q["areaID"] ?? 0;
-			return area == 0 ? OpenArea(p) : area;
+			long idx = (long)p["info"]["on" + char.ToUpper(g[0]) + g.Substring(1) + "IDX"];
+			return p["inven"][g + "Data"].Children<JObject>().FirstOrDefault(i => (long)i[g + "IDX"] == idx);
+		}
+
+		// Experience gained; a level up at userLV x 100.
+		static void GainExp(JObject info, long exp)
+		{
+			info["userEXP"] = (long)info["userEXP"] + exp;
+			while ((long)info["userEXP"] >= (long)info["userNextEXP"])
+			{
+				info["userEXP"] = (long)info["userEXP"] - (long)info["userNextEXP"];
+				info["userLV"] = (int)info["userLV"] + 1;
+				info["userNextEXP"] = (int)info["userLV"] * 100;
+			}
 		}
 
 		partial void Fishing(int num, JObject p, JObject q, ref JObject a)
@@ -26,15 +43,213 @@ namespace GameServer
 			if (p == null)
 				return;
 			JObject info = (JObject)p["info"];
+			JObject quest = (JObject)p["quest"];
+			JObject caught = p["catch"] as JObject;
+			int castingEnergy = (int)state["answers"]["1110"]["castingEnergy"];
 			switch (num)
 			{
 				case 1204: // enter fishing: 2 the area is not open to the player
+				{
 					uint area = AreaOf(p, q);
 					if (!state["answers"]["1100"]["fisheryData"].Any(f => (uint)f["areaID"] == area) || area > OpenArea(p))
 						a = Ret(2);
 					else
-						a = Ret(1, new JObject { ["castingEnergy"] = state["answers"]["1110"]["castingEnergy"] });
+						a = Ret(1, new JObject { ["castingEnergy"] = castingEnergy });
 					break;
+				}
+				case 1200: // cast: 2 rod or line worn out, 3 not enough energy; else the fish of the area that bites
+				{
+					uint area = AreaOf(p, q);
+					JObject rod = Equipped(p, "rod"), line = Equipped(p, "line");
+					if (rod == null || line == null || (int)rod["rodEDR"] == 0 || (int)line["lineEDR"] == 0)
+					{
+						a = Ret(2);
+						break;
+					}
+					if ((int)info["energy"] < castingEnergy)
+					{
+						a = Ret(3, Wallet(info));
+						break;
+					}
+					JToken[] fishes = state["answers"]["1100"]["fishData"].Where(f => (uint)f["appearAreaID"] == area && (int)f["boss"] == 0).ToArray();
+					if (fishes.Length == 0)
+					{
+						a = Ret(0);
+						break;
+					}
+					JToken fish = fishes[dice.Next(fishes.Length)];
+					// the bait in use (while its effect lasts) makes a rare fish as likely as its rate says
+					int baitEffect = (int?)p["remainBaitEffect"] ?? 0;
+					JToken bait = state["answers"]["1100"]["baitData"].FirstOrDefault(b => (int)b["baitID"] == ((int?)p["useBaitID"] ?? 0));
+					int appear = bait != null && baitEffect > 0 && dice.NextDouble() * 100 < (double)bait["rareFishAppearRate"] ? 1 : 0;
+					if (baitEffect > 0)
+						p["remainBaitEffect"] = baitEffect - 1;
+					int star = 1 + dice.Next(3);
+					Pay(info, 3, castingEnergy);
+					if ((long)info["energyTime"] == 0)
+						info["energyTime"] = Now;
+					p["catch"] = new JObject
+					{
+						["areaID"] = area, ["appearID"] = appear, ["fishID"] = fish["fishID"], ["fishSTR"] = fish["fishSTR"], ["fishStar"] = star,
+						["fishWeight"] = Math.Round((double)fish["fishWeight"] * (0.8 + 0.2 * star), 2),
+						["fishPrice"] = (int)fish["fishPrice"] * star, ["fishEXP"] = (int)fish["fishEXP"] * (appear + 1), ["starGraph"] = star * 20,
+					};
+					dirty = true;
+					a = Ret(1, Wallet(info, (JObject)p["catch"].DeepClone()));
+					a["casting_energy"] = castingEnergy;
+					a["remainBaitEffect"] = p["remainBaitEffect"] ?? 0;
+					break;
+				}
+				case 1201: // the result: rod and line worn by the reeling, the lure lost with a lost fish; a caught fish gives experience
+				{
+					if (caught == null)
+					{
+						a = Ret(2, Wallet(info));
+						break;
+					}
+					int ticks = (int?)q["totalTick"] ?? 0;
+					foreach (string g in new[] { "rod", "line" })
+					{
+						JObject gear = Equipped(p, g);
+						if (gear != null)
+							gear[g + "EDR"] = Math.Max(0, (int)gear[g + "EDR"] - ticks * 5);
+					}
+					JObject lure = Equipped(p, "lure");
+					if (lure != null && (int)lure["lureID"] != 100)
+					{
+						lure["amount"] = (int)lure["amount"] - 1;
+						if ((int)lure["amount"] < 1)
+							((JArray)p["inven"]["lureData"]).Remove(lure);
+					}
+					bool success = (int?)q["battleResult"] == 1;
+					if (success)
+					{
+						GainExp(info, (long)caught["fishEXP"]);
+						foreach (string k in new[] { "main", "tutorial" })
+						{
+							JToken qd = state["answers"]["1500"][k + "QuestData"].FirstOrDefault(m => (int)m["questID"] == (int)quest[k + "QuestID"]);
+							if (qd != null && (int)quest[k + "QuestState"] == 0 && (uint)qd["areaID"] == (uint)caught["areaID"]
+								&& ((int)qd["fishID"] == 0 || (int)qd["fishID"] == (int)caught["fishID"]) && (int)qd["fishStar"] <= (int)caught["fishStar"])
+							{
+								if (k == "main")
+									quest["mainQuestCount"] = (int)quest["mainQuestCount"] + 1;
+								if (k == "tutorial" || (int)quest["mainQuestCount"] >= (int)qd["fishCount"])
+									quest[k + "QuestState"] = 1;
+							}
+						}
+						caught["result"] = 1;
+					}
+					else
+						p.Remove("catch");
+					dirty = true;
+					uint world = (uint)caught["areaID"] / 100 * 100;
+					a = Ret(1, Wallet(info));
+					a["userLV"] = info["userLV"];
+					foreach (string k in new[] { "tutorialQuestID", "tutorialQuestState", "mainQuestID", "mainQuestCount", "mainQuestState" })
+						a[k] = quest[k];
+					a["openAreaID"] = info["openAreaID"];
+					a["openAreaTime"] = info["openAreaTime"];
+					a["autoCount"] = info["autoCount"];
+					a["rewardFishbook"] = 0;
+					a["invenIDX"] = 0;
+					a["rewardSortID"] = -1;
+					a["bestRecord"] = new JObject { ["userName"] = p["userName"], ["bestWeight"] = caught["fishWeight"], ["socialType"] = p["socialType"], ["socialIDX"] = p["socialIDX"],
+						["profileType"] = info["profileType"], ["profileID"] = info["pictureID"] };
+					a["fishInTankCount"] = p["aqua"]["fishData"].Count(f => (int)f["fishtankAreaID"] == world / 100);
+					break;
+				}
+				case 1202: // the caught fish touched: its price once more in gold
+				{
+					if (caught == null || (int?)caught["result"] != 1 || caught["touched"] != null)
+					{
+						a = Ret(1, new JObject { ["rewardSortID"] = -1 });
+						break;
+					}
+					caught["touched"] = 1;
+					Pay(info, 1, -(long)caught["fishPrice"]);
+					dirty = true;
+					a = Ret(1, Wallet(info, new JObject { ["userLV"] = info["userLV"], ["rewardSortID"] = 1, ["rewardItemID"] = 0, ["rewardAmount"] = caught["fishPrice"] }));
+					break;
+				}
+				case 1402: // the caught fish sold (processType 1, its price in gold) or kept in the area's tank (2; 3 the tank is full)
+				{
+					if (caught == null || (int?)caught["result"] != 1)
+					{
+						a = Ret(2, Wallet(info));
+						break;
+					}
+					int tankArea = (int)(uint)caught["areaID"] / 100;
+					if ((int?)q["processType"] == 2)
+					{
+						JToken tank = p["aqua"]["fishtankData"].FirstOrDefault(t => (int)t["fishtankAreaID"] == tankArea);
+						JToken size = tank == null ? null : state["answers"]["1401"]["data"].FirstOrDefault(s => (int)s["fishtankAreaID"] == tankArea && (int)s["fishtankLV"] == (int)tank["fishtankLV"]);
+						JArray tankFish = (JArray)p["aqua"]["fishData"];
+						if (size == null || tankFish.Count(f => (int)f["fishtankAreaID"] == tankArea) >= (int)size["fishtankSize"])
+						{
+							a = Ret(3, Wallet(info));
+							break;
+						}
+						long idx = (long?)state["nextItemIDX"] ?? 1000;
+						state["nextItemIDX"] = idx + 1;
+						tankFish.Add(new JObject { ["fishtankIDX"] = idx, ["fishtankAreaID"] = tankArea, ["fishID"] = caught["fishID"], ["growState"] = 0, ["growEndTime"] = 0,
+							["getBonus"] = 0, ["bonus1Time"] = 0, ["bonus1SortID"] = 0, ["bonus1Amount"] = 0, ["bonus2Time"] = 0, ["bonus2SortID"] = 0, ["bonus2Amount"] = 0 });
+					}
+					else
+						Pay(info, 1, -(long)caught["fishPrice"]);
+					p.Remove("catch");
+					dirty = true;
+					a = Ret(1, Wallet(info));
+					break;
+				}
+				case 1209: // the lost lure recovered for jewels (the function shop's goods 1): 2 not enough jewels, 91 old store version
+				{
+					JToken goods = state["answers"]["1702"]["data"].FirstOrDefault(g => (int)g["goodsID"] == 1);
+					if ((int?)q["storeVer"] != (int)state["answers"]["1702"]["storeVer"])
+						a = Ret(91);
+					else if (!Pay(info, (int)goods["paySortID"], (long)goods["payAmount"]))
+						a = Ret(2, Wallet(info));
+					else
+					{
+						JObject lure = Equipped(p, "lure");
+						int lureID = lure != null ? (int)lure["lureID"] : (int?)p["lostLureID"] ?? 1;
+						if (lure != null)
+							lure["amount"] = (int)lure["amount"] + 1;
+						else
+						{
+							long idx = (long?)state["nextItemIDX"] ?? 1000;
+							state["nextItemIDX"] = idx + 1;
+							lure = new JObject { ["lureIDX"] = idx, ["lureID"] = lureID, ["criticalRate"] = 0, ["criticalDMG"] = 0, ["hookSetDMG"] = 0, ["amount"] = 1, ["checkNew"] = 1 };
+							((JArray)p["inven"]["lureData"]).Add(lure);
+							info["onLureIDX"] = idx;
+						}
+						dirty = true;
+						a = Ret(1, Wallet(info, new JObject { ["lureID"] = lureID, ["invenIDX"] = lure["lureIDX"], ["optionValue1"] = lure["criticalRate"],
+							["optionValue2"] = lure["criticalDMG"], ["optionValue3"] = lure["hookSetDMG"] }));
+					}
+					break;
+				}
+				case 1307: // repair the rod (sortID 11) or line (12) of that inventory index for gold: 2 no such gear, 4 not enough gold
+				{
+					string g = (int?)q["sortID"] == 11 ? "rod" : (int?)q["sortID"] == 12 ? "line" : null;
+					JObject gear = g == null ? null : p["inven"][g + "Data"].Children<JObject>().FirstOrDefault(i => (long)i[g + "IDX"] == ((long?)q["invenIDX"] ?? -1));
+					JToken data = gear == null ? null : state["answers"]["1100"][g + "Data"].FirstOrDefault(d => (int)d[g + "ID"] == (int)gear[g + "ID"]);
+					if (data == null)
+					{
+						a = Ret(2, Wallet(info));
+						break;
+					}
+					int max = (int)data["baseEDR"];
+					long price = (long)Math.Ceiling((double)(max - (int)gear[g + "EDR"]) * (int)data["repairPrice"] / max);
+					if (!Pay(info, 1, price))
+					{
+						a = Ret(4, Wallet(info));
+						break;
+					}
+					gear[g + "EDR"] = max;
+					dirty = true;
+					a = Ret(1, Wallet(info));
+					break;
+				}
 			}
 		}
 	}

@@ -12,7 +12,12 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		public void SetBool(string name, bool value) { parameters[name] = value; }
+		// Setting a bool true plays its clip's events (the states' behaviours that reset the bools are not run).
+		public void SetBool(string name, bool value)
+		{
+			parameters[name] = value;
+			if (value) EngineLoop.PlayEvents(gameObject, name);
+		}
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 	}
 

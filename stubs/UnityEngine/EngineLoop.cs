@@ -164,17 +164,21 @@ namespace UnityEngine
 				if (!g.Live) return;
 				if (c is MonoBehaviour mb && !mb.destroyed) Wake(mb);
 			}
-			if (g.events != null && !g.eventsFired)
-			{
-				g.eventsFired = true;
-				foreach (Prefab.Event e in g.events)
-				{
-					string m = e.method;
-					Schedule(e.delay, null, null, 0f, () => { if (g.Live) g.SendMessage(m); });
-				}
-			}
+			PlayEvents(g, null); // each activation replays the clip, as an Animator does
 			foreach (Transform ch in g.transform.children.ToArray())
 				if (g.Live && ch.go._active && !ch.go.destroyed) Activated(ch.go);
+		}
+
+		// Schedules g's animation events of the clip that plays when the Animator's bool `when` turns true (null: on activation).
+		internal static void PlayEvents(GameObject g, string when)
+		{
+			if (g.events == null) return;
+			foreach (Prefab.Event e in g.events)
+			{
+				if (e.when != when) continue;
+				string m = e.method;
+				Schedule(e.delay, null, null, 0f, () => { if (g.Live) g.SendMessage(m); });
+			}
 		}
 
 		// g has just stopped being active in the scene.

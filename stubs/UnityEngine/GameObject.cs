@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool asset;          // a template (prefab or bundle asset): no life cycle until instantiated
 		internal bool dontDestroy;
 		internal List<Prefab.Event> events;
-		internal bool eventsFired;
 
 		public int layer { get; set; }
 		public Transform transform { get { return (Transform)comps[0]; } }

@@ -12,7 +12,7 @@ namespace UnityEngine
 {
 	public static class Prefab
 	{
-		internal sealed class Event { public string method; public float delay; }
+		internal sealed class Event { public string method; public float delay; public string when; }
 
 		const int AutoDepth = 3;
 		static readonly Assembly engine = typeof(Object).Assembly;
@@ -94,7 +94,7 @@ namespace UnityEngine
 			if (node["events"] is JArray ev)
 			{
 				g.events = new List<Event>();
-				foreach (JToken e in ev) g.events.Add(new Event { method = (string)e["method"], delay = (float?)e["delay"] ?? 0f });
+				foreach (JToken e in ev) g.events.Add(new Event { method = (string)e["method"], delay = (float?)e["delay"] ?? 0f, when = (string)e["when"] });
 			}
 			if (node["children"] is JArray ch)
 				foreach (JToken c in ch) Node((JObject)c, "GameObject", false, given).transform.Attach(g.transform);
