@@ -128,8 +128,6 @@ namespace GameServer
 							t[n] = 1;
 						dirty = true;
 						return Ret(1);
-					case 1204: // enter fishing
-						return Ret(1, new JObject { ["castingEnergy"] = state["answers"]["1110"]["castingEnergy"] });
 				}
 			}
 			if (fixedAnswer != null)
