@@ -18,43 +18,44 @@ namespace GameServer
 				case 1501: // the player's quests
 					a = Ret(1, quest);
 					break;
-				case 1502: // the main quest's reward, once its count is reached: 2 not reached, 3 energy full or 5 inventory full (sent by mail); then the next quest
-					JToken main = state["answers"]["1500"]["mainQuestData"].FirstOrDefault(d => (long)d["questID"] == (long)quest["mainQuestID"]);
+				case 1502: // the tutorial quest's reward once it is done (state 1), else the main quest's once its count is reached: 2 not reached,
+					// 3 energy full or 5 inventory full (the reward sent by mail); then the next quest, the license raised by its area
+					bool tut = (int)quest["tutorialQuestState"] == 1;
+					string kind = tut ? "tutorial" : "main";
+					JArray table = (JArray)state["answers"]["1500"][kind + "QuestData"];
+					JToken cur = table.FirstOrDefault(d => (long)d["questID"] == (long)quest[kind + "QuestID"]);
 					int ret = 2;
-					if (main != null && (int)quest["mainQuestState"] != 2 && (int)quest["mainQuestCount"] >= (int)main["fishCount"])
+					JObject reward = null;
+					if (cur != null && (tut || (int)quest["mainQuestState"] != 2 && (int)quest["mainQuestCount"] >= (int)cur["fishCount"]))
 					{
-						int sort = (int)main["rewardSortID"];
-						long amount = (long)main["rewardAmount"];
-						JObject got = null;
+						int sort = (int)cur["rewardSortID"];
+						long amount = (long)cur["rewardAmount"];
 						if (sort == 3 && (long)info["energy"] + amount > (long)state["answers"]["1110"]["maxEnergy"])
 							ret = 3;
 						else
-							got = GiveSorted(p, sort, (long)main["rewardItemID"], amount);
-						if (got == null)
+							reward = GiveSorted(p, sort, (long)cur["rewardItemID"], amount);
+						if (reward == null)
 						{
 							ret = ret == 3 ? 3 : 5;
-							SendLetter(p, "Quest reward", "Your main quest reward.", sort, (long)main["rewardItemID"], amount);
+							SendLetter(p, "Quest reward", "Your quest reward.", sort, (long)cur["rewardItemID"], amount);
 						}
 						else
 							ret = 1;
-						JToken next = state["answers"]["1500"]["mainQuestData"].FirstOrDefault(d => (long)d["questID"] == (long)main["questID"] + 1);
-						quest["mainQuestCount"] = 0;
-						quest["mainQuestState"] = next == null ? 2 : 0;
+						JToken next = table.FirstOrDefault(d => (long)d["questID"] == (long)cur["questID"] + 1);
+						quest[kind + "QuestState"] = next == null ? 2 : 0;
 						if (next != null)
+							quest[kind + "QuestID"] = next["questID"];
+						if (!tut)
 						{
-							quest["mainQuestID"] = next["questID"];
-							if ((long)next["areaID"] / 100 > (long)info["licenseID"]) // the license's last quest raises the license
+							quest["mainQuestCount"] = 0;
+							if (next != null && (long)next["areaID"] / 100 > (long)info["licenseID"]) // the license's last quest raises the license
 								info["licenseID"] = (long)next["areaID"] / 100;
 						}
 						dirty = true;
-						a = Ret(ret, Wallet(info, new JObject { ["invenIDX"] = got?["invenIDX"] ?? 0 }));
 					}
-					else
-						a = Ret(ret, Wallet(info));
-					foreach (string k in new[] { "mainQuestID", "mainQuestCount", "mainQuestState" })
+					a = Ret(ret, Wallet(info, new JObject { ["invenIDX"] = reward?["invenIDX"] ?? 0, ["userLV"] = info["userLV"], ["licenseID"] = info["licenseID"] }));
+					foreach (string k in new[] { "tutorialQuestID", "tutorialQuestState", "mainQuestID", "mainQuestCount", "mainQuestState" })
 						a[k] = quest[k];
-					a["userLV"] = info["userLV"];
-					a["licenseID"] = info["licenseID"];
 					break;
 				case 1503: // a daily quest's progress (questID 1..15), up to its count
 					int di = (int?)q["questID"] - 1 ?? -1;
