@@ -74,4 +74,20 @@ public class QuestMailTests
 		Assert.Equal(2, inven["lineData"].Count());
 		Assert.Equal(10, (int)inven["lureData"].Last["amount"]);
 	}
+
+	[Fact]
+	public void MailRodIsRefusedWhenTheRodInventoryIsFull()
+	{
+		string dir = NewDataDir();
+		Play(dir, JoinAsGuest);
+		string file = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(file));
+		state["players"].Last["inven"]["rodInvenSize"] = 1;
+		File.WriteAllText(file, state.ToString());
+		string output = Play(dir, "wait 8\n" + OpenMail + "tap 002/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\ntap ReceiveBtn\nwait 2\nshow\n");
+		Assert.Contains("mentLb \"Your inventory is full.\"", output);
+		JObject p = Stored(dir);
+		Assert.Single(p["inven"]["rodData"]);
+		Assert.Equal(0, (int)p["mail"]["itemData"].First(i => (int)i["sortID"] == 11)["received"]);
+	}
 }
