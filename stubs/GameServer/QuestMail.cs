@@ -9,7 +9,11 @@ namespace GameServer
 		partial void QuestMail(int num, JObject p, JObject q, ref JObject a)
 		{
 			if (p == null)
+			{
+				if (num == 1501)
+					a = Ret(99);
 				return;
+			}
 			JObject info = (JObject)p["info"], quest = (JObject)p["quest"];
 			if (num >= 1501 && num <= 1505)
 				NewDay(quest);
