@@ -18,6 +18,43 @@ namespace GameServer
 			long now = Now;
 			switch (num)
 			{
+				case 1321: // a fish book entry's reward (the seed's fishbookReward), once: 3 not due or taken
+					JObject book = p["fishbook"]["fishbookData"].Children<JObject>().Where(b => (uint)b["fishID"] == (uint)q["fishID"] && (int)b["getReward"] == 1)
+						.OrderBy(b => (int)b["appearID"]).FirstOrDefault();
+					if (book == null)
+					{
+						a = Ret(3);
+						return;
+					}
+					book["getReward"] = 2;
+					Pay(info, (int)state["fishbookReward"]["sortID"], -(long)state["fishbookReward"]["amount"]);
+					dirty = true;
+					a = Ret(1, Wallet(info));
+					return;
+				case 1324: // a collect quest's next step reward, when each of its fish is in the fish book with more stars than the step: 2 all taken, 3 not due
+					JToken quest = state["answers"]["1322"]["questData"].FirstOrDefault(d => (uint)d["questID"] == (uint)q["questID"]);
+					JArray steps = (JArray)p["collect"]["collectData"];
+					JObject done = steps.Children<JObject>().FirstOrDefault(d => (uint)d["questID"] == (uint)q["questID"]);
+					int step = done == null ? 0 : (int)done["rewardStep"];
+					if (step >= 5)
+					{
+						a = Ret(2, Wallet(info, new JObject { ["rewardStep"] = step }));
+						return;
+					}
+					if (quest == null || Enumerable.Range(1, 3).Any(i => (int)quest["fish" + i + "ID"] != 0 && !p["fishbook"]["fishbookData"].Any(b =>
+						(int)b["fishID"] == (int)quest["fish" + i + "ID"] && (int)b["appearID"] == (int)quest["fish" + i + "AppearID"] && (int)b["bestStar"] > step)))
+					{
+						a = Ret(3);
+						return;
+					}
+					JToken reward = state["answers"]["1322"]["rewardData"].First(r => (uint)r["questID"] == (uint)q["questID"] && (int)r["rewardStep"] == step + 1);
+					Pay(info, (int)reward["rewardSortID"], -(long)reward["rewardAmount"]);
+					if (done == null)
+						steps.Add(done = new JObject { ["questID"] = q["questID"] });
+					done["rewardStep"] = step + 1;
+					dirty = true;
+					a = Ret(1, Wallet(info, new JObject { ["rewardStep"] = step + 1, ["invenIDX"] = 0 }));
+					return;
 				case 1403: // sell: the fish's value (grown: its grown price) given; 2 a locked fish
 					JToken list = q["fishList"];
 					HashSet<long> ids = new HashSet<long>(list is JArray arr ? arr.Select(t => (long)t)

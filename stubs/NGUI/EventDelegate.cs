@@ -1,4 +1,4 @@
-// Replaces NGUI's EventDelegate: serialized fields `target` (MonoBehaviour) and `methodName` (string), e.g. {"target": "@:Main", "methodName": "OnEndLogo"}; parameterless methods found by name (private too).
+// Replaces NGUI's EventDelegate: serialized fields `target` (MonoBehaviour) and `methodName` (string), e.g. {"target": "@:Main", "methodName": "OnEndLogo"}; methods found by name (private too), with `parameters` if the method takes any.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -11,6 +11,7 @@ public class EventDelegate
 
 	public MonoBehaviour target;
 	public string methodName;
+	public string[] parameters;	// the method's arguments, as NGUI's inspector sets them (e.g. ["1"] for OnDetailBtn(int))
 
 	[NonSerialized] Callback mCallback;
 
@@ -22,10 +23,14 @@ public class EventDelegate
 		if (mCallback != null) { mCallback(); return; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return;
 		MethodInfo mi = null;
+		int n = parameters == null ? 0 : parameters.Length;
 		for (Type t = target.GetType(); t != null && mi == null; t = t.BaseType)
-			mi = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (m.Name == methodName && m.GetParameters().Length == n) { mi = m; break; }
 		if (mi == null) { Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()"); return; }
-		try { mi.Invoke(target, null); }
+		object[] args = n == 0 ? null : new object[n];
+		for (int i = 0; i < n; i++) args[i] = System.Convert.ChangeType(parameters[i], mi.GetParameters()[i].ParameterType);
+		try { mi.Invoke(target, args); }
 		catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 	}
 

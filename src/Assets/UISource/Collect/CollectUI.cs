@@ -48,12 +48,24 @@ public class CollectUI : StackableUI {
 		collect	= Singleton<Collect>.Instance;
 
 		collectcount	= new int[areaCollectCount.Length];
+		// each area's fish in the fish book, of its fish
+		for (int i=0; i < collectcount.Length; i++)
+		{
+			List<ServerFishData> fishs = SingletonMonoBehaviour<GameManager>.Instance.GetAreaFishs((uint)(i + 1));
+			collectcount[i] = fishs.FindAll(t => collect.fishbooklist.Exist(t.fishID)).Count;
+			areaCollectCount[i].SetText(collectcount[i], fishs.Count);
+		}
 
 		SetReddot();
 
 		SingletonMonoBehaviour<SoundManager>.Instance.PlayBg(bg);
 
 		Open();
+	}
+
+	// an area's fish book
+	public void OnAreaBtn(int areanum) {
+		AreaCollectPopup.CreateWithDepthTargetPanel(GetComponent<UIPanel>(), 2, (byte)areanum, collectcount[areanum - 1]);
 	}
 
 	public void OnDetailBtn(int areanum) {
