@@ -54,4 +54,27 @@ public class AquariumTests
 		Assert.Equal(1, (int)StoredFish(dir, 12)["lockState"]);
 		Assert.Equal(123450, (long)Stored(dir)["info"]["userGold"]);
 	}
+
+	[Fact]
+	public void AFishBookRewardIsTakenOnce()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Download + "wait 3\ntap CollectBtn\nwait 3\ntap area1/AreaBtn\nwait 2\nshow\ntap 001/getBtn\nwait 3\ntap 001/getBtn\nwait 3\nshow\n", Mira);
+		Assert.Equal("2/3", Label(output, "CollectUI(Clone)/area1/count"));
+		Assert.Contains("grid/001/getBtn", output);
+		Assert.Equal("326", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+		Assert.DoesNotContain("grid/001/getBtn", output.Substring(output.LastIndexOf("jewelLabel")));
+		Assert.Equal(2, (int)Stored(dir)["fishbook"]["fishbookData"].First(b => (int)b["fishID"] == 2 && (int)b["appearID"] == 0)["getReward"]);
+	}
+
+	[Fact]
+	public void ACollectQuestRewardGivesTheNextStep()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Download + "wait 3\ntap CollectBtn\nwait 3\ntap area1/QuestBtn\nwait 2\ntap 000/getRewardBtn\nwait 3\nshow\n", Mira);
+		Assert.Equal("123750", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("5", Label(output, "grid/000/reward/lbAmount"));
+		Assert.Equal("3", Label(output, "grid/000/reward/togleStars/s3"));
+		Assert.Equal(2, (int)Stored(dir)["collect"]["collectData"].First(c => (int)c["questID"] == 1)["rewardStep"]);
+	}
 }
