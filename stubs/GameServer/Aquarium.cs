@@ -1,4 +1,4 @@
-// The aquarium's and the collection's packets: the tank (1400), selling (1403), feeding (1405), boost (1406), gift (1407), lock (1408), expand (1409); fish book and collect rewards (1321, 1324).
+// The aquarium's and the collection's packets: selling (1403), to the PvP tank (1404), feeding (1405), boost (1406), gift (1407), lock (1408), expand (1409); fish book and collect rewards (1321, 1324).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -75,6 +75,21 @@ namespace GameServer
 						dirty = true;
 						a = Ret(1, Wallet(info));
 					}
+					return;
+				case 1404: // a fish into the PvP tank's slot (the player's pvp.fish_list, as 9105 lists it): 2 a growing or locked fish, or a taken slot
+					JArray pvpFish = (JArray)(p["pvp"]["fish_list"] ?? (p["pvp"]["fish_list"] = new JArray()));
+					if (fish == null || (int)fish["lockState"] == 1 || (int)fish["growState"] == 1 || pvpFish.Any(f => (int)f["slotNum"] == (int)q["slotNum"]))
+					{
+						a = Ret(2);
+						return;
+					}
+					bool big = (int)fish["growState"] == 2;
+					pvpFish.Add(new JObject { ["slotNum"] = q["slotNum"], ["fishID"] = fish["fishID"], ["rare"] = fish["appearID"], ["weight"] = fish[big ? "growWeight" : "fishWeight"],
+						["star"] = fish[big ? "growStar" : "fishStar"], ["growState"] = fish["growState"], ["useCount"] = 0 });
+					fish.Remove();
+					p["pvp"]["pvp_fish_tank_we"] = pvpFish.Sum(f => (double)f["weight"]);
+					dirty = true;
+					a = Ret(1, new JObject { ["totalWeight"] = p["pvp"]["pvp_fish_tank_we"] });
 					return;
 				case 1405: // feed: energy paid by the fish's kind, the fish grows for the kind's grow time (minutes); 2 fed already, 3 not enough energy
 					if (fish == null || (int)fish["growState"] != 0)
