@@ -1,4 +1,4 @@
-// The aquarium's and the collection's packets: the tank (1400), selling (1403), feeding (1405), boost (1406), gift (1407), lock (1408), expand (1409); fish book and collect rewards (1321, 1324).
+// The aquarium's and the collection's packets: selling (1403), to the PvP tank (1404), feeding (1405), boost (1406), gift (1407), lock (1408), expand (1409); fish book and collect rewards (1321, 1324).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,43 @@ namespace GameServer
 			long now = Now;
 			switch (num)
 			{
+				case 1321: // a fish book entry's reward (the seed's fishbookReward), once: 3 not due or taken
+					JObject book = p["fishbook"]["fishbookData"].Children<JObject>().Where(b => (uint)b["fishID"] == (uint)q["fishID"] && (int)b["getReward"] == 1)
+						.OrderBy(b => (int)b["appearID"]).FirstOrDefault();
+					if (book == null)
+					{
+						a = Ret(3);
+						return;
+					}
+					book["getReward"] = 2;
+					Pay(info, (int)state["fishbookReward"]["sortID"], -(long)state["fishbookReward"]["amount"]);
+					dirty = true;
+					a = Ret(1, Wallet(info));
+					return;
+				case 1324: // a collect quest's next step reward, when each of its fish is in the fish book with more stars than the step: 2 all taken, 3 not due
+					JToken quest = state["answers"]["1322"]["questData"].FirstOrDefault(d => (uint)d["questID"] == (uint)q["questID"]);
+					JArray steps = (JArray)p["collect"]["collectData"];
+					JObject done = steps.Children<JObject>().FirstOrDefault(d => (uint)d["questID"] == (uint)q["questID"]);
+					int step = done == null ? 0 : (int)done["rewardStep"];
+					if (step >= 5)
+					{
+						a = Ret(2, Wallet(info, new JObject { ["rewardStep"] = step }));
+						return;
+					}
+					if (quest == null || Enumerable.Range(1, 3).Any(i => (int)quest["fish" + i + "ID"] != 0 && !p["fishbook"]["fishbookData"].Any(b =>
+						(int)b["fishID"] == (int)quest["fish" + i + "ID"] && (int)b["appearID"] == (int)quest["fish" + i + "AppearID"] && (int)b["bestStar"] > step)))
+					{
+						a = Ret(3);
+						return;
+					}
+					JToken reward = state["answers"]["1322"]["rewardData"].First(r => (uint)r["questID"] == (uint)q["questID"] && (int)r["rewardStep"] == step + 1);
+					Pay(info, (int)reward["rewardSortID"], -(long)reward["rewardAmount"]);
+					if (done == null)
+						steps.Add(done = new JObject { ["questID"] = q["questID"] });
+					done["rewardStep"] = step + 1;
+					dirty = true;
+					a = Ret(1, Wallet(info, new JObject { ["rewardStep"] = step + 1, ["invenIDX"] = 0 }));
+					return;
 				case 1403: // sell: the fish's value (grown: its grown price) given; 2 a locked fish
 					JToken list = q["fishList"];
 					HashSet<long> ids = new HashSet<long>(list is JArray arr ? arr.Select(t => (long)t)
@@ -38,6 +75,21 @@ namespace GameServer
 						dirty = true;
 						a = Ret(1, Wallet(info));
 					}
+					return;
+				case 1404: // a fish into the PvP tank's slot (the player's pvp.fish_list, as 9105 lists it): 2 a growing or locked fish, or a taken slot
+					JArray pvpFish = (JArray)(p["pvp"]["fish_list"] ?? (p["pvp"]["fish_list"] = new JArray()));
+					if (fish == null || (int)fish["lockState"] == 1 || (int)fish["growState"] == 1 || pvpFish.Any(f => (int)f["slotNum"] == (int)q["slotNum"]))
+					{
+						a = Ret(2);
+						return;
+					}
+					bool big = (int)fish["growState"] == 2;
+					pvpFish.Add(new JObject { ["slotNum"] = q["slotNum"], ["fishID"] = fish["fishID"], ["rare"] = fish["appearID"], ["weight"] = fish[big ? "growWeight" : "fishWeight"],
+						["star"] = fish[big ? "growStar" : "fishStar"], ["growState"] = fish["growState"], ["useCount"] = 0 });
+					fish.Remove();
+					p["pvp"]["pvp_fish_tank_we"] = pvpFish.Sum(f => (double)f["weight"]);
+					dirty = true;
+					a = Ret(1, new JObject { ["totalWeight"] = p["pvp"]["pvp_fish_tank_we"] });
 					return;
 				case 1405: // feed: energy paid by the fish's kind, the fish grows for the kind's grow time (minutes); 2 fed already, 3 not enough energy
 					if (fish == null || (int)fish["growState"] != 0)

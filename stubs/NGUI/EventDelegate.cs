@@ -16,10 +16,10 @@ public class EventDelegate
 	{
 		public UnityEngine.Object obj;
 		public string field;
-		[NonSerialized] object mValue;
+		[SerializeField] string mValue;
 
 		public Parameter() { }
-		public Parameter(object val) { mValue = val; }
+		public Parameter(object val) { mValue = Convert.ToString(val, System.Globalization.CultureInfo.InvariantCulture); }
 
 		public object value
 		{
