@@ -14,6 +14,20 @@ public class ShopGachaTests
 		return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last["info"];
 	}
 
+	// A guest who has joined, then made a member with a full bonus gauge in the stored state.
+	static string Member()
+	{
+		string dir = NewDataDir();
+		Play(dir, JoinAsGuest);
+		string path = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		state["players"].Last["info"]["memberGrade"] = 1;
+		state["players"].Last["info"]["memberEndTime"] = 4102444800000;
+		state["players"].Last["info"]["bonusGage"] = 50;
+		File.WriteAllText(path, state.ToString());
+		return dir;
+	}
+
 	[Fact]
 	public void GoldAndEnergyAreBoughtWithJewels()
 	{
@@ -89,5 +103,39 @@ public class ShopGachaTests
 		Assert.True(int.Parse(Label(output, "GotchaUI(Clone)/adTimer/timerLabel")) > 1700);
 		JObject inven = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last["inven"];
 		Assert.Equal(3, inven["lineData"].Count() + inven["lureData"].Count());
+	}
+
+	[Fact]
+	public void SpecialGoodsAskAGuestForAMembershipThatBillingLeavesUnpaid()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, JoinAsGuest + OpenShop + "tap SpecialTab\nwait 1\ntap grid/000/buybtn\nwait 1\nshow\ntap yesButton\nwait 2\ntap SilverBuyBtn\nwait 2\nshow\n");
+		Assert.Equal("You need a membership for this. Buy one now?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Contains("MembershipBuyPopup(Clone)/SilverBuyBtn", output.Substring(output.LastIndexOf("PopupComponent")));
+		Assert.Equal(0, (int)Info(dir)["memberGrade"]);
+	}
+
+	[Fact]
+	public void MemberBuysSpecialGoodsOnce()
+	{
+		string dir = Member();
+		string output = Play(dir, "wait 8\n" + OpenShop + "tap SpecialTab\nwait 1\ntap grid/001/buybtn\nwait 1\ntap YesBtn\nwait 3\nshow\n");
+		Assert.Equal("10", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+		Assert.DoesNotContain("grid/001/buybtn", output.Substring(output.LastIndexOf("jewelLabel")));
+		JObject player = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
+		Assert.Equal(2, (int)player["inven"]["rodData"].Last["rodID"]);
+		Assert.Equal(2, (int)player["specialBought"][0]);
+	}
+
+	[Fact]
+	public void FullBonusGaugeRewardIsMailed()
+	{
+		string dir = Member();
+		string output = Play(dir, "wait 8\ntap GotchaBtn\nwait 3\ntap BonusInfoBtn\nwait 1\nshow\ntap recvBtn\nwait 2\nshow\n");
+		Assert.Equal("50/50", Label(output, "BonusInfoPopup(Clone)/progressLb"));
+		Assert.Equal("The reward was sent to your mailbox.", Label(output, "PopupComponent(Clone)/text"));
+		JObject player = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
+		Assert.Equal(0, (int)player["info"]["bonusGage"]);
+		Assert.Equal(6, (int)player["mail"]["itemData"].Last["sortID"]);
 	}
 }

@@ -92,7 +92,7 @@ public class ShopUI : StackableUI
 					AddItem(rodLineItem).SetLine(line);
 				break;
 			case Tab.SHOP_FIBER:
-				for (byte grade = 1; SingletonMonoBehaviour<GameManager>.Instance.GetFiberDataByGrade(grade) != null; grade++)
+				for (byte grade = 0; SingletonMonoBehaviour<GameManager>.Instance.GetFiberDataByGrade(grade) != null; grade++)
 					AddItem(fiberItem).SetFiber(SingletonMonoBehaviour<GameManager>.Instance.GetFiberDataByGrade(grade).fiberID);
 				break;
 			case Tab.SHOP_FLOUR:
