@@ -14,18 +14,27 @@ public class ShopGachaTests
 		return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last["info"];
 	}
 
-	// A guest who has joined, then made a member with a full bonus gauge in the stored state.
-	static string Member()
+	// A guest who has joined, then changed in the stored state.
+	static string Joined(System.Action<JObject> change)
 	{
 		string dir = NewDataDir();
 		Play(dir, JoinAsGuest);
 		string path = Path.Combine(dir, "server-state.json");
 		JObject state = JObject.Parse(File.ReadAllText(path));
-		state["players"].Last["info"]["memberGrade"] = 1;
-		state["players"].Last["info"]["memberEndTime"] = 4102444800000;
-		state["players"].Last["info"]["bonusGage"] = 50;
+		change((JObject)state["players"].Last);
 		File.WriteAllText(path, state.ToString());
 		return dir;
+	}
+
+	// A member with a full bonus gauge.
+	static string Member()
+	{
+		return Joined(p =>
+		{
+			p["info"]["memberGrade"] = 1;
+			p["info"]["memberEndTime"] = 4102444800000;
+			p["info"]["bonusGage"] = 50;
+		});
 	}
 
 	[Fact]
@@ -137,5 +146,16 @@ public class ShopGachaTests
 		JObject player = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
 		Assert.Equal(0, (int)player["info"]["bonusGage"]);
 		Assert.Equal(6, (int)player["mail"]["itemData"].Last["sortID"]);
+	}
+
+	[Fact]
+	public void DrawIntoAFullInventoryIsMailed()
+	{
+		string dir = Joined(p => { p["inven"]["rodInvenSize"] = 1; p["inven"]["lineInvenSize"] = 1; });
+		string output = Play(dir, "wait 8\ntap GotchaBtn\nwait 3\ntap normalFreeBtn\nwait 3\ntap OkBtn\nwait 1\nshow\n");
+		Assert.Contains("mentLb \"Your inventory is full, so the reward was sent to your mailbox.\"", output);
+		JObject player = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
+		Assert.Single(player["inven"]["rodData"]);
+		Assert.Contains((int)player["mail"]["itemData"].Last["sortID"], new[] { 11, 12 });
 	}
 }
