@@ -21,7 +21,7 @@ namespace GameServer
 			if (p == null || (num != 1701 && num != 1711 && num != 1712 && num != 1720 && num != 1722))
 				return;
 			JObject info = (JObject)p["info"];
-			JArray bought = (JArray)(p["specialBought"] ?? (p["specialBought"] = new JArray()));
+			JArray bought = (JArray)p["specialBought"] ?? new JArray();	// the special goods this player has bought
 			switch (num)
 			{
 				case 1701: // buy goods with gold (1) or jewels (2): 2 not enough, 3 not sold so, 4 energy over the maximum (the rest mailed), 91 old store version
@@ -67,6 +67,7 @@ namespace GameServer
 					else
 					{
 						bought.Add(goods["listIDX"]);
+						p["specialBought"] = bought;
 						dirty = true;
 						int sort = (int)goods["getSortID"];
 						JObject got = sort == 5 || sort == 6 ? Draw(p, Box(info, sort == 5 ? 0 : 1))
@@ -125,7 +126,7 @@ namespace GameServer
 						return;
 					}
 					info["bonusGage"] = (int)info["bonusGage"] - (int)bonus["bonusMax"];
-					Mail(p, (int)bonus["sortID"], (uint)bonus["itemID"], (long)bonus["amount"]);
+					Mail(p, (int)bonus["sortID"], (uint)bonus["itemID"], (long)bonus["amount"], "The bonus gauge reward.");
 					dirty = true;
 					a = Ret(1, new JObject { ["bonusGage"] = info["bonusGage"] });
 					return;
@@ -161,7 +162,7 @@ namespace GameServer
 				long max = (long)state["answers"]["1110"]["maxEnergy"];
 				if (sort == 3 && (long)info["energy"] + amount > max)
 				{
-					Mail(p, 3, 0, (long)info["energy"] + amount - max);
+					Mail(p, 3, 0, (long)info["energy"] + amount - max, "Your energy was full.");
 					info["energy"] = max;
 					got["ret"] = 4;
 					return got;
@@ -207,12 +208,12 @@ namespace GameServer
 		}
 
 		// Mails an item to the player (a letter of its own); the answer of a mailed draw (ret 5).
-		JObject Mail(JObject p, int sort, uint id, long amount)
+		JObject Mail(JObject p, int sort, uint id, long amount, string note = "Your inventory was full.")
 		{
 			JObject mail = (JObject)p["mail"];
 			long letter = mail["letterData"].Select(l => (long)l["letterIDX"]).DefaultIfEmpty(0).Max() + 1;
 			long item = mail["itemData"].Select(i => (long)i["itemIDX"]).DefaultIfEmpty(0).Max() + 1;
-			((JArray)mail["letterData"]).Add(new JObject { ["letterIDX"] = letter, ["letterType"] = 1, ["checkRead"] = 0, ["title"] = "Shop", ["document"] = "sendrewardmail", ["shortCut"] = "", ["deleteTime"] = 4102444800000 });
+			((JArray)mail["letterData"]).Add(new JObject { ["letterIDX"] = letter, ["letterType"] = 1, ["checkRead"] = 0, ["title"] = "Shop", ["document"] = note, ["shortCut"] = "", ["deleteTime"] = 4102444800000 });
 			((JArray)mail["itemData"]).Add(new JObject { ["itemIDX"] = item, ["letterIDX"] = letter, ["sortID"] = sort, ["itemID"] = id, ["buildUpLV"] = 0,
 				["option1ID"] = 0, ["option1Value"] = 0, ["option2ID"] = 0, ["option2Value"] = 0, ["option3ID"] = 0, ["option3Value"] = 0, ["amount"] = amount, ["received"] = 0 });
 			return new JObject { ["ret"] = 5, ["sortID"] = sort, ["itemID"] = id, ["itemAmount"] = amount, ["invenIDX"] = 0 };
