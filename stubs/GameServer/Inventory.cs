@@ -65,6 +65,86 @@ namespace GameServer
 			string part = Part(sort);
 			switch (num)
 			{
+				case 1205: // use a bait in the fishing area (areaID): 9 not the player's bait, 10 not usable in this area
+				{
+					JObject bait = Item(inven, "bait", (long?)q["baitIDX"] ?? 0);
+					JToken row = bait == null ? null : Row("baitData", "baitID", (long)bait["baitID"]);
+					if (row == null)
+						a = Ret(9);
+					else if ((int)row["useAreaID"] != ((int?)q["areaID"] ?? 0) / 100 * 100)
+						a = Ret(10);
+					else
+					{
+						bait["amount"] = (long)bait["amount"] - 1;
+						if ((long)bait["amount"] <= 0)
+							bait.Remove();
+						dirty = true;
+						a = Ret(1, new JObject { ["remainBaitEffect"] = state["answers"]["1110"]["baitEffectTotalCount"], ["baitAmount"] = bait["amount"] });
+					}
+					return;
+				}
+				case 1206: // make a bait of an open recipe from its area's flour and fishmeal, ready after makingTime minutes: 2 one is being made in that area, 3 not enough (or no recipe)
+				{
+					long id = (long?)q["baitID"] ?? 0;
+					JToken row = Row("baitData", "baitID", id);
+					JObject mats = new JObject { ["flourData"] = inven["flourData"], ["fishmealData"] = inven["fishmealData"] };
+					int area = row == null ? 0 : (int)row["useAreaID"];
+					JObject flour = null, meal = null;
+					if (row != null)
+					{
+						JToken f = state["answers"]["1100"]["flourData"].FirstOrDefault(r => (int)r["areaID"] == area), m = state["answers"]["1100"]["fishmealData"].FirstOrDefault(r => (int)r["areaID"] == area);
+						flour = f == null ? null : Items(inven, "flour").Children<JObject>().FirstOrDefault(i => (long)i["itemID"] == (long)f["flourID"]);
+						meal = m == null ? null : Items(inven, "fishmeal").Children<JObject>().FirstOrDefault(i => (long)i["itemID"] == (long)m["fishmealID"]);
+					}
+					if (row != null && inven["makingBaitData"].Any(b => (int)b["areaID"] == area))
+						a = Ret(2, mats);
+					else if (row == null || !inven["recipeList"].Any(r => (long)r == id) || flour == null || meal == null
+						|| (long)flour["amount"] < (long)row["flourCount"] || (long)meal["amount"] < (long)row["fishmealCount"])
+						a = Ret(3, mats);
+					else
+					{
+						flour["amount"] = (long)flour["amount"] - (long)row["flourCount"];
+						meal["amount"] = (long)meal["amount"] - (long)row["fishmealCount"];
+						long end = Now + (long)row["makingTime"] * 60000;
+						((JArray)inven["makingBaitData"]).Add(new JObject { ["baitID"] = id, ["makingEndTime"] = end, ["areaID"] = area });
+						dirty = true;
+						a = Ret(1, new JObject { ["makingBaitID"] = id, ["makingEndTime"] = end, ["areaID"] = area, ["flourData"] = inven["flourData"], ["fishmealData"] = inven["fishmealData"] });
+					}
+					return;
+				}
+				case 1207: // finish making at once for the function store's goods 3 price per 10 minutes left: 3 not enough, 4 already done, 7 none, 91 old store version
+				case 1208: // receive a made bait: 6 not done yet (its end time), 7 none being made
+				{
+					long id = (long?)q["baitID"] ?? 0;
+					JObject making = inven["makingBaitData"].Children<JObject>().FirstOrDefault(b => (long)b["baitID"] == id);
+					JObject store = (JObject)state["answers"]["1702"];
+					long left = making == null ? 0 : (long)making["makingEndTime"] - Now;
+					if (num == 1207 && (int?)q["storeVer"] != (int)store["storeVer"])
+						a = Ret(91);
+					else if (making == null)
+						a = Ret(7);
+					else if (num == 1208 && left > 0)
+						a = Ret(6, new JObject { ["makingBaitID"] = id, ["makingEndTime"] = making["makingEndTime"] });
+					else if (num == 1207 && left <= 0)
+						a = Ret(4);
+					else
+					{
+						if (num == 1207)
+						{
+							JToken goods = store["data"].First(g => (int)g["goodsID"] == 3);
+							if (!Pay(info, (int)goods["paySortID"], (left / 60000 / 10 + 1) * (long)goods["payAmount"]))
+							{
+								a = Ret(3, Wallet(info));
+								return;
+							}
+						}
+						making.Remove();
+						JObject bait = AddStack(inven, "bait", (uint)id, 1);
+						dirty = true;
+						a = Ret(1, Wallet(info, new JObject { ["baitIDX"] = bait["baitIDX"], ["baitID"] = id, ["amount"] = bait["amount"] }));
+					}
+					return;
+				}
 				case 1301: // buy a rod or a line (one), fibers or flour (itemCount) for gold: 2 not enough gold, 3 no such item or license, 4 inventory full
 				{
 					long id = (long)q["itemID"];
