@@ -57,4 +57,12 @@ public class InventoryTests
 		Assert.Equal("500", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Contains("\"rodBuildUpLV\": 2", File.ReadAllText(state));
 	}
+
+	[Fact]
+	public void OptionChangeWithoutATicketIsRefused()
+	{
+		string output = Play(NewDataDir(), JoinAsGuest + Inven + "tap rodGrid/001\nwait 1\ntap rodLineInfoPopup/optionButton\nwait 2\ntap OptionChangeBtn\nwait 2\ntap ConfirmBtn\nwait 2\nshow\n");
+		Assert.Equal("Not enough Option Change Ticket.", Label(output, "PopupComponent(Clone)/text"));
+		Assert.DoesNotContain("OptionChangeResultPopup", output);
+	}
 }
