@@ -88,6 +88,7 @@ public class InventoryUI : StackableUI {
         InitRod();
         InitLine();
         InitLure();
+        InitBait();
     }
 
     private void OnEnable() {
@@ -228,6 +229,29 @@ public class InventoryUI : StackableUI {
         lureExpandSlot.SetActive(true);
         lureExpandSlot.name = GameObjectUtil.GetDecimalStringThree(999);
         lureGrid.repositionNow = true;
+    }
+
+    /// <summary>
+    /// 미끼 정보 세팅.
+    /// </summary>
+    private void InitBait() {
+        List<EncInvenItem> items = Inventory.Instance.Baits;
+        GameObject item = AssetManager.LoadPrefab("uiprefab",
+                                                  "InvenBaitListItem",
+                                                  "Assets/Contents/Prefab/Lobby/InvenBaitListItem.prefab");
+
+        baitNew = items.Find(t => t.isNew) != null;
+
+        for (int i = 0; i < items.Count; i++) {
+            GameObject g = NGUITools.AddChild(baitGrid.gameObject, item);
+            InvenBaitListItem bait = g.GetComponent<InvenBaitListItem>();
+            bait.SetBait(items[i]);
+            items[i].isNew = false;
+            bait.onClick.AddListener(OnBaitSelected);
+            g.name = GameObjectUtil.GetDecimalStringThree(i);
+        }
+
+        baitGrid.repositionNow = true;
     }
 
     public override void Back() {
@@ -442,6 +466,8 @@ public class InventoryUI : StackableUI {
         for (int i = arridx; i < lists.size - 1; i++) {
             (lists[i] as InvenBaitListItem).SetBait(Inventory.Instance.GetBait(lists[i+1].idx));
         }
+
+        (lists[lists.size - 1] as InvenBaitListItem).SetBait(null);
     }
 
     public void RemoveItem(long idx) {
@@ -631,6 +657,32 @@ public class InventoryUI : StackableUI {
 
             if (lureNew) {
                 lureNew = false;
+                NetworkManager.Instance.SendInvenTabChange(nextTab);
+            }
+        }
+    }
+
+    public void OnBaitTabChanged() {
+        if (UIToggle.current.value) {
+            CloseAllPopup();
+            nextTab = SortID.BAIT;
+            tabTitleLabel.text = Localization.Get("sortid14");
+            invenCount.cachedGameObject.SetActive(false);
+
+            tabFocus.parent = tabs[3].transform;
+            tabFocus.localPosition = Vector3.zero;
+            tabFocus.localRotation = Quaternion.identity;
+            tabFocus.localScale = Vector3.one;
+
+            lists.Clear();
+            List<InvenBaitListItem> g = new List<InvenBaitListItem>(baitGrid.GetComponentsInChildren<InvenBaitListItem>());
+            g.Sort(SortByName);
+            for (int i = 0; i < g.Count; i++) {
+                lists.Add(g[i]);
+            }
+
+            if (baitNew) {
+                baitNew = false;
                 NetworkManager.Instance.SendInvenTabChange(nextTab);
             }
         }
