@@ -39,16 +39,79 @@ public class GuildTests
 		Assert.Equal("", Label(output, "GuildMakeUI(Clone)/guildNameInput/label"));
 	}
 
-	[Fact]
-	public void MasterPutsAMemberOut()
+	// A data folder whose stored guild list is Mira's Reelers alone, with Bram (2005) as a member or asking to join.
+	static string ReelersDir(bool bramIsMember)
 	{
 		string dir = NewDataDir();
 		File.WriteAllText(Path.Combine(dir, "server-state.json"), "{\"guilds\": [{\"guildName\":\"Reelers\",\"guildAmblem\":0,\"openState\":1,\"limitLv\":5,"
-			+ "\"guild_message\":\"\",\"guildLv\":1,\"guildExp\":0,\"guildCoin\":0,\"sendMSGTime\":\"\",\"requests\":[],\"buff_list\":[],"
-			+ "\"members\":[{\"userID\":1001,\"guildClass\":1,\"guildWeekCoin\":10},{\"userID\":2005,\"guildClass\":4,\"guildWeekCoin\":0}]}]}");
+			+ "\"guild_message\":\"\",\"guildLv\":1,\"guildExp\":0,\"guildCoin\":0,\"sendMSGTime\":\"\",\"buff_list\":[],\"members\":[{\"userID\":1001,\"guildClass\":1,\"guildWeekCoin\":10}"
+			+ (bramIsMember ? ",{\"userID\":2005,\"guildClass\":4,\"guildWeekCoin\":0}],\"requests\":[]}]}" : "],\"requests\":[2005]}]}"));
+		return dir;
+	}
+
+	static string Guilds(string dir) { return File.ReadAllText(Path.Combine(dir, "server-state.json")).Split("\"guilds\"")[1]; }
+
+	[Fact]
+	public void MasterPutsAMemberOut()
+	{
+		string dir = ReelersDir(true);
 		string output = Play(dir, Lobby + "tap GuildManageBtn\nwait 4\nshow\ntap 001/classes/OutBtn\nwait 1\ntap YesBtn\nwait 3\nshow\n", Mira);
 		Assert.Equal("Bram", Label(output, Members + "001/nameLb"));
 		Assert.DoesNotContain(Members + "001/", output.Substring(output.LastIndexOf("TopUserInfo(Clone)/userInfo/lvLabel")));
-		Assert.DoesNotContain("2005", File.ReadAllText(Path.Combine(dir, "server-state.json")).Split("\"guilds\"")[1]);
+		Assert.DoesNotContain("2005", Guilds(dir));
+	}
+
+	[Fact]
+	public void MasterTakesAJoinRequest()
+	{
+		string output = Play(ReelersDir(false), Lobby + "tap GuildManageBtn\nwait 4\nshow\ntap requests/grid/000/ConfirmBtn\nwait 3\nshow\n", Mira);
+		Assert.Equal("Bram", Label(output, "GuildManagerUI(Clone)/requests/grid/000/nameLb"));
+		Assert.Equal("Bram", Label(output, Members + "001/nameLb"));
+		Assert.Equal("There are no join requests.", Label(output, "GuildManagerUI(Clone)/requests/empty"));
+	}
+
+	[Fact]
+	public void MasterCannotLeaveWhileThereAreMembers()
+	{
+		string dir = ReelersDir(true);
+		string output = Play(dir, Lobby + "tap GuildManageBtn\nwait 4\ntap UnregistBtn\nwait 1\ntap YesBtn\nwait 2\nshow\n", Mira);
+		Assert.Equal("The guild master can't leave while there are other members.", Label(output, "ToastManager/toast/mentLb"));
+		Assert.Contains("1001", Guilds(dir));
+	}
+
+	[Fact]
+	public void GuildMailGoesOutOnceADay()
+	{
+		string dir = ReelersDir(true);
+		string output = Play(dir, Lobby + "tap GuildManageBtn\nwait 4\ntype titleInput Meet\ntype textInput At the pier\ntap SendBtn\nwait 2\n"
+			+ "type titleInput Again\ntype textInput Late\ntap SendBtn\nwait 2\nshow\n", Mira);
+		Assert.Equal("Guild mail can be sent only once a day.", Label(output, "mentLb"));
+		string state = File.ReadAllText(Path.Combine(dir, "server-state.json"));
+		Assert.Equal(2, state.Split("At the pier").Length - 1);
+		Assert.DoesNotContain("Late", state);
+	}
+
+	[Fact]
+	public void JoinRequestToAnApprovedGuildWaitsAndCanBeCancelled()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Lobby + "tap GuildSearchBtn\nwait 3\ntap InfoBtn\nwait 2\ntap guildRegistBtn\nwait 2\ntap okButton\nwait 1\n"
+			+ "tap GuildSearchUI(Clone)/BackBtn\nwait 3\ntap ConfirmBoxBtn\nwait 3\nshow\n", Mira);
+		Assert.Equal("Deep Blue", Label(output, "GuildConfirmUI(Clone)/body/guildName"));
+		Assert.Contains("[2005,1001]", Guilds(dir).Replace(" ", "").Replace("\n", "").Replace("\r", ""));
+		Play(dir, "wait 10\ntap ConfirmBoxBtn\nwait 3\ntap RegistCancelBtn\nwait 2\n", Mira);
+		Assert.DoesNotContain("1001", Guilds(dir).Split("Deep Blue")[1]);
+	}
+
+	[Fact]
+	public void TooLittleGoldAsksToBuyGold()
+	{
+		string dir = NewDataDir();
+		Play(dir, Lobby, Mira);
+		string state = Path.Combine(dir, "server-state.json");
+		File.WriteAllText(state, File.ReadAllText(state).Replace("\"userGold\": 123450", "\"userGold\": 5000"));
+		string output = Play(dir, "wait 10\ntap GuildMakeBtn\nwait 3\ntype guildNameInput Reelers\nwait 2\ntap okButton\ntap MakeBtn\nwait 2\nshow\n", Mira);
+		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.DoesNotContain("Reelers", File.ReadAllText(state));
 	}
 }

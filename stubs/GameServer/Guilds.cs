@@ -101,8 +101,8 @@ namespace GameServer
 			JObject named = name == null ? null : GuildNamed(name);
 			switch (num)
 			{
-				case 9200: // the player's guild state: 1 no guild, 2 in a guild or asking to join one (myGuild empty meanwhile)
-					a = Ret(g == null && Asking(p) == null ? 1 : 2, (JObject)state["answers"]["9200"]);
+				case 9200: // the player's guild state: 1 no guild (waitCount 1 while asking to join one), 2 in a guild
+					a = Ret(g == null ? 1 : 2, (JObject)state["answers"]["9200"]);
 					a.Merge(new JObject { ["guildCoin"] = gp["guildCoin"], ["blackTime"] = gp["blackTime"] ?? 0, ["myGuild"] = g?["guildName"] ?? "",
 						["greeting"] = g?["guild_message"] ?? "", ["sendMSGTime"] = g?["sendMSGTime"] ?? "", ["waitCount"] = Asking(p) != null ? 1 : 0,
 						["inviteCount"] = gp["invites"].Count(v => (long)v["delTime"] > Now) });
@@ -121,9 +121,10 @@ namespace GameServer
 					JObject asked = Asking(p);
 					a = asked == null ? Ret(2) : Ret(1, Setup(asked));
 					break;
-				case 9205: // ask to join: 2 private, in a guild or asking already; 3 below its level; 4 left a guild lately; 5 full. Open guilds take the player at once.
-					if (named == null || (int)named["openState"] == 0 || g != null || Asking(p) != null)
-						a = Ret(2);
+				case 9205: // ask to join: 1 joined an open guild at once, 2 the request waits for the master's confirm (one at a time; a new one replaces it);
+					// 3 below its level, 4 left a guild lately, 5 full; 6 (no message) no such or a private guild, or in a guild already
+					if (named == null || (int)named["openState"] == 0 || g != null)
+						a = Ret(6);
 					else if ((int)info["userLV"] < (int)named["limitLv"])
 						a = Ret(3);
 					else if ((long?)gp["blackTime"] > Now)
@@ -132,12 +133,16 @@ namespace GameServer
 						a = Ret(5);
 					else
 					{
-						if ((int)named["openState"] == 1)
+						bool open = (int)named["openState"] == 1;
+						if (open)
 							Join(named, p);
 						else
+						{
+							Asking(p)?["requests"].FirstOrDefault(r => (long)r == (long)p["userID"]).Remove();
 							((JArray)named["requests"]).Add(p["userID"]);
+						}
 						dirty = true;
-						a = Ret(1);
+						a = Ret(open ? 1 : 2);
 					}
 					break;
 				case 9206: // the player's invites: 2 none
