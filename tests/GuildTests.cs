@@ -39,13 +39,15 @@ public class GuildTests
 		Assert.Equal("", Label(output, "GuildMakeUI(Clone)/guildNameInput/label"));
 	}
 
-	// A data folder whose stored guild list is Mira's Reelers alone, with Bram (2005) as a member or asking to join.
-	static string ReelersDir(bool bramIsMember)
+	// A data folder whose stored guild list is Reelers alone: members as "userID:grade,..." (Mira 1001, Bram 2005), its join requests, level limit.
+	const string Buffs = "{\"bType\":1,\"bLv\":0,\"bExp\":0},{\"bType\":2,\"bLv\":1,\"bExp\":0},{\"bType\":3,\"bLv\":1,\"bExp\":0},{\"bType\":4,\"bLv\":1,\"bExp\":0}";
+
+	static string ReelersDir(string members, string requests = "", int limitLv = 5)
 	{
 		string dir = NewDataDir();
-		File.WriteAllText(Path.Combine(dir, "server-state.json"), "{\"guilds\": [{\"guildName\":\"Reelers\",\"guildAmblem\":0,\"openState\":1,\"limitLv\":5,"
-			+ "\"guild_message\":\"\",\"guildLv\":1,\"guildExp\":0,\"guildCoin\":0,\"sendMSGTime\":\"\",\"buff_list\":[],\"members\":[{\"userID\":1001,\"guildClass\":1,\"guildWeekCoin\":10}"
-			+ (bramIsMember ? ",{\"userID\":2005,\"guildClass\":4,\"guildWeekCoin\":0}],\"requests\":[]}]}" : "],\"requests\":[2005]}]}"));
+		string list = string.Join(",", System.Array.ConvertAll(members.Split(','), m => "{\"userID\":" + m.Split(':')[0] + ",\"guildClass\":" + m.Split(':')[1] + ",\"guildWeekCoin\":0}"));
+		File.WriteAllText(Path.Combine(dir, "server-state.json"), "{\"guilds\": [{\"guildName\":\"Reelers\",\"guildAmblem\":0,\"openState\":1,\"limitLv\":" + limitLv
+			+ ",\"guild_message\":\"\",\"guildLv\":1,\"guildExp\":0,\"guildCoin\":0,\"sendMSGTime\":\"\",\"buff_list\":[" + Buffs + "],\"members\":[" + list + "],\"requests\":[" + requests + "]}]}");
 		return dir;
 	}
 
@@ -54,7 +56,7 @@ public class GuildTests
 	[Fact]
 	public void MasterPutsAMemberOut()
 	{
-		string dir = ReelersDir(true);
+		string dir = ReelersDir("1001:1,2005:4");
 		string output = Play(dir, Lobby + "tap GuildManageBtn\nwait 4\nshow\ntap 001/classes/OutBtn\nwait 1\ntap YesBtn\nwait 3\nshow\n", Mira);
 		Assert.Equal("Bram", Label(output, Members + "001/nameLb"));
 		Assert.DoesNotContain(Members + "001/", output.Substring(output.LastIndexOf("TopUserInfo(Clone)/userInfo/lvLabel")));
@@ -64,7 +66,7 @@ public class GuildTests
 	[Fact]
 	public void MasterTakesAJoinRequest()
 	{
-		string output = Play(ReelersDir(false), Lobby + "tap GuildManageBtn\nwait 4\nshow\ntap requests/grid/000/ConfirmBtn\nwait 3\nshow\n", Mira);
+		string output = Play(ReelersDir("1001:1", "2005"), Lobby + "tap GuildManageBtn\nwait 4\nshow\ntap requests/grid/000/ConfirmBtn\nwait 3\nshow\n", Mira);
 		Assert.Equal("Bram", Label(output, "GuildManagerUI(Clone)/requests/grid/000/nameLb"));
 		Assert.Equal("Bram", Label(output, Members + "001/nameLb"));
 		Assert.Equal("There are no join requests.", Label(output, "GuildManagerUI(Clone)/requests/empty"));
@@ -73,7 +75,7 @@ public class GuildTests
 	[Fact]
 	public void MasterCannotLeaveWhileThereAreMembers()
 	{
-		string dir = ReelersDir(true);
+		string dir = ReelersDir("1001:1,2005:4");
 		string output = Play(dir, Lobby + "tap GuildManageBtn\nwait 4\ntap UnregistBtn\nwait 1\ntap YesBtn\nwait 2\nshow\n", Mira);
 		Assert.Equal("The guild master can't leave while there are other members.", Label(output, "ToastManager/toast/mentLb"));
 		Assert.Contains("1001", Guilds(dir));
@@ -82,7 +84,7 @@ public class GuildTests
 	[Fact]
 	public void GuildMailGoesOutOnceADay()
 	{
-		string dir = ReelersDir(true);
+		string dir = ReelersDir("1001:1,2005:4");
 		string output = Play(dir, Lobby + "tap GuildManageBtn\nwait 4\ntype titleInput Meet\ntype textInput At the pier\ntap SendBtn\nwait 2\n"
 			+ "type titleInput Again\ntype textInput Late\ntap SendBtn\nwait 2\nshow\n", Mira);
 		Assert.Equal("Guild mail can be sent only once a day.", Label(output, "mentLb"));
@@ -113,5 +115,43 @@ public class GuildTests
 		string output = Play(dir, "wait 10\ntap GuildMakeBtn\nwait 3\ntype guildNameInput Reelers\nwait 2\ntap okButton\ntap MakeBtn\nwait 2\nshow\n", Mira);
 		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
 		Assert.DoesNotContain("Reelers", File.ReadAllText(state));
+	}
+
+	[Fact]
+	public void MasterInvitesAPlayerWithoutAGuild()
+	{
+		string dir = ReelersDir("1001:1,2005:4");
+		string output = Play(dir, Lobby + "tap GuildManageBtn\nwait 4\ntype findnameInput Bram\nwait 2\nshow\ntap okButton\n"
+			+ "type findnameInput Tess\nwait 2\nshow\ntap InviteBtn\nwait 2\nshow\n", Mira);
+		Assert.Equal("That player is already in a guild.", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("Tess", Label(output, "GuildManagerUI(Clone)/inviting/item/nickLb"));
+		Assert.Equal("Invitation sent.", Label(output, "mentLb"));
+		Assert.Contains("\"guildName\": \"Reelers\",\n", File.ReadAllText(Path.Combine(dir, "server-state.json")).Split("\"Tess\"")[1]);
+	}
+
+	[Fact]
+	public void PlainMemberMayNotInvite()
+	{
+		string output = Play(ReelersDir("2005:1,1001:4"), Lobby + "tap GuildManageBtn\nwait 4\ntype findnameInput Tess\nwait 2\nshow\n", Mira);
+		Assert.Equal("You don't have permission.", Label(output, "mentLb"));
+	}
+
+	[Fact]
+	public void GuildLevelLimitKeepsAPlayerOut()
+	{
+		string dir = ReelersDir("2005:1", limitLv: 20);
+		string output = Play(dir, Lobby + "tap GuildSearchBtn\nwait 3\ntap InfoBtn\nwait 2\ntap guildRegistBtn\nwait 2\nshow\n", Mira);
+		Assert.Equal("Only players at level 20 or higher can join this guild.", Label(output, "PopupComponent(Clone)/text"));
+		Assert.DoesNotContain("1001", Guilds(dir));
+	}
+
+	[Fact]
+	public void LeavingAGuildWaitsBeforeJoiningAgain()
+	{
+		string dir = ReelersDir("2005:1,1001:4");
+		string output = Play(dir, Lobby + "tap GuildManageBtn\nwait 4\ntap UnregistBtn\nwait 1\ntap YesBtn\nwait 2\ntap okButton\nwait 3\n"
+			+ "tap GuildSearchBtn\nwait 3\ntap InfoBtn\nwait 2\ntap guildRegistBtn\nwait 2\nshow\n", Mira);
+		Assert.Equal("You left a guild recently. Please wait before joining another.", Label(output, "PopupComponent(Clone)/text"));
+		Assert.DoesNotContain("1001", Guilds(dir));
 	}
 }

@@ -7,7 +7,7 @@
 // Packets: POST /<packet number>, body encrypt(JSON of the header and fields); answer encrypt(JSON with "ret" and the fields the client reads).
 // Unknown packet numbers answer {"ret":1} and are written once to standard error.
 // GET /bundles/<name>: an asset bundle made from contentsDir/<name>/ (*.prefab and *.asset: JSON nodes; other files but *.cs and *.meta: text assets).
-// State: the embedded seed.json (game data, a new player's start, the stored players); statePath keeps the players and the server status
+// State: the embedded seed.json (game data, a new player's start, the stored players); statePath keeps the players, the guilds and the server status
 // (serverStatus, the answer to the server check 1000: 1 open, 0 maintenance, ...), made from the seed when missing and saved after each change.
 using System;
 using System.Collections.Generic;
