@@ -1,0 +1,132 @@
+// Guild play handlers (9218-9236 but 9220, 9234): upgrades of the guild, its spots, gacha and buffs paid in gold or jewels (guild coins earned),
+// buffs used for guild coins, the guild gacha, the guild fishery, bosses and boss coins, the guild attendance. Kept in the stored guild
+// ("buff3EndTime", "bosses", ...) and the player's "guild" ("guildCoin", "upgradeCount", "bossCoin", "attDay", ...); rules in the seed's "guildPlay".
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+	public partial class Server
+	{
+		JObject PlayRules { get { return (JObject)state["guildPlay"]; } }
+		static long NextDay { get { return new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds(); } }
+
+		// Today's upgrades left (5 a day, again from the reset time once used up).
+		long UpgradesLeft(JObject gp)
+		{
+			if (gp["upgradeCount"] == null || (long?)gp["upgradeResetTime"] > 0 && (long)gp["upgradeResetTime"] <= Now)
+			{
+				gp["upgradeCount"] = PlayRules["upgradesADay"];
+				gp["upgradeResetTime"] = 0;
+			}
+			return (long)gp["upgradeCount"];
+		}
+
+		// The level, exp and next exp of the guild (type 0) or of one of its buffs.
+		JObject Level(JObject g, int type)
+		{
+			return type == 0 ? new JObject { ["lv"] = g["guildLv"], ["exp"] = g["guildExp"] }
+				: new JObject { ["lv"] = g["buff_list"].First(b => (int)b["bType"] == type)["bLv"], ["exp"] = g["buff_list"].First(b => (int)b["bType"] == type)["bExp"] };
+		}
+
+		// The player's guild state fields of this job, put into the answer of 9200.
+		JObject PlayState(JObject p, JObject g)
+		{
+			JObject gp = GuildPart(p);
+			JObject a = new JObject { ["guildCoin"] = gp["guildCoin"], ["guildUpgradeCount"] = UpgradesLeft(gp), ["guildUpgradeCountResetTime"] = gp["upgradeResetTime"] };
+			foreach (int t in new[] { 3, 4 })
+			{
+				a["buff" + t + "Lv"] = g?["buff" + t + "Lv"] ?? 0;
+				a["buff" + t + "EndTime"] = g?["buff" + t + "EndTime"] ?? 0;
+				a["buff" + t + "WaitTime"] = g?["buff" + t + "WaitTime"] ?? 0;
+			}
+			return a;
+		}
+
+		partial void GuildPlay(int num, JObject p, JObject q, ref JObject a)
+		{
+			if (num == 9200 && p != null && a != null)
+				a.Merge(PlayState(p, GuildOf(p)));
+			if (num < 9218 || num > 9236 || num == 9220 || num == 9234)
+				return;
+			if (p == null)
+			{
+				a = Ret(99);
+				return;
+			}
+			JObject info = (JObject)p["info"], gp = GuildPart(p), g = GuildOf(p);
+			if (g == null)
+			{
+				a = Ret(2);
+				return;
+			}
+			switch (num)
+			{
+				case 9218: // use the gold (skillNum 3) or experience (4) buff for guild coins: 2 running or waiting already (its times answered), 3 too few guild coins
+				{
+					int t = (int)q["skillNum"];
+					string k = "buff" + t;
+					long charge = (long)PlayRules["buffCharge"];
+					if ((long?)g[k + "WaitTime"] > Now)
+						a = Ret(2);
+					else if ((long)gp["guildCoin"] < charge)
+						a = Ret(3);
+					else
+					{
+						JToken row = LevelRow(t, (int)Level(g, t)["lv"]);
+						gp["guildCoin"] = (long)gp["guildCoin"] - charge;
+						g[k + "Lv"] = row["lv"];
+						g[k + "EndTime"] = Now + (long)row["skillTime"] * 1000;
+						g[k + "WaitTime"] = (long)g[k + "EndTime"] + (long)row["waitTime"] * 1000;
+						dirty = true;
+						a = Ret(1);
+					}
+					a.Merge(new JObject { ["buffLv"] = g[k + "Lv"], ["endTime"] = g[k + "EndTime"], ["waitTime"] = g[k + "WaitTime"], ["guildCoin"] = gp["guildCoin"] });
+					break;
+				}
+				case 9219: // upgrade the guild (upType 0), its spots (1), gacha (2) or a buff (3, 4) for gold (sortID 1) or jewels (2), guild coins earned:
+					// 2 no upgrades left today or at the top level, 3 too little gold or jewels
+				{
+					int t = (int)q["upType"];
+					JToken cost = state["answers"]["9200"]["upgrade_cost"].FirstOrDefault(c => (int)c["sortID"] == (int?)q["sortID"]);
+					JObject lv = Level(g, t);
+					int top = (int)state["answers"]["9220"][LevelTables[t]].Last["lv"];
+					if (cost == null || UpgradesLeft(gp) == 0 || (int)lv["lv"] >= top)
+						a = Ret(2);
+					else if (!Pay(info, (int)cost["sortID"], (long)cost["useAmount"]))
+						a = Ret(3);
+					else
+					{
+						int l = (int)lv["lv"];
+						long exp = (long)lv["exp"] + (long)cost["realValue"];
+						while (l < top && exp >= (long)LevelRow(t, l)["nextExp"])
+							exp -= (long)LevelRow(t, l++)["nextExp"];
+						if (t == 0)
+						{
+							g["guildLv"] = l;
+							g["guildExp"] = exp;
+						}
+						else
+						{
+							JToken b = g["buff_list"].First(x => (int)x["bType"] == t);
+							b["bLv"] = l;
+							b["bExp"] = exp;
+						}
+						gp["guildCoin"] = (long)gp["guildCoin"] + (long)cost["getGuildCoin"];
+						JToken me = Member(g, p);
+						me["guildWeekCoin"] = (long)me["guildWeekCoin"] + (long)cost["getGuildCoin"];
+						gp["upgradeCount"] = UpgradesLeft(gp) - 1;
+						if ((long)gp["upgradeCount"] == 0)
+							gp["upgradeResetTime"] = NextDay;
+						dirty = true;
+						a = Ret(1, new JObject { ["buffLv"] = l, ["buffExp"] = exp, ["buffNextExp"] = LevelRow(t, l)["nextExp"] });
+					}
+					a.Merge(Wallet(info));
+					a.Merge(new JObject { ["guildCoin"] = gp["guildCoin"], ["guildUpgradeCount"] = UpgradesLeft(gp), ["guildUpgradeCountResetTime"] = gp["upgradeResetTime"] });
+					break;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,35 @@
+using System.IO;
+using Xunit;
+using static Player;
+
+// Guild play from the lobby's guild page, as the seed's Kai (master of Tide Riders, 500 guild coins, 50000 gold).
+public class GuildPlayTests
+{
+	const string Kai = "kai.google";
+	const string Lobby = Download + "wait 3\ntap CloseBtn\nwait 1\ntap CloseBtn\nwait 1\ntap guild\nwait 1\n";
+	const string Upgrade = Lobby + "tap GuildUpgradeBtn\nwait 4\n";
+
+	static string State(string dir) { return File.ReadAllText(Path.Combine(dir, "server-state.json")); }
+
+	[Fact]
+	public void GoldBuffUsedForGuildCoinsTimesOnTheLobby()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Upgrade + "tap GoldUseBtn\nwait 3\nshow\ntap GuildUpgradeUI(Clone)/BackBtn\nwait 2\nshow\n", Kai);
+		Assert.Equal("490", Label(output, "TopUserInfo(Clone)/userInfo/guildCoinLb"));
+		Assert.Equal("60:00", Label(output, "GuildUpgradeUI(Clone)/use/gold/remainTimer/timerLabel"));
+		Assert.StartsWith("00:59:", Label(output, "MainMenuUI/Bottom/goldBuff/goldBuffRemainTimer/timerLabel"));
+		Assert.Contains("\"buff3EndTime\"", State(dir));
+	}
+
+	[Fact]
+	public void GoldUpgradeRaisesTheBuffAndEarnsGuildCoins()
+	{
+		string output = Play(NewDataDir(), Upgrade + "tap upgrade\nwait 1\ntap goldbuff/UpgradeBtn\nwait 2\ntap GoldUpgradeBtn\nwait 3\n"
+			+ "tap GuildUpgradePopup(Clone)/BackBtn\nwait 1\nshow\ntap GuildUpgradeUI(Clone)/BackBtn\nwait 2\n", Kai);
+		Assert.Equal("49000", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("510", Label(output, "TopUserInfo(Clone)/userInfo/guildCoinLb"));
+		Assert.Equal("Lv.2", Label(output, "GuildUpgradeUI(Clone)/upgrade/goldbuff/lv"));
+		Assert.Equal("4/5", Label(output, "GuildUpgradeUI(Clone)/upgrade/remainUpgradeCount"));
+	}
+}
