@@ -32,4 +32,16 @@ public class GuildPlayTests
 		Assert.Equal("Lv.2", Label(output, "GuildUpgradeUI(Clone)/upgrade/goldbuff/lv"));
 		Assert.Equal("4/5", Label(output, "GuildUpgradeUI(Clone)/upgrade/remainUpgradeCount"));
 	}
+
+	[Fact]
+	public void GuildGotchaDrawPaysGuildCoinsForAnItem()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Lobby + "tap GuildGotchaBtn\nwait 4\ntap GotchaBtn\nwait 4\nshow\n", Kai);
+		Assert.Equal("100", Label(output, "GuildGotchaUI(Clone)/gotchaCharge"));
+		Assert.Equal("400", Label(output, "TopUserInfo(Clone)/userInfo/guildCoinLb"));
+		Assert.Contains("PopupManager/GotchaResultUI(Clone)/OkBtn", output);
+		Assert.Matches("\"(rod|line|lure)ID\": 2", State(dir).Split("\"Kai\"")[1].Split("\"guild\"")[0]);
+	}
 }
+

@@ -85,6 +85,37 @@ namespace GameServer
 					a.Merge(new JObject { ["buffLv"] = g[k + "Lv"], ["endTime"] = g[k + "EndTime"], ["waitTime"] = g[k + "WaitTime"], ["guildCoin"] = gp["guildCoin"] });
 					break;
 				}
+				case 9236: // the guild gacha: its level, price and items; 2 not opened (level 0)
+				{
+					int lv = (int)Level(g, 2)["lv"];
+					a = lv == 0 ? Ret(2) : Ret(1, new JObject { ["buff_lv"] = lv, ["gachaPrice"] = LevelRow(2, lv)["price"], ["item_list"] = PlayRules["gachaItems"] });
+					break;
+				}
+				case 9221: // draw the guild gacha for guild coins (clientGLv the level the client shows): 2 too few guild coins, 3 not opened, 4 the level changed;
+					// an item that does not fit the inventory is mailed (invenIDX 0)
+				{
+					int lv = (int)Level(g, 2)["lv"];
+					long price = lv == 0 ? 0 : (long)LevelRow(2, lv)["price"];
+					if (lv == 0)
+						a = Ret(3);
+					else if ((int?)q["clientGLv"] != lv)
+						a = Ret(4);
+					else if ((long)gp["guildCoin"] < price)
+						a = Ret(2);
+					else
+					{
+						JArray items = (JArray)PlayRules["gachaItems"];
+						double roll = shopRandom.NextDouble() * items.Sum(i => (double)i["itemRatio"]);
+						JToken item = items.First(i => (roll -= (double)i["itemRatio"]) < 0 || i == items.Last);
+						long amount = (long)item["itemCount"] + shopRandom.Next(0, (int)item["randCount"] + 1);
+						JObject got = Give(p, (int)item["sortID"], (uint)item["itemID"], amount) ?? Mail(p, (int)item["sortID"], (uint)item["itemID"], amount);
+						gp["guildCoin"] = (long)gp["guildCoin"] - price;
+						dirty = true;
+						a = Ret(1, new JObject { ["guildCoin"] = gp["guildCoin"], ["invenIDX"] = got["invenIDX"], ["sortID"] = got["sortID"], ["itemID"] = got["itemID"],
+							["amount"] = amount, ["opType1"] = 0, ["opValue1"] = 0, ["opType2"] = 0, ["opValue2"] = 0, ["opType3"] = 0, ["opValue3"] = 0 });
+					}
+					break;
+				}
 				case 9219: // upgrade the guild (upType 0), its spots (1), gacha (2) or a buff (3, 4) for gold (sortID 1) or jewels (2), guild coins earned:
 					// 2 no upgrades left today or at the top level, 3 too little gold or jewels
 				{
