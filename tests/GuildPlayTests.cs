@@ -43,5 +43,31 @@ public class GuildPlayTests
 		Assert.Contains("PopupManager/GotchaResultUI(Clone)/OkBtn", output);
 		Assert.Matches("\"(rod|line|lure)ID\": 2", State(dir).Split("\"Kai\"")[1].Split("\"guild\"")[0]);
 	}
-}
 
+	[Fact]
+	public void AttendingTheGuildCountsTodayAndMailsItsReward()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Lobby + "tap GuildAttBtn\nwait 4\ntap AttBtn\nwait 4\ntap RewardBtn\nwait 3\nshow\ntap RewardBtn\nwait 2\nshow\n"
+			+ "tap GuildAttUI(Clone)/BackBtn\nwait 2\n", Kai);
+		Assert.Equal("1/1 (100%)", Label(output, "GuildAttUI(Clone)/todayRatio"));
+		Assert.Contains("GuildAttUI(Clone)/attdone", output);
+		Assert.Equal("35", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+		Assert.Equal("There is no reward to claim.", Label(output, "/mentLb"));
+		Assert.Contains("\"title\": \"Guild attendance\"", State(dir));
+	}
+
+	[Fact]
+	public void BuffWithTooFewGuildCoinsAsksForGuildCoins()
+	{
+		// Mira (no guild coins) as the master of a guild of her own.
+		string dir = NewDataDir();
+		File.WriteAllText(Path.Combine(dir, "server-state.json"), "{\"guilds\": [{\"guildName\":\"Reelers\",\"guildAmblem\":0,\"openState\":1,\"limitLv\":5,\"guild_message\":\"\",\"guildLv\":1,"
+			+ "\"guildExp\":0,\"guildCoin\":0,\"sendMSGTime\":\"\",\"requests\":[],\"members\":[{\"userID\":1001,\"guildClass\":1,\"guildWeekCoin\":0}],\"buff_list\":["
+			+ "{\"bType\":1,\"bLv\":1,\"bExp\":0},{\"bType\":2,\"bLv\":1,\"bExp\":0},{\"bType\":3,\"bLv\":1,\"bExp\":0},{\"bType\":4,\"bLv\":1,\"bExp\":0}]}]}");
+		string output = Play(dir, Lobby + "tap GuildUpgradeBtn\nwait 4\ntap ExpUseBtn\nwait 2\nshow\ntap yesButton\nwait 2\nshow\ntap GuildUpgradeUI(Clone)/BackBtn\nwait 2\n", "mira.google");
+		Assert.Equal("Not enough guild coins.", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Contains("GuildUpgradeUI(Clone)/tabs/upgrade (on)", output);
+		Assert.DoesNotContain("buff4EndTime", State(dir));
+	}
+}

@@ -10,15 +10,16 @@ namespace GameServer
 	public partial class Server
 	{
 		JObject PlayRules { get { return (JObject)state["guildPlay"]; } }
+		static string Day(int add) { return DateTime.UtcNow.Date.AddDays(add).ToString("yyyyMMdd"); }
 		static long NextDay { get { return new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds(); } }
 
-		// Today's upgrades left (5 a day, again from the reset time once used up).
+		// Today's upgrades left (so many a day, again from the next day's start, guildUpgradeCountResetTime).
 		long UpgradesLeft(JObject gp)
 		{
-			if (gp["upgradeCount"] == null || (long?)gp["upgradeResetTime"] > 0 && (long)gp["upgradeResetTime"] <= Now)
+			if ((string)gp["upgradeDay"] != Day(0))
 			{
 				gp["upgradeCount"] = PlayRules["upgradesADay"];
-				gp["upgradeResetTime"] = 0;
+				gp["upgradeDay"] = Day(0);
 			}
 			return (long)gp["upgradeCount"];
 		}
@@ -34,7 +35,7 @@ namespace GameServer
 		JObject PlayState(JObject p, JObject g)
 		{
 			JObject gp = GuildPart(p);
-			JObject a = new JObject { ["guildCoin"] = gp["guildCoin"], ["guildUpgradeCount"] = UpgradesLeft(gp), ["guildUpgradeCountResetTime"] = gp["upgradeResetTime"] };
+			JObject a = new JObject { ["guildCoin"] = gp["guildCoin"], ["guildUpgradeCount"] = UpgradesLeft(gp), ["guildUpgradeCountResetTime"] = NextDay };
 			foreach (int t in new[] { 3, 4 })
 			{
 				a["buff" + t + "Lv"] = g?["buff" + t + "Lv"] ?? 0;
@@ -116,6 +117,54 @@ namespace GameServer
 					}
 					break;
 				}
+				case 9231: // the guild attendance: the player's last day and rewards taken today, the guild's count of today and yesterday
+				{
+					string day = Day(0), yesterday = Day(-1);
+					JObject att = (JObject)(g["attend"] ?? (g["attend"] = new JObject()));
+					a = Ret(1, new JObject { ["my_att_day"] = gp["attDay"] ?? "", ["my_att_get_count"] = (string)gp["attRewardDay"] == day ? gp["attGot"] : 0,
+						["guild_att_list"] = new JArray(new[] { day, yesterday }.Where(d => att[d] != null).Select(d => new JObject {
+							["attendDay"] = d, ["atCount"] = att[d].Count(), ["allCount"] = g["members"].Count() })) });
+					break;
+				}
+				case 9232: // attend today (energy given): 3 attended today already
+				{
+					string day = Day(0);
+					if ((string)gp["attDay"] == day)
+						a = Ret(3);
+					else
+					{
+						JObject att = (JObject)(g["attend"] ?? (g["attend"] = new JObject()));
+						foreach (JProperty old in att.Properties().Where(d => d.Name != day && d.Name != Day(-1)).ToList())
+							old.Remove();
+						if (att[day] == null)
+							att[day] = new JArray();
+						((JArray)att[day]).Add(p["userID"]);
+						gp["attDay"] = day;
+						Pay(info, 3, -(long)PlayRules["attendEnergy"]);
+						dirty = true;
+						a = Ret(1);
+					}
+					break;
+				}
+				case 9233: // the rewards of today's attendance count (guild_att_reward_list), each once a day, mailed: 3 none due
+				{
+					string day = Day(0);
+					int got = (string)gp["attRewardDay"] == day ? (int)gp["attGot"] : 0;
+					int count = g["attend"]?[day]?.Count() ?? 0;
+					JToken[] due = state["answers"]["9200"]["guild_att_reward_list"].Skip(got).TakeWhile(r => (int)r["attCount"] <= count).ToArray();
+					if (due.Length == 0)
+						a = Ret(3);
+					else
+					{
+						foreach (JToken r in due)
+							SendLetter(p, "Guild attendance", "The guild attendance reward.", (int)r["sortID"], 0, (long)r["getAmount"]);
+						gp["attRewardDay"] = day;
+						gp["attGot"] = got + due.Length;
+						dirty = true;
+						a = Ret(1);
+					}
+					break;
+				}
 				case 9219: // upgrade the guild (upType 0), its spots (1), gacha (2) or a buff (3, 4) for gold (sortID 1) or jewels (2), guild coins earned:
 					// 2 no upgrades left today or at the top level, 3 too little gold or jewels
 				{
@@ -148,13 +197,11 @@ namespace GameServer
 						JToken me = Member(g, p);
 						me["guildWeekCoin"] = (long)me["guildWeekCoin"] + (long)cost["getGuildCoin"];
 						gp["upgradeCount"] = UpgradesLeft(gp) - 1;
-						if ((long)gp["upgradeCount"] == 0)
-							gp["upgradeResetTime"] = NextDay;
 						dirty = true;
 						a = Ret(1, new JObject { ["buffLv"] = l, ["buffExp"] = exp, ["buffNextExp"] = LevelRow(t, l)["nextExp"] });
 					}
 					a.Merge(Wallet(info));
-					a.Merge(new JObject { ["guildCoin"] = gp["guildCoin"], ["guildUpgradeCount"] = UpgradesLeft(gp), ["guildUpgradeCountResetTime"] = gp["upgradeResetTime"] });
+					a.Merge(new JObject { ["guildCoin"] = gp["guildCoin"], ["guildUpgradeCount"] = UpgradesLeft(gp), ["guildUpgradeCountResetTime"] = NextDay });
 					break;
 				}
 			}
