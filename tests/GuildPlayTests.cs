@@ -70,4 +70,32 @@ public class GuildPlayTests
 		Assert.Contains("GuildUpgradeUI(Clone)/tabs/upgrade (on)", output);
 		Assert.DoesNotContain("buff4EndTime", State(dir));
 	}
+
+	[Fact]
+	public void CaughtBossShowsItsResultsAndGivesItsGuildCoins()
+	{
+		string output = Play(NewDataDir(), Lobby + "tap BossBtn\nwait 4\ntap 001/ResultBtn\nwait 3\nshow\ntap BossResultPopup(Clone)/BackBtn\nwait 1\n"
+			+ "tap tabs/end\nwait 2\ntap end/sv/grid/000/RewardGetBtn\nwait 3\nshow\ntap BossUI(Clone)/BackBtn\nwait 2\n", Kai);
+		Assert.Equal("70%", Label(output, "BossResultPopup(Clone)/list/wrap/0/damageRatio"));
+		Assert.Equal("15", Label(output, "BossResultPopup(Clone)/list/wrap/0/reward"));
+		Assert.Equal("515", Label(output, "TopUserInfo(Clone)/userInfo/guildCoinLb"));
+		Assert.Contains("BossUI(Clone)/end/endEmpty", output);
+	}
+
+	[Fact]
+	public void BossFightToItsTimeKeepsTheFightAndFreesTheBoss()
+	{
+		// A fight time of 36 s: the battle's boss timer ends it 30 s early.
+		string dir = NewDataDir();
+		File.WriteAllText(Path.Combine(dir, "server-state.json"), "{\"guildPlay\": {\"bossFightTime\": 36000}}");
+		string output = Play(dir, Lobby + "tap BossBtn\nwait 4\ntap appear/sv/grid/000/GoBattleBtn\nwait 8\nshow\nwait 12\nshow\n"
+			+ "tap BossFailPopup(Clone)/BackBtn\nwait 8\nshow\ntap BossUI(Clone)/BackBtn\nwait 2\n", Kai);
+		Assert.Equal("60", Label(output, "BattleUI(Clone)/castingReady/bossHpRate"));
+		Assert.Equal("60%", Label(output, "BossFailPopup(Clone)/remainHp"));
+		Assert.Contains("BossUI(Clone)/appear/sv/grid/000/GoBattleBtn", output);
+		string boss = State(dir).Split("\"bossIDX\": 1,")[1].Split("\"bossIDX\"")[0];
+		Assert.Contains("\"fighter\": 0,", boss);
+		Assert.Contains("\"userID\": 1020,\n              \"damage\": 0", boss);
+	}
 }
+

@@ -45,6 +45,51 @@ namespace GameServer
 			return a;
 		}
 
+		// The guild's bosses: ended (caught, or its time over) ones get their rewards once: the finder's, each fighter's, the top damage's.
+		JArray Bosses(JObject g)
+		{
+			JArray bosses = (JArray)(g["bosses"] ?? (g["bosses"] = new JArray()));
+			JObject r = (JObject)PlayRules["bossRewards"];
+			foreach (JObject b in bosses.Children<JObject>().Where(b => b["rewards"] == null && ((int)b["battleEnd"] == 1 || (long)b["battleEndTime"] <= Now)))
+			{
+				JArray rewards = new JArray();
+				void Add(JToken id, long amount)
+				{
+					JToken have = rewards.FirstOrDefault(x => (long)x["userID"] == (long)id);
+					if (have == null)
+						rewards.Add(new JObject { ["userID"] = id, ["amount"] = amount, ["taken"] = 0 });
+					else
+						have["amount"] = (long)have["amount"] + amount;
+				}
+				Add(b["finder"], (long)r["finder"]);
+				foreach (JToken f in b["fights"])
+					Add(f["userID"], (long)r["tryer"]);
+				JToken top = b["fights"].OrderByDescending(f => (long)f["damage"]).FirstOrDefault();
+				if (top != null)
+					Add(top["userID"], (long)r["maxDealer"]);
+				b["rewards"] = rewards;
+				b["rewardENDTime"] = Now + (long)PlayRules["bossRewardTime"];
+				dirty = true;
+			}
+			return bosses;
+		}
+
+		// A boss as BossBattleInfo, with the player's reward as its amount.
+		JObject BossInfo(JObject b, JObject p)
+		{
+			JObject a = new JObject { ["bossIDX"] = b["bossIDX"], ["areaID"] = b["areaID"], ["fishID"] = b["fishID"], ["fishHP"] = b["fishHP"], ["fishHPMax"] = b["fishHPMax"],
+				["userName"] = Player((long)b["finder"])?["userName"] ?? "", ["battleEnd"] = b["battleEnd"], ["battleEndTime"] = b["battleEndTime"],
+				["battleUserEnd"] = (long)b["fighter"] == (long)p["userID"] ? 0 : b["battleUserEnd"], ["rewardENDTime"] = b["rewardENDTime"] ?? 0 };
+			a["amount"] = b["rewards"]?.FirstOrDefault(x => (long)x["userID"] == (long)p["userID"])?["amount"] ?? 0;
+			return a;
+		}
+
+		// The player's untaken reward of an ended boss, or null.
+		static JToken BossReward(JObject b, JObject p)
+		{
+			return b["rewards"]?.FirstOrDefault(x => (long)x["userID"] == (long)p["userID"] && (int)x["taken"] == 0 && (long)b["rewardENDTime"] > Now);
+		}
+
 		partial void GuildPlay(int num, JObject p, JObject q, ref JObject a)
 		{
 			if (num == 9200 && p != null && a != null)
@@ -163,6 +208,91 @@ namespace GameServer
 						dirty = true;
 						a = Ret(1);
 					}
+					break;
+				}
+				case 9226: // the bosses that appeared (until their time ends): 2 none
+				{
+					JObject[] list = Bosses(g).Children<JObject>().Where(b => (long)b["battleEndTime"] > Now).ToArray();
+					a = list.Length == 0 ? Ret(2) : Ret(1, new JObject { ["boss_list"] = new JArray(list.Select(b => BossInfo(b, p))) });
+					break;
+				}
+				case 9227: // the ended bosses with a reward of the player's to take: 2 none
+				{
+					JObject[] list = Bosses(g).Children<JObject>().Where(b => BossReward(b, p) != null).ToArray();
+					a = list.Length == 0 ? Ret(2) : Ret(1, new JObject { ["boss_list"] = new JArray(list.Select(b => BossInfo(b, p))) });
+					break;
+				}
+				case 9235: // a boss's fight results: the finder, and each fighter's damage and reward
+				{
+					JObject b = Bosses(g).Children<JObject>().FirstOrDefault(x => (long)x["bossIDX"] == (long?)q["bossIDX"]);
+					if (b == null)
+					{
+						a = Ret(2);
+						break;
+					}
+					JArray list = new JArray(b["fights"].Select(f => new JObject { ["userName"] = Player((long)f["userID"])?["userName"], ["damage"] = f["damage"], ["battleEnd"] = 1,
+						["amount"] = b["rewards"]?.FirstOrDefault(x => (long)x["userID"] == (long)f["userID"])?["amount"] ?? 0 }));
+					if (!b["fights"].Any(f => (long)f["userID"] == (long)b["finder"]))
+						list.Add(new JObject { ["userName"] = Player((long)b["finder"])?["userName"], ["damage"] = 0, ["battleEnd"] = 0,
+							["amount"] = b["rewards"]?.FirstOrDefault(x => (long)x["userID"] == (long)b["finder"])?["amount"] ?? 0 });
+					a = Ret(1, new JObject { ["findUserName"] = Player((long)b["finder"])?["userName"], ["fishHPMax"] = b["fishHPMax"], ["list"] = list });
+					break;
+				}
+				case 9228: // take the player's guild coins of an ended boss: 2 none to take
+				{
+					JObject b = Bosses(g).Children<JObject>().FirstOrDefault(x => (long)x["bossIDX"] == (long?)q["bossIDX"]);
+					JToken reward = b == null ? null : BossReward(b, p);
+					if (reward == null)
+						a = Ret(2);
+					else
+					{
+						reward["taken"] = 1;
+						gp["guildCoin"] = (long)gp["guildCoin"] + (long)reward["amount"];
+						dirty = true;
+						a = Ret(1, new JObject { ["amount"] = reward["amount"], ["sum_amount"] = gp["guildCoin"] });
+					}
+					break;
+				}
+				case 9229: // fight a boss (the guild's only fighter till the fight time ends): 2 ended or gone, 3 another member fights it now
+				{
+					JObject b = Bosses(g).Children<JObject>().FirstOrDefault(x => (long)x["bossIDX"] == (long?)q["bossIDX"]);
+					if (b == null || (int)b["battleEnd"] == 1 || (long)b["battleEndTime"] <= Now)
+						a = Ret(2);
+					else if ((long)b["battleUserEnd"] > Now && (long)b["fighter"] != (long)p["userID"])
+						a = Ret(3);
+					else
+					{
+						b["fighter"] = p["userID"];
+						b["battleUserEnd"] = Math.Min(Now + (long)PlayRules["bossFightTime"], (long)b["battleEndTime"]);
+						JToken fish = state["answers"]["1100"]["fishData"].First(f => (long)f["fishID"] == (long)b["fishID"]);
+						dirty = true;
+						a = Ret(1, new JObject { ["bossIDX"] = b["bossIDX"], ["fishID"] = b["fishID"], ["fishWeight"] = fish["fishWeight"] ?? 0, ["fishSTR"] = fish["fishSTR"] ?? 1,
+							["fishTEN"] = fish["fishTEN"], ["escapeSpeed"] = fish["escapeSpeed"], ["fishHP"] = b["fishHP"], ["fishHPMax"] = b["fishHPMax"],
+							["rageRate"] = fish["rageRate"], ["normalRate"] = fish["normalRate"], ["jumpRate"] = fish["jumpRate"], ["battleUserEnd"] = b["battleUserEnd"] });
+					}
+					break;
+				}
+				case 9230: // a boss fight's end (totalDamage): the damage kept, the boss caught at 0 hit points; 2 not the player's fight
+				{
+					JObject b = Bosses(g).Children<JObject>().FirstOrDefault(x => (long)x["bossIDX"] == (long?)q["bossIDX"]);
+					if (b == null || (long)b["fighter"] != (long)p["userID"] || (int)b["battleEnd"] == 1)
+					{
+						a = Ret(2);
+						break;
+					}
+					long damage = Math.Max(0, Math.Min((long?)q["totalDamage"] ?? 0, (long)b["fishHP"]));
+					b["fishHP"] = (long)b["fishHP"] - damage;
+					JToken mine = b["fights"].FirstOrDefault(f => (long)f["userID"] == (long)p["userID"]);
+					if (mine == null)
+						((JArray)b["fights"]).Add(mine = new JObject { ["userID"] = p["userID"], ["damage"] = 0 });
+					mine["damage"] = (long)mine["damage"] + damage;
+					b["fighter"] = 0;
+					b["battleUserEnd"] = 0;
+					if ((long)b["fishHP"] == 0)
+						b["battleEnd"] = 1;
+					Bosses(g);
+					dirty = true;
+					a = Ret(1, new JObject { ["fishHP"] = b["fishHP"], ["fishHPMax"] = b["fishHPMax"] });
 					break;
 				}
 				case 9219: // upgrade the guild (upType 0), its spots (1), gacha (2) or a buff (3, 4) for gold (sortID 1) or jewels (2), guild coins earned:
