@@ -97,5 +97,16 @@ public class GuildPlayTests
 		Assert.Contains("\"fighter\": 0,", boss);
 		Assert.Contains("\"userID\": 1020,\n              \"damage\": 0", boss);
 	}
+
+	[Fact]
+	public void GuildFisherySpotEntersTheBattleWithItsCasts()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Lobby + "tap GuildMapBtn\nwait 4\nshow\ntap 100/sub1\nwait 3\ntap EnterBtn\nwait 10\nshow\n", Kai);
+		Assert.Contains("GuildMapSelectUI(Clone)/Areas/Grid/100/sub2/lockIcon [ico_lock]", output);
+		Assert.DoesNotContain("GuildMapSelectUI(Clone)/Areas/Grid/100/sub1/lockIcon", output);
+		Assert.Contains("BattleUI(Clone)/castingReady/GuildCastInfo(Clone)/lights/0/focus", output);
+		Assert.Contains("\"spotsLeft\": 2,", State(dir));
+	}
 }
 

@@ -24,6 +24,17 @@ namespace GameServer
 			return (long)gp["upgradeCount"];
 		}
 
+		// Today's guild fishery entries left (so many a day).
+		long SpotsLeft(JObject gp)
+		{
+			if ((string)gp["spotDay"] != Day(0))
+			{
+				gp["spotsLeft"] = PlayRules["spotsADay"];
+				gp["spotDay"] = Day(0);
+			}
+			return (long)gp["spotsLeft"];
+		}
+
 		// The level, exp and next exp of the guild (type 0) or of one of its buffs.
 		JObject Level(JObject g, int type)
 		{
@@ -35,7 +46,7 @@ namespace GameServer
 		JObject PlayState(JObject p, JObject g)
 		{
 			JObject gp = GuildPart(p);
-			JObject a = new JObject { ["guildCoin"] = gp["guildCoin"], ["guildUpgradeCount"] = UpgradesLeft(gp), ["guildUpgradeCountResetTime"] = NextDay };
+			JObject a = new JObject { ["guildCoin"] = gp["guildCoin"], ["guildUpgradeCount"] = UpgradesLeft(gp), ["guildUpgradeCountResetTime"] = NextDay, ["guildSpotCount"] = SpotsLeft(gp) };
 			foreach (int t in new[] { 3, 4 })
 			{
 				a["buff" + t + "Lv"] = g?["buff" + t + "Lv"] ?? 0;
@@ -293,6 +304,96 @@ namespace GameServer
 					Bosses(g);
 					dirty = true;
 					a = Ret(1, new JObject { ["fishHP"] = b["fishHP"], ["fishHPMax"] = b["fishHPMax"] });
+					break;
+				}
+				case 9222: // enter a spot of the guild fishery (areaID, open up to the spot level's appearAreaID), one of today's entries, so many casts:
+					// 2 no entries left today, 3 the spot not open
+				{
+					uint area = (uint?)q["areaID"] ?? 0;
+					int lv = (int)Level(g, 1)["lv"];
+					if (SpotsLeft(gp) == 0)
+						a = Ret(2);
+					else if (lv == 0 || area > (uint)LevelRow(1, lv)["appearAreaID"] || !state["answers"]["1100"]["fisheryData"].Any(f => (uint)f["areaID"] == area))
+						a = Ret(3);
+					else
+					{
+						long left = SpotsLeft(gp);
+						gp["spotsLeft"] = left - 1;
+						gp["spotArea"] = area;
+						gp["castsLeft"] = PlayRules["spotCasts"];
+						dirty = true;
+						a = Ret(1, new JObject { ["guildSpotCount"] = left, ["guildSpotCastingCount"] = gp["castsLeft"] });
+					}
+					break;
+				}
+				case 9223: // a cast in the guild fishery (no energy; one of the entry's casts): 2 rod or line worn out, 4 no casts left; the fish that bites
+				{
+					JObject rod = Equipped(p, "rod"), line = Equipped(p, "line");
+					JToken[] fishes = state["answers"]["1100"]["fishData"].Where(f => (uint)f["appearAreaID"] == ((uint?)gp["spotArea"] ?? 0) && f["fishWeight"] != null).ToArray();
+					if (rod == null || line == null || (int)rod["rodEDR"] == 0 || (int)line["lineEDR"] == 0)
+						a = Ret(2);
+					else if (((long?)gp["castsLeft"] ?? 0) == 0 || fishes.Length == 0)
+						a = Ret(4);
+					else
+					{
+						JToken fish = fishes[dice.Next(fishes.Length)];
+						int star = 1 + dice.Next(3);
+						gp["castsLeft"] = (long)gp["castsLeft"] - 1;
+						if ((long)gp["castsLeft"] == 0)
+							gp["bossCoin"] = 1;
+						p["catch"] = new JObject { ["areaID"] = gp["spotArea"], ["appearID"] = 0, ["fishID"] = fish["fishID"], ["fishSTR"] = fish["fishSTR"], ["fishStar"] = star,
+							["fishWeight"] = Math.Round((double)fish["fishWeight"] * (0.8 + 0.2 * star), 2), ["fishPrice"] = (int)fish["fishPrice"] * star,
+							["fishEXP"] = (int)fish["fishEXP"], ["starGraph"] = star * 20 };
+						dirty = true;
+						a = Ret(1, Wallet(info, (JObject)p["catch"].DeepClone()));
+						a["guildSpotCastingCount"] = gp["castsLeft"];
+					}
+					break;
+				}
+				case 9224: // the result of a guild fishery's cast: a caught fish gives its experience and gold (the guild fishery's catch is sold at once)
+				{
+					JObject caught = p["catch"] as JObject;
+					if (caught == null)
+					{
+						a = Ret(2, Wallet(info));
+						break;
+					}
+					if ((int?)q["battleResult"] == 1)
+					{
+						GainExp(info, (long)caught["fishEXP"]);
+						Pay(info, 1, -(long)caught["fishPrice"]);
+					}
+					p.Remove("catch");
+					dirty = true;
+					a = Ret(1, Wallet(info, new JObject { ["guildSpotCastingCount"] = gp["castsLeft"] ?? 0 }));
+					break;
+				}
+				case 9225: // the boss coin of a finished guild fishery run tossed: a boss of the spot appears, found by the player (tossType 1, by the spot level's bossRatio),
+					// or gold (tossType 2, tossValue); 3 no coin
+				{
+					if ((int?)gp["bossCoin"] != 1)
+					{
+						a = Ret(3);
+						break;
+					}
+					gp["bossCoin"] = 0;
+					int lv = (int)Level(g, 1)["lv"];
+					JToken[] fishes = state["answers"]["1100"]["fishData"].Where(f => (uint)f["appearAreaID"] == ((uint?)gp["spotArea"] ?? 0)).ToArray();
+					if (fishes.Length > 0 && dice.Next(100) < (int)LevelRow(1, lv)["bossRatio"])
+					{
+						JToken fish = fishes[dice.Next(fishes.Length)];
+						JArray bosses = Bosses(g);
+						bosses.Add(new JObject { ["bossIDX"] = bosses.Select(b => (long)b["bossIDX"]).DefaultIfEmpty(0).Max() + 1, ["areaID"] = gp["spotArea"], ["fishID"] = fish["fishID"],
+							["fishHP"] = (long)fish["fishHP"] * 10, ["fishHPMax"] = (long)fish["fishHP"] * 10, ["finder"] = p["userID"], ["battleEnd"] = 0,
+							["battleEndTime"] = Now + (long)PlayRules["bossTime"], ["battleUserEnd"] = 0, ["fighter"] = 0, ["fights"] = new JArray() });
+						a = Ret(1, new JObject { ["tossType"] = 1, ["tossValue"] = 0 });
+					}
+					else
+					{
+						Pay(info, 1, -(long)PlayRules["tossGold"]);
+						a = Ret(1, new JObject { ["tossType"] = 2, ["tossValue"] = PlayRules["tossGold"] });
+					}
+					dirty = true;
 					break;
 				}
 				case 9219: // upgrade the guild (upType 0), its spots (1), gacha (2) or a buff (3, 4) for gold (sortID 1) or jewels (2), guild coins earned:

@@ -323,9 +323,9 @@ public class Guild : Singleton<Guild>
     {
         GuildSetupInfo.GuildBuffInfo bi = myGuildSetupInfo.GetBuff((int)GuildBuffType.Fishery);
         if (subid <= guildUpgradeInfo.LastGuildFishery(bi.bLv))
-            return 0;
+            return 1;
         else
-            return -1;
+            return 0;
     }
     public bool UsableArea(uint areaid)
     {
