@@ -58,16 +58,19 @@ public class GuildPlayTests
 	}
 
 	[Fact]
-	public void BuffWithTooFewGuildCoinsAsksForGuildCoins()
+	public void TooFewGuildCoinsOrTooLittleGoldRefuseBuffAndUpgrade()
 	{
-		// Mira (no guild coins) as the master of a guild of her own.
+		// Rowan (100 gold, no guild coins) as the master of a guild of his own.
 		string dir = NewDataDir();
 		File.WriteAllText(Path.Combine(dir, "server-state.json"), "{\"guilds\": [{\"guildName\":\"Reelers\",\"guildAmblem\":0,\"openState\":1,\"limitLv\":5,\"guild_message\":\"\",\"guildLv\":1,"
-			+ "\"guildExp\":0,\"guildCoin\":0,\"sendMSGTime\":\"\",\"requests\":[],\"members\":[{\"userID\":1001,\"guildClass\":1,\"guildWeekCoin\":0}],\"buff_list\":["
+			+ "\"guildExp\":0,\"guildCoin\":0,\"sendMSGTime\":\"\",\"requests\":[],\"members\":[{\"userID\":1010,\"guildClass\":1,\"guildWeekCoin\":0}],\"buff_list\":["
 			+ "{\"bType\":1,\"bLv\":1,\"bExp\":0},{\"bType\":2,\"bLv\":1,\"bExp\":0},{\"bType\":3,\"bLv\":1,\"bExp\":0},{\"bType\":4,\"bLv\":1,\"bExp\":0}]}]}");
-		string output = Play(dir, Lobby + "tap GuildUpgradeBtn\nwait 4\ntap ExpUseBtn\nwait 2\nshow\ntap yesButton\nwait 2\nshow\ntap GuildUpgradeUI(Clone)/BackBtn\nwait 2\n", "mira.google");
-		Assert.Equal("Not enough guild coins.", Label(output, "PopupComponent(Clone)/text"));
+		string output = Play(dir, Lobby + "tap GuildUpgradeBtn\nwait 4\ntap ExpUseBtn\nwait 2\nshow\ntap yesButton\nwait 2\nshow\n"
+			+ "tap expbuff/UpgradeBtn\nwait 2\ntap GoldUpgradeBtn\nwait 2\nshow\ntap noButton\nwait 1\ntap GuildUpgradePopup(Clone)/BackBtn\nwait 1\ntap GuildUpgradeUI(Clone)/BackBtn\nwait 2\n", "rowan.google");
+		Assert.Contains("PopupComponent(Clone)/text \"Not enough guild coins.\"", output);
 		Assert.Contains("GuildUpgradeUI(Clone)/tabs/upgrade (on)", output);
+		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("0/100", Label(output, "GuildUpgradePopup(Clone)/expLb"));
 		Assert.DoesNotContain("buff4EndTime", State(dir));
 	}
 
