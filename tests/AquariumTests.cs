@@ -59,11 +59,11 @@ public class AquariumTests
 	public void AFishBookRewardIsTakenOnce()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, Download + "wait 3\ntap CollectBtn\nwait 3\ntap area1/AreaBtn\nwait 2\nshow\ntap 001/getBtn\nwait 3\ntap 001/getBtn\nwait 3\nshow\n", Mira);
-		Assert.Equal("2/3", Label(output, "CollectUI(Clone)/area1/count"));
-		Assert.Contains("grid/001/getBtn", output);
+		string output = Play(dir, Download + "wait 3\ntap MenuBtn\nwait 1\ntap CollectBtn\nwait 3\ntap area1/AreaBtn\nwait 2\nshow\ntap 002/getBtn\nwait 3\ntap 002/getBtn\nwait 3\nshow\n", Mira);
+		Assert.Equal("2/4", Label(output, "CollectUI(Clone)/area1/count"));
+		Assert.Contains("grid/002/getBtn", output);
 		Assert.Equal("326", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
-		Assert.DoesNotContain("grid/001/getBtn", output.Substring(output.LastIndexOf("jewelLabel")));
+		Assert.DoesNotContain("grid/002/getBtn", output.Substring(output.LastIndexOf("jewelLabel")));
 		Assert.Equal(2, (int)Stored(dir)["fishbook"]["fishbookData"].First(b => (int)b["fishID"] == 2 && (int)b["appearID"] == 0)["getReward"]);
 	}
 
@@ -71,7 +71,7 @@ public class AquariumTests
 	public void ACollectQuestRewardGivesTheNextStep()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, Download + "wait 3\ntap CollectBtn\nwait 3\ntap area1/QuestBtn\nwait 2\ntap 000/getRewardBtn\nwait 3\nshow\n", Mira);
+		string output = Play(dir, Download + "wait 3\ntap MenuBtn\nwait 1\ntap CollectBtn\nwait 3\ntap area1/QuestBtn\nwait 2\ntap 000/getRewardBtn\nwait 3\nshow\n", Mira);
 		Assert.Equal("123750", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal("5", Label(output, "grid/000/reward/lbAmount"));
 		Assert.Equal("3", Label(output, "grid/000/reward/togleStars/s3"));

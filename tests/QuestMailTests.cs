@@ -9,7 +9,12 @@ public class QuestMailTests
 {
 	const string OpenMail = "tap MailBtn\nwait 3\n";
 
-	static JObject Stored(string dir) { return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last; }
+	// The stored player of that name, or the newest.
+	static JObject Stored(string dir, string name = null)
+	{
+		JToken players = JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"];
+		return (JObject)(name == null ? players.Last : players.First(p => (string)p["userName"] == name));
+	}
 
 	const string Ren = "ren.google"; // the seed player whose first main quest and two daily quests are done
 	const string Lobby = "wait 8\ntap okButton\nwait 11\n";
@@ -23,7 +28,7 @@ public class QuestMailTests
 		Assert.Equal("Largemouth Bass", Label(output, "licenseQuest/grid/00/fishinfo/fishName"));
 		Assert.Equal("0/3", Label(output, "licenseQuest/grid/00/progressLb"));
 		Assert.Contains("licenseQuest/grid/00/shortcutBtn", output.Substring(output.LastIndexOf("goldLabel")));
-		JObject quest = (JObject)Stored(dir)["quest"];
+		JObject quest = (JObject)Stored(dir, "Ren")["quest"];
 		Assert.Equal(2, (int)quest["mainQuestID"]);
 		Assert.Equal(0, (int)quest["mainQuestState"]);
 	}
@@ -70,8 +75,8 @@ public class QuestMailTests
 		string dir = NewDataDir();
 		Play(dir, JoinAsGuest + OpenMail + "tap 002/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\ntap ReceiveBtn\nwait 2\ntap allgetBtn\nwait 3\n");
 		JObject inven = (JObject)Stored(dir)["inven"];
-		Assert.Equal(2, inven["rodData"].Count());
-		Assert.Equal(2, inven["lineData"].Count());
+		Assert.Equal(3, inven["rodData"].Count());
+		Assert.Equal(3, inven["lineData"].Count());
 		Assert.Equal(10, (int)inven["lureData"].Last["amount"]);
 	}
 
@@ -82,12 +87,12 @@ public class QuestMailTests
 		Play(dir, JoinAsGuest);
 		string file = Path.Combine(dir, "server-state.json");
 		JObject state = JObject.Parse(File.ReadAllText(file));
-		state["players"].Last["inven"]["rodInvenSize"] = 1;
+		state["players"].Last["inven"]["rodInvenSize"] = 2;
 		File.WriteAllText(file, state.ToString());
 		string output = Play(dir, "wait 8\n" + OpenMail + "tap 002/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\ntap ReceiveBtn\nwait 2\nshow\n");
 		Assert.Contains("mentLb \"Your inventory is full.\"", output);
 		JObject p = Stored(dir);
-		Assert.Single(p["inven"]["rodData"]);
+		Assert.Equal(2, p["inven"]["rodData"].Count());
 		Assert.Equal(0, (int)p["mail"]["itemData"].First(i => (int)i["sortID"] == 11)["received"]);
 	}
 }

@@ -88,7 +88,7 @@ public class ShopGachaTests
 		Assert.Equal("100", Label(output, "GotchaResultUI(Clone)/bonusGoldLb"));
 		Assert.Equal("20", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
 		JObject inven = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last["inven"];
-		Assert.Equal(3, inven["rodData"].Count() + inven["lureData"].Count());
+		Assert.Equal(5, inven["rodData"].Count() + inven["lureData"].Count());
 		Assert.Contains("GotchaResultUI(Clone)/sp", output);
 	}
 
@@ -111,7 +111,7 @@ public class ShopGachaTests
 		Assert.Contains("GotchaResultUI(Clone)/normal", output);
 		Assert.True(int.Parse(Label(output, "GotchaUI(Clone)/adTimer/timerLabel")) > 1700);
 		JObject inven = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last["inven"];
-		Assert.Equal(3, inven["lineData"].Count() + inven["lureData"].Count());
+		Assert.Equal(5, inven["lineData"].Count() + inven["lureData"].Count());
 	}
 
 	[Fact]
@@ -151,11 +151,11 @@ public class ShopGachaTests
 	[Fact]
 	public void DrawIntoAFullInventoryIsMailed()
 	{
-		string dir = Joined(p => { p["inven"]["rodInvenSize"] = 1; p["inven"]["lineInvenSize"] = 1; });
+		string dir = Joined(p => { p["inven"]["rodInvenSize"] = 2; p["inven"]["lineInvenSize"] = 2; });
 		string output = Play(dir, "wait 8\ntap GotchaBtn\nwait 3\ntap normalFreeBtn\nwait 3\ntap OkBtn\nwait 1\nshow\n");
 		Assert.Contains("mentLb \"Your inventory is full, so the reward was sent to your mailbox.\"", output);
 		JObject player = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
-		Assert.Single(player["inven"]["rodData"]);
+		Assert.Equal(2, player["inven"]["rodData"].Count());
 		Assert.Contains((int)player["mail"]["itemData"].Last["sortID"], new[] { 11, 12 });
 	}
 }
