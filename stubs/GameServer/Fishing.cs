@@ -77,7 +77,10 @@ namespace GameServer
 						a = Ret(0);
 						break;
 					}
-					JToken fish = fishes[dice.Next(fishes.Length)];
+					// until the tutorial quest is met, its fish bites
+					JToken tq = state["answers"]["1500"]["tutorialQuestData"].FirstOrDefault(t => (int)t["questID"] == (int)quest["tutorialQuestID"]);
+					JToken fish = (tq != null && (int)quest["tutorialQuestState"] == 0 ? fishes.FirstOrDefault(f => (int)f["fishID"] == (int)tq["fishID"]) : null)
+						?? fishes[dice.Next(fishes.Length)];
 					// the bait in use (while its effect lasts) makes a rare fish as likely as its rate says
 					int baitEffect = (int?)p["remainBaitEffect"] ?? 0;
 					JToken bait = state["answers"]["1100"]["baitData"].FirstOrDefault(b => (int)b["baitID"] == ((int?)p["useBaitID"] ?? 0));
@@ -152,10 +155,10 @@ namespace GameServer
 					a["autoCount"] = info["autoCount"];
 					a["rewardFishbook"] = 0;
 					a["invenIDX"] = 0;
-					a["rewardSortID"] = -1;
+					a["rewardSortID"] = 0;
 					a["bestRecord"] = new JObject { ["userName"] = p["userName"], ["bestWeight"] = caught["fishWeight"], ["socialType"] = p["socialType"], ["socialIDX"] = p["socialIDX"],
 						["profileType"] = info["profileType"], ["profileID"] = info["pictureID"] };
-					a["fishInTankCount"] = p["aqua"]["fishData"].Count(f => (int)f["fishtankAreaID"] == world / 100);
+					a["fishInTankCount"] = p["aqua"]["fishData"].Count(f => (uint)f["fishtankAreaID"] == world);
 					break;
 				}
 				case 1202: // the caught fish touched: its price once more in gold
@@ -178,7 +181,7 @@ namespace GameServer
 						a = Ret(2, Wallet(info));
 						break;
 					}
-					int tankArea = (int)(uint)caught["areaID"] / 100;
+					int tankArea = (int)(uint)caught["areaID"] / 100 * 100;
 					if ((int?)q["processType"] == 2)
 					{
 						JToken tank = p["aqua"]["fishtankData"].FirstOrDefault(t => (int)t["fishtankAreaID"] == tankArea);
@@ -199,6 +202,16 @@ namespace GameServer
 					p.Remove("catch");
 					dirty = true;
 					a = Ret(1, Wallet(info));
+					break;
+				}
+				case 1503: // a daily quest counted (quest-mail owns this packet: at the merge keep theirs and drop this case)
+				{
+					JArray daily = (JArray)quest["dailyQuest"];
+					int n = ((int?)q["questID"] ?? 0) - 1;
+					if (n >= 0 && n < daily.Count)
+						daily[n] = (int)daily[n] + 1;
+					dirty = true;
+					a = Ret(1, new JObject { ["dailyQuest"] = daily.DeepClone() });
 					break;
 				}
 				case 1209: // the lost lure recovered for jewels (the function shop's goods 1): 2 not enough jewels, 91 old store version

@@ -103,7 +103,7 @@ public class CastingReadyUI : StackableUI
 		Battle ins = SingletonMonoBehaviour<Battle>.Instance;
 		
 		switch (ins.battleState) {
-			case Battle.BattleState.SETTING:
+			case Battle.BattleState.WAIT_CAST:
 				if (GameManager.gameMode == GameMode.PVP)
 				{
 					SingletonMonoBehaviour<PopupManager>.Instance.ShowPopup(string.Empty, Localization.Get("pvpexit"), PopupType.YES_NO, SortID.GOLD, 0, delegate {GoPvpExit();}, null);
