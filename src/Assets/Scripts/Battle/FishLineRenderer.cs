@@ -357,7 +357,7 @@ public class FishLineRenderer : SingletonMonoBehaviour<FishLineRenderer>
             SingletonMonoBehaviour<BattleUI>.Instance.smallFishJump);
         
         SingletonMonoBehaviour<CameraMovement>.Instance.
-            StartReleaseZoom(0.1f, null);
+            StartReleaseZoom(0.1f, (System.Action)null);
         
         SingletonMonoBehaviour<CameraMovement>.Instance.StartShake();
         

@@ -349,7 +349,7 @@ public class HookController : MonoBehaviour
             if(OnHookPractice)
             {
                 gameObject.SetActive(false);               
-                CameraMovement.Instance.StartReleaseZoom(0.2f, null);
+                CameraMovement.Instance.StartReleaseZoom(0.2f, (System.Action)null);
                 Battle.Instance.EndBattle(Battle.BattleResult.FAIL_HOOK);
             }
         }
@@ -369,7 +369,7 @@ public class HookController : MonoBehaviour
         }
 
         gameObject.SetActive(false);
-        CameraMovement.Instance.StartReleaseZoom( 0.2f, null );
+        CameraMovement.Instance.StartReleaseZoom( 0.2f, (System.Action)null );
         Battle.Instance.EndBattle(Battle.BattleResult.FAIL_HOOK);
     }
 
