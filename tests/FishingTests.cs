@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Player;
 
@@ -6,16 +8,29 @@ using static Player;
 public class FishingTests
 {
 	const string Girl = "tap GirlTextBig(Clone)/body\ntap GirlTextBig(Clone)/body\nwait 1\n";
-	// A new guest's first fishing, through the tutorials: the lobby's go-fishing tutorial, the quest, casting, hooking, reeling.
-	const string ToBattle = JoinAsGuest + Girl + "tap GoBtn\nwait 8\nshow\ntap QuestInfoPopup(Clone)/BackBtn\nwait 2\n" + Girl + "tap CastingTutorial(Clone)/body\nwait 1\n";
-	const string Cast = "hold touchBody 0.1 0 300\nwait 5\nshow\n";
+	// A new player's first fishing: the lobby's go-fishing tutorial, the tutorial quest, the casting tutorial.
+	const string ToCasting = Girl + "tap GoBtn\nwait 8\nshow\ntap QuestInfoPopup(Clone)/BackBtn\nwait 2\n" + Girl + "tap CastingTutorial(Clone)/body\nwait 1\n";
 	const string Hook = Girl + "tap HookTutorial(Clone)/body\nwait 1\nhold hookevent 0.2\nwait 4\n" + Girl + "tap ReelTutorial(Clone)/body\nwait 1\n";
-	static readonly string Reel = string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.4\ntap GirlTextMini(Clone)/body\ntap GirlTextMini(Clone)/body\n", 15));
+	const string Mini = "tap GirlTextMini(Clone)/body\ntap GirlTextMini(Clone)/body\n";
+	static readonly string Reel = string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.3\nwait 0.3\n" + Mini, 16));
+
+	// A joined guest whose stored player is then changed (the start's server-state.json), for a second start.
+	static string JoinedWith(System.Action<JObject> change)
+	{
+		string dir = NewDataDir();
+		Play(dir, JoinAsGuest);
+		string path = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		change((JObject)((JArray)state["players"]).Last);
+		File.WriteAllText(path, state.ToString());
+		return dir;
+	}
 
 	[Fact]
 	public void NewPlayerCatchesAFishAndSellsIt()
 	{
-		string output = Play(NewDataDir(), ToBattle + Cast + Hook + Reel + "wait 3\n" + Girl + "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap SellBtn\nwait 4\nshow\ntap castingReady/BackBtn\nwait 8\nshow\n");
+		string output = Play(NewDataDir(), JoinAsGuest + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
+			+ "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap SellBtn\nwait 4\nshow\ntap castingReady/BackBtn\nwait 8\nshow\n");
 		Assert.Equal("1", Label(output, "castingReady/txtNeedEnergy"));
 		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
 		uint price = uint.Parse(Label(output, "PvEResult(Clone)/mainBody/fishInfo/price"));
@@ -23,5 +38,27 @@ public class FishingTests
 		Assert.Contains("LobbyUI(Clone)/MainMenuUI", output.Substring(output.LastIndexOf("castingReady")));
 		Assert.Equal((1000 + price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal("29", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+	}
+
+	[Fact]
+	public void LineBrokenByTensionLosesTheLureWhichJewelsRecover()
+	{
+		// past the first area's quest, the tension tutorial no longer stops the reel
+		string dir = JoinedWith(p => p["quest"]["mainQuestID"] = 2);
+		string output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nhold BowController 0.1 0 300\nwait 5\n" + Hook + Mini + Mini
+			+ "hold BattleUI(Clone)/reelController 2\nwait 4\nshow\ntap RecoverBtn\nwait 2\nshow\n");
+		Assert.Equal("9", Label(output, "FailPopup(Clone)/lureInfo/amount"));
+		Assert.Equal("45", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+		Assert.DoesNotContain("FailPopup", output.Substring(output.LastIndexOf("UIManager/fader")));
+	}
+
+	[Fact]
+	public void CastWithNoEnergyLeftAsksForTheEnergyShop()
+	{
+		string dir = JoinedWith(p => p["info"]["energy"] = 0);
+		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 3\nshow\n");
+		Assert.Equal("Not enough energy. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("0", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+		Assert.DoesNotContain("GirlTextBig(Clone)/text \"A bite!", output);
 	}
 }
