@@ -41,15 +41,17 @@ public class FishingTests
 	}
 
 	[Fact]
-	public void LineBrokenByTensionLosesTheLureWhichJewelsRecover()
+	public void LineBrokenByTensionLosesTheLureWhichJewelsRecoverAndGoldRepairs()
 	{
 		// past the first area's quest, the tension tutorial no longer stops the reel
 		string dir = JoinedWith(p => p["quest"]["mainQuestID"] = 2);
 		string output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nhold BowController 0.1 0 300\nwait 5\n" + Hook + Mini + Mini
-			+ "hold BattleUI(Clone)/reelController 2\nwait 4\nshow\ntap RecoverBtn\nwait 2\nshow\n");
+			+ "hold BattleUI(Clone)/reelController 2\nwait 4\nshow\ntap RecoverBtn\nwait 2\nshow\n" + Girl + "tap castingReady/RepairBtn\ntap yesButton\nwait 3\nshow\n");
 		Assert.Equal("9", Label(output, "FailPopup(Clone)/lureInfo/amount"));
 		Assert.Equal("45", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
-		Assert.DoesNotContain("FailPopup", output.Substring(output.LastIndexOf("UIManager/fader")));
+		// the worn rod and line repaired for gold
+		Assert.InRange(int.Parse(Label(output, "TopUserInfo(Clone)/userInfo/goldLabel")), 980, 999);
+		Assert.Equal("Repair complete.", Label(output, "toast(Clone)/mentLb"));
 	}
 
 	[Fact]
