@@ -27,9 +27,10 @@ public class FishingTests
 	}
 
 	[Fact]
-	public void NewPlayerCatchesAFishAndSellsIt()
+	public void NewPlayerCatchesAFishThroughTheTutorialsAndSellsIt()
 	{
-		string output = Play(NewDataDir(), JoinAsGuest + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
+		string dir = NewDataDir();
+		string output = Play(dir, JoinAsGuest + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
 			+ "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap SellBtn\nwait 4\nshow\ntap castingReady/BackBtn\nwait 8\nshow\n");
 		Assert.Equal("1", Label(output, "castingReady/txtNeedEnergy"));
 		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
@@ -38,6 +39,10 @@ public class FishingTests
 		Assert.Contains("LobbyUI(Clone)/MainMenuUI", output.Substring(output.LastIndexOf("castingReady")));
 		Assert.Equal((1000 + price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal("29", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+		// a second start: the tutorial quest shows done, its casting tutorial is not shown again
+		output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nshow\n");
+		Assert.Equal("Great, your first catch! Collect your reward.", Label(output, "QuestInfoPopup(Clone)/girlText"));
+		Assert.DoesNotContain("CastingTutorial", output);
 	}
 
 	[Fact]
