@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 using static Player;
@@ -12,7 +15,14 @@ public class LobbyTests
 	[Fact]
 	public void NoticesShowOneAfterAnotherAndEnergyGrows()
 	{
-		string output = Play(NewDataDir(), Lobby + "show\ntap CloseBtn\nwait 2\nshow\ntap CloseBtn\nwait 40\nshow\n", Mira);
+		// Mira's charge time running out in a few seconds, rather than the seed's five minutes
+		string dir = NewDataDir();
+		Play(dir, Lobby, Mira);
+		string path = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		state["players"].First(p => (string)p["userName"] == "Mira")["info"]["energyTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 8000;
+		File.WriteAllText(path, state.ToString());
+		string output = Play(dir, "wait 8\nshow\ntap CloseBtn\nwait 2\nshow\ntap CloseBtn\nwait 40\nshow\n", Mira);
 		Assert.Equal(2, Regex.Matches(output, "ServerNoticePopup\\(Clone\\)/bodyLb").Count);
 		Assert.True(output.IndexOf("Welcome to the summer fishing season!") < output.IndexOf("Server maintenance on Monday, 02:00 UTC."));
 		Assert.DoesNotContain("Last week's notice.", output);

@@ -89,8 +89,6 @@ namespace GameServer
 						p["remainBaitEffect"] = baitEffect - 1;
 					int star = 1 + dice.Next(3);
 					Pay(info, 3, castingEnergy);
-					if ((long)info["energyTime"] == 0)
-						info["energyTime"] = Now;
 					p["catch"] = new JObject
 					{
 						["areaID"] = area, ["appearID"] = appear, ["fishID"] = fish["fishID"], ["fishSTR"] = fish["fishSTR"], ["fishStar"] = star,
