@@ -202,16 +202,6 @@ namespace GameServer
 					a = Ret(1, Wallet(info));
 					break;
 				}
-				case 1503: // a daily quest counted (quest-mail owns this packet: at the merge keep theirs and drop this case)
-				{
-					JArray daily = (JArray)quest["dailyQuest"];
-					int n = ((int?)q["questID"] ?? 0) - 1;
-					if (n >= 0 && n < daily.Count)
-						daily[n] = (int)daily[n] + 1;
-					dirty = true;
-					a = Ret(1, new JObject { ["dailyQuest"] = daily.DeepClone() });
-					break;
-				}
 				case 1209: // the lost lure recovered for jewels (the function shop's goods 1): 2 not enough jewels, 91 old store version
 				{
 					JToken goods = state["answers"]["1702"]["data"].FirstOrDefault(g => (int)g["goodsID"] == 1);
