@@ -77,7 +77,10 @@ namespace GameServer
 						a = Ret(0);
 						break;
 					}
-					JToken fish = fishes[dice.Next(fishes.Length)];
+					// until the tutorial quest is met, its fish bites
+					JToken tq = state["answers"]["1500"]["tutorialQuestData"].FirstOrDefault(t => (int)t["questID"] == (int)quest["tutorialQuestID"]);
+					JToken fish = (tq != null && (int)quest["tutorialQuestState"] == 0 ? fishes.FirstOrDefault(f => (int)f["fishID"] == (int)tq["fishID"]) : null)
+						?? fishes[dice.Next(fishes.Length)];
 					// the bait in use (while its effect lasts) makes a rare fish as likely as its rate says
 					int baitEffect = (int?)p["remainBaitEffect"] ?? 0;
 					JToken bait = state["answers"]["1100"]["baitData"].FirstOrDefault(b => (int)b["baitID"] == ((int?)p["useBaitID"] ?? 0));
@@ -86,8 +89,6 @@ namespace GameServer
 						p["remainBaitEffect"] = baitEffect - 1;
 					int star = 1 + dice.Next(3);
 					Pay(info, 3, castingEnergy);
-					if ((long)info["energyTime"] == 0)
-						info["energyTime"] = Now;
 					p["catch"] = new JObject
 					{
 						["areaID"] = area, ["appearID"] = appear, ["fishID"] = fish["fishID"], ["fishSTR"] = fish["fishSTR"], ["fishStar"] = star,
@@ -152,10 +153,10 @@ namespace GameServer
 					a["autoCount"] = info["autoCount"];
 					a["rewardFishbook"] = 0;
 					a["invenIDX"] = 0;
-					a["rewardSortID"] = -1;
+					a["rewardSortID"] = 0;
 					a["bestRecord"] = new JObject { ["userName"] = p["userName"], ["bestWeight"] = caught["fishWeight"], ["socialType"] = p["socialType"], ["socialIDX"] = p["socialIDX"],
 						["profileType"] = info["profileType"], ["profileID"] = info["pictureID"] };
-					a["fishInTankCount"] = p["aqua"]["fishData"].Count(f => (int)f["fishtankAreaID"] == world / 100);
+					a["fishInTankCount"] = p["aqua"]["fishData"].Count(f => (uint)f["fishtankAreaID"] == world);
 					break;
 				}
 				case 1202: // the caught fish touched: its price once more in gold
@@ -178,7 +179,7 @@ namespace GameServer
 						a = Ret(2, Wallet(info));
 						break;
 					}
-					int tankArea = (int)(uint)caught["areaID"] / 100;
+					int tankArea = (int)(uint)caught["areaID"] / 100 * 100;
 					if ((int?)q["processType"] == 2)
 					{
 						JToken tank = p["aqua"]["fishtankData"].FirstOrDefault(t => (int)t["fishtankAreaID"] == tankArea);
