@@ -350,24 +350,10 @@ namespace GameServer
 					}
 					break;
 				}
-				case 9224: // the result of a guild fishery's cast: a caught fish gives its experience and gold (the guild fishery's catch is sold at once)
-				{
-					JObject caught = p["catch"] as JObject;
-					if (caught == null)
-					{
-						a = Ret(2, Wallet(info));
-						break;
-					}
-					if ((int?)q["battleResult"] == 1)
-					{
-						GainExp(info, (long)caught["fishEXP"]);
-						Pay(info, 1, -(long)caught["fishPrice"]);
-					}
-					p.Remove("catch");
-					dirty = true;
-					a = Ret(1, Wallet(info, new JObject { ["guildSpotCastingCount"] = gp["castsLeft"] ?? 0 }));
+				case 9224: // the result of a guild fishery's cast, as the fishing's (1201), and the casts left
+					Fishing(1201, p, q, ref a);
+					a["guildSpotCastingCount"] = gp["castsLeft"] ?? 0;
 					break;
-				}
 				case 9225: // the boss coin of a finished guild fishery run tossed: a boss of the spot appears, found by the player (tossType 1, by the spot level's bossRatio),
 					// or gold (tossType 2, tossValue); 3 no coin
 				{
