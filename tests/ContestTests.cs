@@ -1,0 +1,70 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using static Player;
+
+// Contests from the lobby: the running and ended contests, entering one, the ranking, the rewards of an ended one.
+public class ContestTests
+{
+	const string OpenContests = Download + "wait 3\ntap ContestBtn\nwait 3\nshow\n";
+
+	static JObject Sora(string dir)
+	{
+		return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Sora");
+	}
+
+	[Fact]
+	public void EnteringTheRunningContestPaysItsEnergyAndFishesItsFish()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, OpenContests + "tap 00/RewardBtn\nwait 3\nshow\ntap ContestRankPopup(Clone)/BackBtn\nwait 1\ntap 00/EnterBtn\nwait 10\nshow\n", "sora.google");
+		Assert.Equal("Biggest Fish", Label(output, "grid/00/typeLb"));
+		Assert.Equal("1st: Ivo (52)", Label(output, "grid/00/topRankInfo"));
+		Assert.Equal("Not entered", Label(output, "grid/00/myRankInfo"));
+		Assert.Equal("Starts in 119", Label(output, "grid/01/remainTimer/timerLabel").Split(':')[0]);
+		Assert.Equal("Rowan", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/userName"));
+		Assert.Equal("41.5", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/txtRecord"));
+		Assert.Equal("fish_ico_001", output.Split("castingReady/icoFish [")[1].Split(']')[0]);
+		Assert.Equal(28, (int)Sora(dir)["info"]["energy"]);
+		Assert.Contains(Sora(dir)["contests"], e => (int)e["tIndex"] == 1);
+	}
+
+	[Fact]
+	public void ASecondEntryIsRefused()
+	{
+		string dir = NewDataDir();
+		JObject seed;
+		using (StreamReader r = new StreamReader(typeof(GameServer.Server).Assembly.GetManifestResourceStream("seed.json")))
+			seed = JObject.Parse(r.ReadToEnd());
+		((JArray)seed["players"].First(p => (string)p["userName"] == "Sora")["contests"]).Add(new JObject { ["tIndex"] = 1, ["score"] = null });
+		File.WriteAllText(Path.Combine(dir, "server-state.json"), new JObject { ["players"] = seed["players"] }.ToString());
+		string output = Play(dir, OpenContests + "tap 00/EnterBtn\nwait 5\nshow\n", "sora.google");
+		Assert.DoesNotContain("castingReady", output);
+		Assert.Contains("ContestUI(Clone)/scrollView/grid/00/EnterBtn", output.Substring(output.LastIndexOf("TopUserInfo")));
+		Assert.Equal(30, (int)Sora(dir)["info"]["energy"]);
+	}
+
+	[Fact]
+	public void AnEndedContestCannotBeEntered()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, OpenContests + "tap ResultTabBtn\nwait 1\ntap 00/EnterBtn\nwait 5\nshow\n", "sora.google");
+		Assert.Equal("Most Fish", Label(output, "grid/00/typeLb"));
+		Assert.Equal("My rank: #1 Sora (10)", Label(output, "grid/00/myRankInfo"));
+		Assert.DoesNotContain("castingReady", output);
+		Assert.Equal(30, (int)Sora(dir)["info"]["energy"]);
+	}
+
+	[Fact]
+	public void TheRewardOfAnEndedContestIsGivenOnce()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, OpenContests + "tap ContestUI(Clone)/BackBtn\nwait 2\ntap ContestBtn\nwait 3\ntap ContestUI(Clone)/BackBtn\nwait 2\n"
+			+ "tap MailBtn\nwait 3\nshow\ntap 000/OpenBtn\nwait 2\ntap allgetBtn\nwait 3\nshow\n", "sora.google");
+		Assert.Equal("1", Label(output, "MailUI(Clone)/mailcount"));
+		Assert.Equal("Contest reward for finishing in the top 25%.", Label(output, "MailUI(Clone)/table/000/msg"));
+		Assert.Equal("2050", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+		Assert.Equal(1, (int)Sora(dir)["contests"].First(e => (int)e["tIndex"] == 2)["rewarded"]);
+	}
+}
