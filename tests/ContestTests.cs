@@ -18,7 +18,7 @@ public class ContestTests
 	public void EnteringTheRunningContestPaysItsEnergyAndFishesItsFish()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, OpenContests + "tap 00/RewardBtn\nwait 3\nshow\ntap ContestRankPopup(Clone)/BackBtn\nwait 1\ntap 00/EnterBtn\nwait 10\nshow\n", "sora.google");
+		string output = Play(dir, OpenContests + "tap 00/RewardBtn\nwait 3\nshow\ntap ContestRankPopup(Clone)/BackBtn\nwait 1\ntap 00/EnterBtn\nwait 6\nshow\n", "sora.google");
 		Assert.Equal("Biggest Fish", Label(output, "grid/00/typeLb"));
 		Assert.Equal("1st: Ivo (52)", Label(output, "grid/00/topRankInfo"));
 		Assert.Equal("Not entered", Label(output, "grid/00/myRankInfo"));
