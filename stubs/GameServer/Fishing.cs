@@ -89,8 +89,6 @@ namespace GameServer
 						p["remainBaitEffect"] = baitEffect - 1;
 					int star = 1 + dice.Next(3);
 					Pay(info, 3, castingEnergy);
-					if ((long)info["energyTime"] == 0)
-						info["energyTime"] = Now;
 					p["catch"] = new JObject
 					{
 						["areaID"] = area, ["appearID"] = appear, ["fishID"] = fish["fishID"], ["fishSTR"] = fish["fishSTR"], ["fishStar"] = star,
@@ -202,16 +200,6 @@ namespace GameServer
 					p.Remove("catch");
 					dirty = true;
 					a = Ret(1, Wallet(info));
-					break;
-				}
-				case 1503: // a daily quest counted (quest-mail owns this packet: at the merge keep theirs and drop this case)
-				{
-					JArray daily = (JArray)quest["dailyQuest"];
-					int n = ((int?)q["questID"] ?? 0) - 1;
-					if (n >= 0 && n < daily.Count)
-						daily[n] = (int)daily[n] + 1;
-					dirty = true;
-					a = Ret(1, new JObject { ["dailyQuest"] = daily.DeepClone() });
 					break;
 				}
 				case 1209: // the lost lure recovered for jewels (the function shop's goods 1): 2 not enough jewels, 91 old store version
