@@ -14,20 +14,35 @@ public class ContestTests
 		return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Sora");
 	}
 
+	const string Girl = "tap GirlTextBig(Clone)/body\ntap GirlTextBig(Clone)/body\nwait 1\n";
+	// A catch on the contest's casting screen as a new player, whom the fishing tutorials guide (FishingTests).
+	static readonly string Catch = Girl + "hold BowController 0.1 0 300\nwait 5\n" + Girl + "tap HookTutorial(Clone)/body\nwait 1\nhold hookevent 0.2\nwait 4\n" + Girl
+		+ "tap ReelTutorial(Clone)/body\nwait 1\n" + string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.3\nwait 0.3\n"
+		+ "tap GirlTextMini(Clone)/body\ntap GirlTextMini(Clone)/body\n", 16)) + "wait 3\n" + Girl;
+
 	[Fact]
-	public void EnteringTheRunningContestPaysItsEnergyAndFishesItsFish()
+	public void EnteringTheRunningContestAndCatchingItsFishRanksThePlayer()
 	{
+		// a joined guest whose newest sub-area is the contest's (ContestListItem checks it)
 		string dir = NewDataDir();
-		string output = Play(dir, OpenContests + "tap 00/RewardBtn\nwait 3\nshow\ntap ContestRankPopup(Clone)/BackBtn\nwait 1\ntap 00/EnterBtn\nwait 6\nshow\n", "sora.google");
+		Play(dir, JoinAsGuest);
+		string path = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		state["players"].Last["info"]["openAreaID"] = 101;
+		File.WriteAllText(path, state.ToString());
+		string output = Play(dir, "wait 8\ntap ContestBtn\nwait 3\nshow\ntap 00/RewardBtn\nwait 3\nshow\ntap ContestRankPopup(Clone)/BackBtn\nwait 1\ntap 00/EnterBtn\nwait 6\n"
+			+ Catch + "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap SellBtn\nwait 4\ntap castingReady/BackBtn\nwait 8\ntap ContestBtn\nwait 3\nshow\n");
 		Assert.Equal("Biggest Fish", Label(output, "grid/00/typeLb"));
 		Assert.Equal("1st: Ivo (52)", Label(output, "grid/00/topRankInfo"));
-		Assert.Equal("Not entered", Label(output, "grid/00/myRankInfo"));
 		Assert.Equal("Starts in 119", Label(output, "grid/01/remainTimer/timerLabel").Split(':')[0]);
 		Assert.Equal("Rowan", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/userName"));
 		Assert.Equal("41.5", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/txtRecord"));
-		Assert.Equal("fish_ico_001", output.Split("castingReady/icoFish [")[1].Split(']')[0]);
-		Assert.Equal(28, (int)Sora(dir)["info"]["energy"]);
-		Assert.Contains(Sora(dir)["contests"], e => (int)e["tIndex"] == 1);
+		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
+		Assert.EndsWith("#2", Label(output, "PvEResult(Clone)/mainBody/myRanking/txtMyRanking"));
+		JObject me = (JObject)JObject.Parse(File.ReadAllText(path))["players"].Last;
+		double score = (double)me["contests"].First(e => (int)e["tIndex"] == 1)["score"];
+		Assert.Equal("My rank: #2 Angler (" + (int)score + ")", Label(output, "grid/00/myRankInfo"));
+		Assert.Equal(27, (int)me["info"]["energy"]); // the entry's 2 and the cast's 1
 	}
 
 	[Fact]

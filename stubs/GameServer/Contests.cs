@@ -92,8 +92,6 @@ namespace GameServer
 						a = Ret(4, Wallet(info));
 					else
 					{
-						if ((long)info["energyTime"] == 0)
-							info["energyTime"] = Now;
 						Entries(p).Add(new JObject { ["tIndex"] = c["tIndex"], ["score"] = null });
 						dirty = true;
 						a = Ret(1, Wallet(info));
@@ -144,7 +142,7 @@ namespace GameServer
 					a = cast;
 					break;
 				}
-				case 9305: // the result (as 1201); a caught fish scores: its weight (tType 1, 2, the best kept), one more (3, 4), its time (5, 6, the best kept).
+				case 9305: // the result (as 1201, with its fields); a caught fish scores: its weight (tType 1, 2, the best kept), one more (3, 4), its time (5, 6, the best kept).
 					// 2 no contest catch, 3 the contest ended before the result
 				{
 					JObject caught = p["catch"] as JObject;
@@ -164,8 +162,8 @@ namespace GameServer
 						dirty = true;
 					}
 					JObject mine = ContestInfo(c, p);
-					a = Ret(running ? 1 : 3, Wallet(info, new JObject { ["userLV"] = info["userLV"], ["rewardSortID"] = -1, ["rewardItemID"] = 0, ["rewardAmount"] = 0,
-						["myRank"] = mine["myRank"], ["myScore"] = mine["myScore"] }));
+					res.Merge(new JObject { ["ret"] = running ? 1 : 3, ["rewardItemID"] = 0, ["rewardAmount"] = 0, ["myRank"] = mine["myRank"], ["myScore"] = mine["myScore"] });
+					a = res;
 					break;
 				}
 			}

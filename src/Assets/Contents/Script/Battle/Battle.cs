@@ -345,6 +345,7 @@ public class Battle : SingletonMonoBehaviour<Battle>
         if (ret == 1 || ret == 2 || ret == 3)
         {
             var dic = MUtil.GetDictionaryByJson(json);
+            fishingResultInfo = JsonUtility.FromJson<FishingResultInfo>(json); // the result screen reads it in a contest too
 
             UserData.Instance.Gold = MUtil.SafeGetValue<ulong>(dic, "userGold");
             UserData.Instance.Jewel = MUtil.SafeGetValue<ulong>(dic, "userJewel");
