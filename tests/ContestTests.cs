@@ -23,9 +23,10 @@ public class ContestTests
 	[Fact]
 	public void EnteringTheRunningContestAndCatchingItsFishRanksThePlayer()
 	{
-		// a joined guest whose newest sub-area is the contest's (ContestListItem checks it)
+		// a new guest's newest sub-area (0) locks the contest; then it is the contest's (ContestListItem checks it)
 		string dir = NewDataDir();
-		Play(dir, JoinAsGuest);
+		string locked = Play(dir, JoinAsGuest + "tap ContestBtn\nwait 3\ntap 00/EnterBtn\nwait 1\nshow\n");
+		Assert.Contains("mentLb \"Unlock Willow Pier to enter this contest.\"", locked);
 		string path = Path.Combine(dir, "server-state.json");
 		JObject state = JObject.Parse(File.ReadAllText(path));
 		state["players"].Last["info"]["openAreaID"] = 101;
@@ -38,10 +39,11 @@ public class ContestTests
 		Assert.Equal("Rowan", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/userName"));
 		Assert.Equal("41.5", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/txtRecord"));
 		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
-		Assert.EndsWith("#2", Label(output, "PvEResult(Clone)/mainBody/myRanking/txtMyRanking"));
 		JObject me = (JObject)JObject.Parse(File.ReadAllText(path))["players"].Last;
 		double score = (double)me["contests"].First(e => (int)e["tIndex"] == 1)["score"];
-		Assert.Equal("My rank: #2 Angler (" + (int)score + ")", Label(output, "grid/00/myRankInfo"));
+		int rank = 1 + new[] { 52.8, 41.5, 30.1 }.Count(x => x > score); // the seed's scores of the others
+		Assert.EndsWith("#" + rank, Label(output, "PvEResult(Clone)/mainBody/myRanking/txtMyRanking"));
+		Assert.Equal("My rank: #" + rank + " Angler (" + (int)score + ")", Label(output, "grid/00/myRankInfo"));
 		Assert.Equal(27, (int)me["info"]["energy"]); // the entry's 2 and the cast's 1
 	}
 
