@@ -59,11 +59,11 @@ public class AquariumTests
 	public void AFishBookRewardIsTakenOnce()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, Download + "wait 3\ntap MenuBtn\nwait 1\ntap CollectBtn\nwait 3\ntap area1/AreaBtn\nwait 2\nshow\ntap 002/getBtn\nwait 3\ntap 002/getBtn\nwait 3\nshow\n", Mira);
+		string output = Play(dir, Download + "wait 3\ntap MenuBtn\nwait 1\ntap CollectBtn\nwait 3\ntap area1/AreaBtn\nwait 2\nshow\ntap 001/getBtn\nwait 3\ntap 001/getBtn\nwait 3\nshow\n", Mira);
 		Assert.Equal("2/4", Label(output, "CollectUI(Clone)/area1/count"));
-		Assert.Contains("grid/002/getBtn", output);
+		Assert.Contains("grid/001/getBtn", output);
 		Assert.Equal("326", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
-		Assert.DoesNotContain("grid/002/getBtn", output.Substring(output.LastIndexOf("jewelLabel")));
+		Assert.DoesNotContain("grid/001/getBtn", output.Substring(output.LastIndexOf("jewelLabel")));
 		Assert.Equal(2, (int)Stored(dir)["fishbook"]["fishbookData"].First(b => (int)b["fishID"] == 2 && (int)b["appearID"] == 0)["getReward"]);
 	}
 
