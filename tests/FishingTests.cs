@@ -31,13 +31,15 @@ public class FishingTests
 	{
 		string dir = NewDataDir();
 		string output = Play(dir, JoinAsGuest + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
-			+ "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap SellBtn\nwait 4\nshow\ntap castingReady/BackBtn\nwait 8\nshow\n");
+			+ "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap fishPoint\nwait 1\nshow\ntap SellBtn\nwait 4\nshow\ntap castingReady/BackBtn\nwait 8\nshow\n");
 		Assert.Equal("1", Label(output, "castingReady/txtNeedEnergy"));
 		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
 		uint price = uint.Parse(Label(output, "PvEResult(Clone)/mainBody/fishInfo/price"));
 		Assert.Equal("20", Label(output, "PvEResult(Clone)/mainBody/fishInfo/exp"));
 		Assert.Contains("LobbyUI(Clone)/MainMenuUI", output.Substring(output.LastIndexOf("castingReady")));
-		Assert.Equal((1000 + price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		// the caught fish touched gives its price once more (1202), the sale its price
+		Assert.Equal(price.ToString(), Label(output, "BattleUI(Clone)/winGetGoldLb"));
+		Assert.Equal((1000 + 2 * price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal("29", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
 		// a second start: the tutorial quest shows done, its casting tutorial is not shown again
 		output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nshow\n");
