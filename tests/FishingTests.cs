@@ -70,4 +70,16 @@ public class FishingTests
 		Assert.Equal("0", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
 		Assert.DoesNotContain("GirlTextBig(Clone)/text \"A bite!", output);
 	}
+
+	[Fact]
+	public void KeepingAFishInAFullTankAsksToExpandItAndTheCatchLevelsUp()
+	{
+		JArray tank = new JArray(Enumerable.Range(1, 5).Select(i => new JObject { ["fishtankIDX"] = i, ["fishtankAreaID"] = 100, ["fishID"] = 1 }));
+		string dir = JoinedWith(p => { p["info"]["userEXP"] = 90; p["aqua"]["fishData"] = tank; });
+		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
+			+ "tap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap aquaButton\nwait 2\nshow\ntap noButton\ntap SellBtn\nwait 4\nshow\n");
+		Assert.Equal("Expand the Green Lake fish tank?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("2", Label(output, "LevelupPopup(Clone)/lv"));
+		Assert.Equal("2", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
+	}
 }
