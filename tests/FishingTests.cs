@@ -82,4 +82,23 @@ public class FishingTests
 		Assert.Equal("2", Label(output, "LevelupPopup(Clone)/lv"));
 		Assert.Equal("2", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
 	}
+
+	[Fact]
+	public void LostLureWithoutJewelsAsksForTheJewelShop()
+	{
+		string dir = JoinedWith(p => { p["quest"]["mainQuestID"] = 2; p["info"]["userJewel"] = 0; });
+		string output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nhold BowController 0.1 0 300\nwait 5\n" + Hook + Mini + Mini
+			+ "hold BattleUI(Clone)/reelController 2\nwait 4\ntap RecoverBtn\nwait 2\nshow\n");
+		Assert.Equal("Not enough jewels. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("9", Label(output, "FailPopup(Clone)/lureInfo/amount"));
+	}
+
+	[Fact]
+	public void CastWithWornGearAsksForRepair()
+	{
+		string dir = JoinedWith(p => p["inven"]["rodData"][0]["rodEDR"] = 0);
+		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 2\nshow\n");
+		Assert.Equal("Your gear needs repair.", Label(output, "ToastManager/toast/mentLb"));
+		Assert.Equal("30", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+	}
 }
