@@ -31,13 +31,15 @@ public class FishingTests
 	{
 		string dir = NewDataDir();
 		string output = Play(dir, JoinAsGuest + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
-			+ "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap SellBtn\nwait 4\nshow\ntap castingReady/BackBtn\nwait 8\nshow\n");
+			+ "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap fishPoint\nwait 1\nshow\ntap SellBtn\nwait 4\nshow\ntap castingReady/BackBtn\nwait 8\nshow\n");
 		Assert.Equal("1", Label(output, "castingReady/txtNeedEnergy"));
 		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
 		uint price = uint.Parse(Label(output, "PvEResult(Clone)/mainBody/fishInfo/price"));
 		Assert.Equal("20", Label(output, "PvEResult(Clone)/mainBody/fishInfo/exp"));
 		Assert.Contains("LobbyUI(Clone)/MainMenuUI", output.Substring(output.LastIndexOf("castingReady")));
-		Assert.Equal((1000 + price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		// the caught fish touched gives its price once more (1202), the sale its price
+		Assert.Equal(price.ToString(), Label(output, "BattleUI(Clone)/winGetGoldLb"));
+		Assert.Equal((1000 + 2 * price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal("29", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
 		// a second start: the tutorial quest shows done, its casting tutorial is not shown again
 		output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nshow\n");
@@ -67,5 +69,36 @@ public class FishingTests
 		Assert.Equal("Not enough energy. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
 		Assert.Equal("0", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
 		Assert.DoesNotContain("GirlTextBig(Clone)/text \"A bite!", output);
+	}
+
+	[Fact]
+	public void KeepingAFishInAFullTankAsksToExpandItAndTheCatchLevelsUp()
+	{
+		JArray tank = new JArray(Enumerable.Range(1, 5).Select(i => new JObject { ["fishtankIDX"] = i, ["fishtankAreaID"] = 100, ["fishID"] = 1 }));
+		string dir = JoinedWith(p => { p["info"]["userEXP"] = 90; p["aqua"]["fishData"] = tank; });
+		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
+			+ "tap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap aquaButton\nwait 2\nshow\ntap noButton\ntap SellBtn\nwait 4\nshow\n");
+		Assert.Equal("Expand the Green Lake fish tank?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("2", Label(output, "LevelupPopup(Clone)/lv"));
+		Assert.Equal("2", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
+	}
+
+	[Fact]
+	public void LostLureWithoutJewelsAsksForTheJewelShop()
+	{
+		string dir = JoinedWith(p => { p["quest"]["mainQuestID"] = 2; p["info"]["userJewel"] = 0; });
+		string output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nhold BowController 0.1 0 300\nwait 5\n" + Hook + Mini + Mini
+			+ "hold BattleUI(Clone)/reelController 2\nwait 4\ntap RecoverBtn\nwait 2\nshow\n");
+		Assert.Equal("Not enough jewels. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("9", Label(output, "FailPopup(Clone)/lureInfo/amount"));
+	}
+
+	[Fact]
+	public void CastWithWornGearAsksForRepair()
+	{
+		string dir = JoinedWith(p => p["inven"]["rodData"][0]["rodEDR"] = 0);
+		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 2\nshow\n");
+		Assert.Equal("Your gear needs repair.", Label(output, "ToastManager/toast/mentLb"));
+		Assert.Equal("30", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
 	}
 }
