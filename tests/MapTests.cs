@@ -29,11 +29,11 @@ public class MapTests
 	}
 
 	[Fact]
-	public void ChoosingAndBoostingOpenASubAreaTakesItsPrice()
+	public void ChoosingAndBoostingOpenASubAreaTakesItsPriceAndGoesFishingThere()
 	{
 		string dir = NewDataDir();
 		string output = Play(dir, OpenMap + "tap 200/sub1/unlockState/boostBtn\nwait 1\nshow\ntap yesButton\nwait 3\nshow\n"
-			+ "tap NewMapOpenPopup(Clone)/BackBtn\nwait 1\ntap 200/sub1\nwait 2\ntap fishbookBtn\nwait 2\nshow\n", "sora.google");
+			+ "tap NewMapOpenPopup(Clone)/BackBtn\nwait 1\ntap 200/sub1\nwait 2\ntap fishbookBtn\nwait 2\nshow\ntap MapDetailPopup(Clone)/EnterBtn\nwait 8\nshow\n", "sora.google");
 		Assert.Contains("Grid/200/sub2/lockIcon [ico_lock]", output);
 		Assert.Contains("Grid/200/sub1/unlockState/boostBtn", output);
 		int price = int.Parse(Label(output, "PopupComponent(Clone)/currency/currencyAmount"));
@@ -42,6 +42,9 @@ public class MapTests
 		Assert.Equal("Stone Rapids", Label(output, "MapDetailPopup(Clone)/subAreaNameLb"));
 		Assert.Equal("???", Label(output, "AreaFishListPopup(Clone)/fish2/normal/fishName"));
 		Assert.DoesNotContain("Grid/200/sub1/unlockState", output.Substring(output.LastIndexOf("NewMapOpenPopup")));
+		// its go button enters fishing there (1204): the casting screen, with the license quest of that sub-area
+		Assert.Contains("BattleUI(Clone)/castingReady/txtNeedEnergy", output);
+		Assert.Equal("Giant Catfish", Label(output, "QuestInfoPopup(Clone)/questinfo/fishinfo/fishName"));
 		Assert.Equal(0, (long)Info(dir, "sora.google")["openAreaTime"]);
 		Assert.Equal(2000 - price, (long)Info(dir, "sora.google")["userJewel"]);
 	}
