@@ -70,4 +70,18 @@ public class MapTests
 		Assert.Contains("Grid/100/sub2/unlockState/boostBtn", output.Substring(output.LastIndexOf("PopupComponent")));
 		Assert.NotEqual(0, (long)Info(dir, "rowan.google")["openAreaTime"]);
 	}
+
+	[Fact]
+	public void TheQuestsShortcutToASubAreaStillOpeningOpensItsOpenPopup()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Download + "wait 3\ntap QuestBtn\nwait 3\ntap licenseQuest/grid/00/shortcutBtn\nwait 4\nshow\n"
+			+ "tap boostopenbtn\nwait 1\ntap yesButton\nwait 3\nshow\n", "sora.google");
+		// 1204 answers 2 for Stone Rapids, whose opening time runs: the map's open popup, with its timer and boost button
+		Assert.Equal("Stone Rapids", Label(output, "MapOpenPopup(Clone)/mapName"));
+		Assert.Contains("MapOpenPopup(Clone)/boostopenbtn", output);
+		Assert.DoesNotContain("BattleUI", output);
+		Assert.Equal("Stone Rapids", Label(output, "NewMapOpenPopup(Clone)/mapName"));
+		Assert.Equal(0, (long)Info(dir, "sora.google")["openAreaTime"]);
+	}
 }

@@ -48,10 +48,11 @@ namespace GameServer
 			int castingEnergy = (int)state["answers"]["1110"]["castingEnergy"];
 			switch (num)
 			{
-				case 1204: // enter fishing: 2 the area is not open to the player
+				case 1204: // enter fishing: 2 the area is not open to the player (past its quest's, or still being opened)
 				{
 					uint area = AreaOf(p, q);
-					if (!state["answers"]["1100"]["fisheryData"].Any(f => (uint)f["areaID"] == area) || area > OpenArea(p))
+					if (!state["answers"]["1100"]["fisheryData"].Any(f => (uint)f["areaID"] == area) || area > OpenArea(p)
+						|| area == (uint)info["openAreaID"] && (long)info["openAreaTime"] != 0)
 						a = Ret(2);
 					else
 						a = Ret(1, new JObject { ["castingEnergy"] = castingEnergy });
