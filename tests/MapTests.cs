@@ -10,14 +10,14 @@ public class MapTests
 {
 	const string OpenMap = Download + "wait 3\ntap MapSelectBtn\nwait 3\nshow\n";
 
-	// A data folder whose stored players are the seed's, with the opening time of one of them set.
-	static string WithOpenAreaTime(string socialID, long time)
+	// A data folder whose stored players are the seed's, with one of them changed.
+	static string WithPlayer(string socialID, Action<JToken> change)
 	{
 		string dir = NewDataDir();
 		JObject seed;
 		using (StreamReader r = new StreamReader(typeof(GameServer.Server).Assembly.GetManifestResourceStream("seed.json")))
 			seed = JObject.Parse(r.ReadToEnd());
-		seed["players"].First(p => (string)p["socialID"] == socialID)["info"]["openAreaTime"] = time;
+		change(seed["players"].First(p => (string)p["socialID"] == socialID));
 		File.WriteAllText(Path.Combine(dir, "server-state.json"), new JObject { ["players"] = seed["players"] }.ToString());
 		return dir;
 	}
@@ -52,7 +52,7 @@ public class MapTests
 	[Fact]
 	public void OpeningOnceTheWaitIsOverIsFree()
 	{
-		string dir = WithOpenAreaTime("rowan.google", 1);
+		string dir = WithPlayer("rowan.google", p => p["info"]["openAreaTime"] = 1);
 		string output = Play(dir, OpenMap + "tap 100/sub2/unlockState/freeBtn\nwait 3\nshow\n", "rowan.google");
 		Assert.Contains("Grid/100/sub2/unlockState/freeBtn", output);
 		Assert.Equal("Reed Bank", Label(output, "NewMapOpenPopup(Clone)/mapName"));
@@ -83,5 +83,20 @@ public class MapTests
 		Assert.DoesNotContain("BattleUI", output);
 		Assert.Equal("Stone Rapids", Label(output, "NewMapOpenPopup(Clone)/mapName"));
 		Assert.Equal(0, (long)Info(dir, "sora.google")["openAreaTime"]);
+	}
+
+	[Fact]
+	public void AnAreasLastQuestRewardStartsTheNextSubAreasOpening()
+	{
+		string dir = WithPlayer("mira.google", p => { p["quest"]["mainQuestCount"] = 2; p["quest"]["mainQuestState"] = 1; });
+		string output = Play(dir, Download + "wait 3\ntap QuestBtn\nwait 3\ntap licenseQuest/grid/00/getrewardBtn\nwait 4\nshow\n", "mira.google");
+		// the Giant Catfish quest, Stone Rapids' last: River Mouth's open popup; its opening time runs from now
+		Assert.Equal("River Mouth", Label(output, "MapOpenPopup(Clone)/mapName"));
+		JToken info = Info(dir, "mira.google");
+		Assert.Equal(202, (int)info["openAreaID"]);
+		long wait = (long)info["openAreaTime"] - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		Assert.InRange(wait, 3000000, 3600000);
+		output = Play(dir, OpenMap, "mira.google");
+		Assert.Contains("Grid/200/sub2/unlockState/boostBtn", output);
 	}
 }
