@@ -25,7 +25,7 @@ public class EventDelegate
 		{
 			get
 			{
-				if (mValue != null) return mValue;
+				if (!string.IsNullOrEmpty(mValue)) return mValue; // a serialized string is "" when not given
 				if (obj == null || string.IsNullOrEmpty(this.field)) return obj;
 				const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 				FieldInfo f = obj.GetType().GetField(this.field, any);
