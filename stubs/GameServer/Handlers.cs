@@ -11,8 +11,8 @@ namespace GameServer
 		// Packets answered with a part of the player (merged over the fixed answer of the same number, if any).
 		static readonly Dictionary<int, string> PlayerParts = new Dictionary<int, string>
 		{
-			{ 1105, "info" }, { 1106, "info" }, { 1300, "inven" }, { 1400, "aqua" }, { 1501, "quest" }, { 1320, "fishbook" },
-			{ 1323, "collect" }, { 1111, "tutorial" }, { 1600, "mail" }, { 9100, "pvp" }, { 9200, "guild" },
+			{ 1105, "info" }, { 1106, "info" }, { 1300, "inven" }, { 1400, "aqua" }, { 1320, "fishbook" },
+			{ 1323, "collect" }, { 1111, "tutorial" }, { 1600, "mail" }, { 9100, "pvp" },
 		};
 
 		bool dirty;
@@ -102,9 +102,6 @@ namespace GameServer
 						dirty = true;
 					}
 					return Ret(1);
-				case 1703: // store receipts (Google, OneStore): the stand-in verifies none, no purchase completes
-				case 1704:
-					return Ret(2);
 			}
 			if (PlayerParts.TryGetValue(num, out string part))
 			{
@@ -117,8 +114,6 @@ namespace GameServer
 					a["serverTime"] = Now;
 					a["dayInitTime"] = new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeMilliseconds();
 				}
-				if (part == "guild")
-					a["ret"] = string.IsNullOrEmpty((string)a["myGuild"]) ? 1 : 2;
 				return a;
 			}
 			if (p != null)
@@ -133,53 +128,6 @@ namespace GameServer
 							t[n] = 1;
 						dirty = true;
 						return Ret(1);
-					case 1204: // enter fishing
-						return Ret(1, new JObject { ["castingEnergy"] = state["answers"]["1110"]["castingEnergy"] });
-					case 1302: // equip the rod, line or lure of that inventory index
-						long idx = (long)q["invenIDX"];
-						foreach (string g in new[] { "rod", "line", "lure" })
-							if (p["inven"][g + "Data"].Any(i => (long)i[g + "IDX"] == idx))
-							{
-								info["on" + char.ToUpper(g[0]) + g.Substring(1) + "IDX"] = idx;
-								dirty = true;
-								return Ret(1);
-							}
-						return Ret(2);
-					case 1601: // take a mail item: 2 no such item, 3 already taken
-						JObject item = p["mail"]["itemData"].Children<JObject>().FirstOrDefault(i => (long)i["itemIDX"] == (long)q["itemIDX"]);
-						if (item == null)
-							return Ret(2);
-						if ((int)item["received"] == 1)
-							return Ret(3);
-						item["received"] = 1;
-						Pay(info, (int)item["sortID"], -(long)item["amount"]);
-						dirty = true;
-						return Ret(1, Wallet(info, new JObject { ["itemID"] = item["itemID"], ["itemAmount"] = item["amount"], ["invenIDX"] = 0 }));
-					case 1602: // delete a letter
-						long lidx = (long)q["letterIDX"];
-						JObject mail = (JObject)p["mail"];
-						mail["letterData"] = new JArray(mail["letterData"].Where(l => (long)l["letterIDX"] != lidx));
-						mail["itemData"] = new JArray(mail["itemData"].Where(i => (long)i["letterIDX"] != lidx));
-						dirty = true;
-						return Ret(1);
-					case 1603: // read a letter
-						foreach (JToken l in p["mail"]["letterData"].Where(l => (long)l["letterIDX"] == (long)q["letterIDX"]))
-							l["checkRead"] = 1;
-						dirty = true;
-						return Ret(1);
-					case 1604: // any unread letter
-						return Ret(1, new JObject { ["checkNew"] = p["mail"]["letterData"].Any(l => (int)l["checkRead"] == 0) ? 1 : 0 });
-					case 1701: // buy goods of the shop with gold (1) or jewels (2): 2 not enough, 91 old store version
-						if ((int?)q["storeVer"] != (int)state["answers"]["1700"]["storeVer"])
-							return Ret(91);
-						JToken goods = state["answers"]["1700"]["data"].FirstOrDefault(g => (int)g["goodsID"] == (int)q["goodsID"]);
-						if (goods == null || (int)goods["paySortID"] > 2)
-							return Ret(3);
-						if (!Pay(info, (int)goods["paySortID"], (long)goods["payAmount"]))
-							return Ret(2, Wallet(info));
-						Pay(info, (int)goods["getSortID"], -(long)goods["getAmount"]);
-						dirty = true;
-						return Ret(1, Wallet(info));
 				}
 			}
 			if (fixedAnswer != null)
