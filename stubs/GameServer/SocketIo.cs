@@ -119,17 +119,21 @@ namespace GameServer
 			try { await ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None); } catch (Exception) { }
 		}
 
-		// Chat: g_chat_connect answers the guild's last messages (newest first); guild_message goes to every client of that guild.
+		// Chat: the room is the sender's stored guild; g_chat_connect answers its last messages (newest first); guild_message goes to every client of that guild, the sender included.
 		void OnChat(Conn c, string ev, JObject q)
 		{
-			c.guild = (string)q["guildName"] ?? c.guild ?? "";
+			JObject p = Player((long?)q["userID"] ?? -1);
+			JObject g = p == null ? null : GuildOf(p);
+			if (g == null)
+				return;
+			c.guild = (string)g["guildName"];
 			if (!chats.TryGetValue(c.guild, out List<JObject> list))
 				chats[c.guild] = list = new List<JObject>();
 			if (ev == "g_chat_connect")
 				Emit(c, ev, new JObject { ["chat_list"] = new JArray(Enumerable.Reverse(list)) });
 			else if (ev == "guild_message")
 			{
-				JObject m = new JObject { ["userName"] = q["userName"], ["guildClass"] = q["guildClass"], ["msgType"] = q["msgType"], ["time"] = Now, ["message"] = q["message"] };
+				JObject m = new JObject { ["userName"] = p["userName"], ["guildClass"] = Member(g, p)["guildClass"], ["msgType"] = q["msgType"], ["time"] = Now, ["message"] = q["message"] };
 				list.Add(m);
 				if (list.Count > 100)
 					list.RemoveAt(0);
