@@ -12,7 +12,7 @@ namespace GameServer
 		static readonly Dictionary<int, string> PlayerParts = new Dictionary<int, string>
 		{
 			{ 1105, "info" }, { 1106, "info" }, { 1300, "inven" }, { 1400, "aqua" }, { 1320, "fishbook" },
-			{ 1323, "collect" }, { 1111, "tutorial" }, { 1600, "mail" }, { 9100, "pvp" },
+			{ 1323, "collect" }, { 1111, "tutorial" }, { 1600, "mail" },
 		};
 
 		bool dirty;
