@@ -27,6 +27,31 @@ public class PvPChatTests
 		Assert.DoesNotContain("\"fishID\": 2,", mira.Split("fish_list")[1].Split("]")[0]);
 	}
 
+	// A device where the spot tutorial is done (it stops the clock until touched).
+	static string SpotTutorialDone()
+	{
+		string dir = NewDataDir();
+		File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"tutorial_1\": 1}");
+		return dir;
+	}
+
+	[Fact]
+	public void BattleWithASeedPlayerEndsInALossAndTakesPoints()
+	{
+		string dir = SpotTutorialDone();
+		string output = Play(dir, Lobby + TwoFishIn + "tap PvPAquariumPopup(Clone)/BackBtn\nwait 1\ntap PvPMatchBtn\nwait 40\nshow\n"
+			+ "tap OtherLogBtn\nwait 2\nshow\ntap PvPBattleLogPopup(Clone)/BackBtn\nwait 1\ntap closeTouch\nwait 8\ntap PvPRankBtn\nwait 3\nshow\n", Mira);
+		const string Lose = "PvPResult(Clone)/PvPLosePopup(Clone)/";
+		Assert.Equal("Lena", Label(output, Lose + "enemyInfo/userName"));
+		Assert.Equal("-10", Label(output, Lose + "getPvpPoint"));
+		Assert.Equal("110", Label(output, Lose + "totalPvpPoint"));
+		Assert.Equal("Lena's Battle Log", Label(output, "PvPBattleLogPopup(Clone)/title"));
+		Assert.Equal("Crucian Carp 44.00cm 2s", Label(output, "PvPBattleLogPopup(Clone)/sview/grid/000/logLb"));
+		Assert.Equal("110", Label(output, "PvPRankPopup(Clone)/myInfo/pvpPoint"));
+		string mira = File.ReadAllText(Path.Combine(dir, "server-state.json")).Split("\"Mira\"")[1];
+		Assert.Contains("\"lCount\": 1", mira);
+	}
+
 	[Fact]
 	public void GuildChatMessageComesBack()
 	{

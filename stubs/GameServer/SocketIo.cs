@@ -18,13 +18,15 @@ namespace GameServer
 	{
 		class Conn
 		{
-			public WebSocket ws;
+			public WebSocket ws;	// null: a seed player's side, played by the stand-in
 			public bool pvp;
 			public string guild;
 			public JObject user;	// PvP: the player (from the header)
 			public Conn foe;	// PvP: the matched player
-			public bool searching, ready;
-			public List<JObject> fish;	// PvP: the fish this player fights
+			public bool searching, ready, started;
+			public List<JObject> fish;	// PvP: the fish this player fights (the foe's tank)
+			public int caught;
+			public Timer timer;	// PvP: the seed player's search, then its play; the battle's end
 		}
 
 		readonly List<Conn> conns = new List<Conn>();
@@ -39,6 +41,8 @@ namespace GameServer
 
 		static void Send(Conn c, string text)
 		{
+			if (c.ws == null)
+				return;
 			try
 			{
 				lock (c)
@@ -111,11 +115,16 @@ namespace GameServer
 			lock (conns)
 				conns.Remove(c);
 			lock (gate)
+			{
+				c.searching = false;
+				c.timer?.Dispose();
 				if (c.foe != null)
 				{
 					Emit(c.foe, "other_disconnect", Ret(1));
+					c.foe.timer?.Dispose();
 					c.foe.foe = null;
 				}
+			}
 			try { await ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None); } catch (Exception) { }
 		}
 
@@ -145,23 +154,35 @@ namespace GameServer
 			}
 		}
 
-		// PvP: two searching players are matched; battle_ready from both starts the battle; fish_battle and pvp_echo are passed on.
+		// PvP: two searching players are matched; one searching alone is matched after a few seconds with a seed player (the stored player with a
+		// PvP tank nearest in points), whose side the stand-in plays: ready at once, then a hit on its fish every few seconds, half a fish's HP each.
+		// battle_ready from both starts the battle; fish_battle and pvp_echo are passed on; all fish caught or the time over ends it (battle_result).
 		void OnPvp(Conn c, string ev, JObject q)
 		{
 			switch (ev)
 			{
-				case "pvp_connect":
+				case "pvp_connect": // 3 the PvP tank is empty
 					c.user = Player((long?)q["userID"] ?? -1);
-					Emit(c, ev, Ret(c.user == null ? 0 : 1));
+					Emit(c, ev, Ret(c.user == null ? 0 : TankOf(c.user).Count == 0 ? 3 : 1));
 					break;
-				case "search_user":
+				case "search_user": // 5 the PvP tank is empty
+					if (c.user == null || TankOf(c.user).Count == 0)
+					{
+						Emit(c, ev, Ret(5));
+						break;
+					}
 					Conn foe;
 					lock (conns)
 						foe = conns.FirstOrDefault(o => o != c && o.pvp && o.searching && o.user != null);
 					c.searching = foe == null;
-					if (foe == null || c.user == null)
+					if (foe == null)
+					{
+						c.timer = new Timer(_ => { lock (gate) if (c.searching && c.foe == null) PlayedFoe(c); }, null, 3000, Timeout.Infinite);
 						break;
+					}
 					foe.searching = false;
+					foe.timer?.Dispose();
+					foe.timer = null;
 					c.foe = foe;
 					foe.foe = c;
 					Emit(c, ev, Match(foe.user));
@@ -169,6 +190,8 @@ namespace GameServer
 					break;
 				case "search_cancel":
 					c.searching = false;
+					c.timer?.Dispose();
+					c.timer = null;
 					Emit(c, ev, Ret(1));
 					break;
 				case "battle_ready":
@@ -178,29 +201,122 @@ namespace GameServer
 						Emit(c, ev, Ret(1));
 						break;
 					}
-					c.fish = Fish();
-					c.foe.fish = Fish();
+					c.fish = Fish(c.foe.user);
+					c.foe.fish = Fish(c.user);
 					foreach (Conn o in new[] { c, c.foe })
 						Emit(o, ev, Ret(2, new JObject { ["battleFishData"] = new JArray(o.fish), ["otherBattleFishData"] = new JArray(o.foe.fish) }));
 					break;
-				case "start_battle":
-					EmitBoth(c, ev, Ret(1, new JObject { ["endTime"] = Now + 180000, ["fTime1"] = 3, ["fTime2"] = 3, ["fTime3"] = 3 }));
+				case "start_battle": // the first one sets the room's end
+					if (c.foe == null)
+						break;
+					c.started = true;
+					if (c.foe.ws == null)
+						c.foe.started = true;
+					if (c.timer == null && c.foe.timer == null)
+					{
+						c.timer = new Timer(_ => { lock (gate) End(c); }, null, 180000, Timeout.Infinite);
+						if (c.foe.ws == null)
+							c.foe.timer = new Timer(_ => { lock (gate) PlayedTurn(c.foe); }, null, 1000, 1000);
+					}
+					Emit(c, ev, Ret(1, new JObject { ["endTime"] = Now + 180000, ["fTime1"] = 3, ["fTime2"] = 3, ["fTime3"] = 3 }));
 					break;
-				case "fish_battle":
+				case "fish_battle": // battleResult 1: the fish is caught
 					int slot = (int?)q["slotNum"] ?? 0;
 					JObject f = c.fish?.FirstOrDefault(x => (int)x["slotNum"] == slot);
-					long hp = f == null ? 0 : Math.Max(0, (long)f["fishHP"] - ((long?)q["damage"] ?? 0));
-					if (f != null)
-						f["fishHP"] = hp;
-					EmitBoth(c, ev, Ret(1, new JObject { ["userID"] = c.user?["userID"], ["slotNum"] = slot, ["remain_hp"] = hp, ["battleResult"] = q["battleResult"], ["battleTime"] = q["battleTime"] }));
-					if (c.fish != null && c.fish.All(x => (long)x["fishHP"] == 0))
-						EmitBoth(c, "battle_result", Ret(1));
+					if (f == null || c.foe == null)
+						break;
+					bool caught = (int?)q["battleResult"] == 1;
+					f["fishHP"] = caught ? 0 : Math.Max(0, (long)f["fishHP"] - ((long?)q["damage"] ?? 0));
+					f["currentDamage"] = q["damage"];
+					f["battleResult"] = q["battleResult"];
+					f["battleTime"] = (double)f["battleTime"] + ((double?)q["battleTime"] ?? 0);
+					if (caught)
+						c.caught++;
+					EmitBoth(c, ev, Ret(1, new JObject { ["userID"] = c.user?["userID"], ["slotNum"] = slot, ["remain_hp"] = f["fishHP"], ["battleResult"] = q["battleResult"], ["battleTime"] = q["battleTime"] }));
+					if (c.caught == c.fish.Count)
+						End(c);
 					break;
 				case "pvp_echo":
 					JObject j = q["jsondata"] as JObject ?? new JObject();
 					Emit(c.foe, ev, Ret(1, new JObject { ["slotNum"] = j["slotNum"], ["remain_hp"] = j["remain_hp"] }));
 					break;
 			}
+		}
+
+		List<JToken> TankOf(JObject u) { return u["pvp"]?["fish_list"]?.OrderBy(f => (int)f["slotNum"]).ToList() ?? new List<JToken>(); }
+
+		// The seed player nearest in points with a PvP tank searches too.
+		void PlayedFoe(Conn c)
+		{
+			long pts = (long)c.user["pvp"]["pvp_point"];
+			JObject u = state["players"].Children<JObject>().Where(o => o != c.user && TankOf(o).Count > 0 && (string)o["socialID"] == "-1")
+				.OrderBy(o => Math.Abs((long)o["pvp"]["pvp_point"] - pts)).FirstOrDefault();
+			if (u == null)
+				return;
+			Conn bot = new Conn { pvp = true, user = u };
+			OnPvp(bot, "search_user", Who(u));
+			OnPvp(bot, "battle_ready", Who(u));
+		}
+
+		// A hit on the seed player's current fish, as its client would send it: pvp_echo, or fish_battle once the fish is caught.
+		void PlayedTurn(Conn bot)
+		{
+			if (bot.foe == null || bot.fish == null || !bot.foe.started)
+				return;
+			JObject f = bot.fish.FirstOrDefault(x => (long)x["fishHP"] > 0);
+			if (f == null)
+				return;
+			long hp = (long)f["fishHP"], hit = Math.Max(1, (long)FishRow(f)["fishHP"] / 2);
+			if (hp > hit)
+			{
+				f["fishHP"] = hp - hit;
+				OnPvp(bot, "pvp_echo", new JObject { ["jsondata"] = new JObject { ["slotNum"] = f["slotNum"], ["fish_id"] = f["fishID"], ["remain_hp"] = hp - hit } });
+			}
+			else
+				OnPvp(bot, "fish_battle", new JObject { ["slotNum"] = f["slotNum"], ["fish_id"] = f["fishID"], ["damage"] = hp, ["battleResult"] = 1, ["battleTime"] = 2 });
+		}
+
+		// The end: more fish caught wins (+10 points), fewer loses (-10, not below 0), as many is a draw; each stored player keeps the record and the log (9108).
+		void End(Conn c)
+		{
+			Conn foe = c.foe;
+			if (foe == null)
+				return;
+			foreach (Conn o in new[] { c, foe })
+			{
+				o.timer?.Dispose();
+				o.timer = null;
+			}
+			foreach (Conn o in new[] { c, foe })
+			{
+				JObject v = (JObject)o.user["pvp"], other = o.foe.user;
+				int win = o.caught > o.foe.caught ? 1 : o.caught < o.foe.caught ? 0 : 2;
+				long before = (long)v["pvp_point"], after = win == 1 ? before + 10 : win == 0 ? Math.Max(0, before - 10) : before;
+				v["pvp_point"] = after;
+				string count = win == 1 ? "wCount" : win == 0 ? "lCount" : "dCount";
+				v[count] = ((int?)v[count] ?? 0) + 1;
+				foreach (JToken t in TankOf(o.user))
+					t["useCount"] = (int)t["useCount"] + 1;
+				v["log"] = new JObject
+				{
+					["battleResult"] = new JObject { ["userName"] = other["userName"], ["socialID"] = other["socialID"], ["socialIDX"] = other["socialIDX"], ["socialType"] = other["socialType"],
+						["profileType"] = other["info"]["profileType"], ["pictureID"] = other["info"]["pictureID"] },
+					["battleUserInfo"] = new JObject { ["winFlag"] = win, ["myBattleSlot"] = o.caught, ["otherBattleSlot"] = o.foe.caught, ["getPoint"] = after - before,
+						["myBattleTime"] = (int)o.fish.Sum(x => (double)x["battleTime"]), ["otherBattleTime"] = (int)o.foe.fish.Sum(x => (double)x["battleTime"]) },
+					["myFishBattleLog"] = Log(o.fish), ["otherFishBattleLog"] = Log(o.foe.fish),
+				};
+			}
+			foreach (Conn o in new[] { c, foe })
+				Best(o.user);
+			Save();
+			EmitBoth(c, "battle_result", Ret(1));
+			c.foe = foe.foe = null;
+		}
+
+		static JArray Log(List<JObject> fish)
+		{
+			return new JArray(fish.Select(x => new JObject { ["slotNum"] = x["slotNum"], ["fishID"] = x["fishID"], ["fishHP"] = x["fishHP"], ["fishWeight"] = x["fishWeight"],
+				["currentDamage"] = x["currentDamage"] ?? 0, ["battleResult"] = x["battleResult"] ?? 0, ["battleTime"] = (int)(double)x["battleTime"] }));
 		}
 
 		static JObject Match(JObject u)
@@ -213,13 +329,20 @@ namespace GameServer
 			});
 		}
 
-		// Three fish of the game data to fight.
-		List<JObject> Fish()
+		JToken FishRow(JToken f) { return state["answers"]["1100"]["fishData"].FirstOrDefault(x => (uint)x["fishID"] == (uint)f["fishID"]) ?? new JObject { ["fishHP"] = 1000 }; }
+
+		// The three fish of a player's PvP tank to fight (a tank of fewer fills its slots with its fish again), their HP from the game data.
+		List<JObject> Fish(JObject owner)
 		{
-			return state["answers"]["1100"]["fishData"].Take(3).Select((x, i) => new JObject
+			List<JToken> tank = TankOf(owner);
+			return Enumerable.Range(0, 3).Select(i =>
 			{
-				["slotNum"] = i, ["fishID"] = x["fishID"], ["fishRare"] = 0, ["fishRatio"] = 1, ["fishHP"] = x["fishHP"], ["fishWeight"] = 1.0,
-				["fishStr"] = 1.0, ["fishPrice"] = 10, ["fishExp"] = 10, ["fishStar"] = 1, ["battleTime"] = 0,
+				JToken t = tank[i % tank.Count], row = FishRow(t);
+				return new JObject
+				{
+					["slotNum"] = i, ["fishID"] = t["fishID"], ["fishRare"] = t["rare"], ["fishRatio"] = 1, ["fishHP"] = row["fishHP"], ["fishWeight"] = t["weight"],
+					["fishStr"] = row["fishSTR"] ?? 1, ["fishPrice"] = row["fishPrice"] ?? 0, ["fishExp"] = row["fishEXP"] ?? 0, ["fishStar"] = t["star"], ["battleTime"] = 0.0,
+				};
 			}).ToList();
 		}
 	}
