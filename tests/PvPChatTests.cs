@@ -53,6 +53,26 @@ public class PvPChatTests
 	}
 
 	[Fact]
+	public void CancelledSearchLeavesNoBattle()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Lobby + TwoFishIn + "tap PvPAquariumPopup(Clone)/BackBtn\nwait 1\ntap PvPMatchBtn\nwait 1\nshow\ntap PvPMatchUI(Clone)/BackBtn\nwait 15\nshow\n", Mira);
+		Assert.Contains("PvPMatchUI(Clone)/waitEnemy", output);
+		Assert.DoesNotContain("PvPMatchUI", output.Split("PvPMatchUI(Clone)/BackBtn")[1]);
+		Assert.DoesNotContain("BattleUI", output);
+		Assert.DoesNotContain("\"log\"", File.ReadAllText(Path.Combine(dir, "server-state.json")));
+	}
+
+	[Fact]
+	public void MatchingAfterTheTanksLastFishIsThrownAwayIsRefusedByTheServer()
+	{
+		string output = Play(NewDataDir(), Lobby + "tap PvpAquaBtn\nwait 3\ntap slot0/emptyMarker/AddBtn\nwait 2\ntap item0\nwait 1\ntap ConfirmBtn\nwait 2\n"
+			+ "tap slot0/occur/DumpBtn\nwait 2\ntap YesBtn\nwait 2\ntap PvPAquariumPopup(Clone)/BackBtn\nwait 1\ntap PvPMatchBtn\nwait 3\nshow\n", Mira);
+		Assert.Equal("Set up your PvP tank first.", Label(output, "ToastManager/toast/mentLb"));
+		Assert.DoesNotContain("PvPMatchUI", output);
+	}
+
+	[Fact]
 	public void GuildChatMessageComesBack()
 	{
 		string output = Play(NewDataDir(), Lobby + JoinAnglers + "tap ChatBtn\nwait 3\ntype input Hello guild\nwait 2\nshow\n", Mira);
