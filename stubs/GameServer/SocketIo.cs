@@ -128,10 +128,20 @@ namespace GameServer
 			try { await ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None); } catch (Exception) { }
 		}
 
-		// Chat: the room is the sender's stored guild; g_chat_connect answers its last messages (newest first); guild_message goes to every client of that guild, the sender included.
+		// Chat: the room is the sender's stored guild; g_chat_connect answers its last messages (newest first); guild_message goes to every client of that guild,
+		// the sender included; a broadcast goes to every chat client.
 		void OnChat(Conn c, string ev, JObject q)
 		{
 			JObject p = Player((long?)q["userID"] ?? -1);
+			if (ev == "broadcast" && p != null)
+			{
+				List<Conn> all;
+				lock (conns)
+					all = conns.Where(o => !o.pvp).ToList();
+				foreach (Conn o in all)
+					Emit(o, ev, new JObject { ["userName"] = p["userName"], ["msgType"] = 1, ["time"] = Now, ["message"] = q["message"] });
+				return;
+			}
 			JObject g = p == null ? null : GuildOf(p);
 			if (g == null)
 				return;
