@@ -1,16 +1,71 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Player;
 
 // Fishing from the lobby: the Battle scene, cast, hook, reel, the result; a loss; no energy left.
 public class FishingTests
 {
-	const string ToBattle = "tap GoFishingBtn\nwait 8\nshow\n";
+	const string Girl = "tap GirlTextBig(Clone)/body\ntap GirlTextBig(Clone)/body\nwait 1\n";
+	// A new player's first fishing: the lobby's go-fishing tutorial, the tutorial quest, the casting tutorial.
+	const string ToCasting = Girl + "tap GoBtn\nwait 8\nshow\ntap QuestInfoPopup(Clone)/BackBtn\nwait 2\n" + Girl + "tap CastingTutorial(Clone)/body\nwait 1\n";
+	const string Hook = Girl + "tap HookTutorial(Clone)/body\nwait 1\nhold hookevent 0.2\nwait 4\n" + Girl + "tap ReelTutorial(Clone)/body\nwait 1\n";
+	const string Mini = "tap GirlTextMini(Clone)/body\ntap GirlTextMini(Clone)/body\n";
+	static readonly string Reel = string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.3\nwait 0.3\n" + Mini, 16));
+
+	// A joined guest whose stored player is then changed (the start's server-state.json), for a second start.
+	static string JoinedWith(System.Action<JObject> change)
+	{
+		string dir = NewDataDir();
+		Play(dir, JoinAsGuest);
+		string path = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		change((JObject)((JArray)state["players"]).Last);
+		File.WriteAllText(path, state.ToString());
+		return dir;
+	}
 
 	[Fact]
-	public void GoFishingOpensTheCastingScreen()
+	public void NewPlayerCatchesAFishThroughTheTutorialsAndSellsIt()
 	{
-		string output = Play(NewDataDir(), JoinAsGuest + ToBattle);
-		Assert.Equal("10", Label(output, "castingReady/equippedLureInfo/amount"));
+		string dir = NewDataDir();
+		string output = Play(dir, JoinAsGuest + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
+			+ "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap SellBtn\nwait 4\nshow\ntap castingReady/BackBtn\nwait 8\nshow\n");
 		Assert.Equal("1", Label(output, "castingReady/txtNeedEnergy"));
+		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
+		uint price = uint.Parse(Label(output, "PvEResult(Clone)/mainBody/fishInfo/price"));
+		Assert.Equal("20", Label(output, "PvEResult(Clone)/mainBody/fishInfo/exp"));
+		Assert.Contains("LobbyUI(Clone)/MainMenuUI", output.Substring(output.LastIndexOf("castingReady")));
+		Assert.Equal((1000 + price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal("29", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+		// a second start: the tutorial quest shows done, its casting tutorial is not shown again
+		output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nshow\n");
+		Assert.Equal("Great, your first catch! Collect your reward.", Label(output, "QuestInfoPopup(Clone)/girlText"));
+		Assert.DoesNotContain("CastingTutorial", output);
+	}
+
+	[Fact]
+	public void LineBrokenByTensionLosesTheLureWhichJewelsRecoverAndGoldRepairs()
+	{
+		// past the first area's quest, the tension tutorial no longer stops the reel
+		string dir = JoinedWith(p => p["quest"]["mainQuestID"] = 2);
+		string output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nhold BowController 0.1 0 300\nwait 5\n" + Hook + Mini + Mini
+			+ "hold BattleUI(Clone)/reelController 2\nwait 4\nshow\ntap RecoverBtn\nwait 2\nshow\n" + Girl + "tap castingReady/RepairBtn\ntap yesButton\nwait 3\nshow\n");
+		Assert.Equal("9", Label(output, "FailPopup(Clone)/lureInfo/amount"));
+		Assert.Equal("45", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
+		// the worn rod and line repaired for gold
+		Assert.InRange(int.Parse(Label(output, "TopUserInfo(Clone)/userInfo/goldLabel")), 980, 999);
+		Assert.Equal("Repair complete.", Label(output, "toast(Clone)/mentLb"));
+	}
+
+	[Fact]
+	public void CastWithNoEnergyLeftAsksForTheEnergyShop()
+	{
+		string dir = JoinedWith(p => p["info"]["energy"] = 0);
+		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 3\nshow\n");
+		Assert.Equal("Not enough energy. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("0", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
+		Assert.DoesNotContain("GirlTextBig(Clone)/text \"A bite!", output);
 	}
 }
