@@ -23,7 +23,8 @@ namespace GameServer
 			public string guild;
 			public JObject user;	// PvP: the player (from the header)
 			public Conn foe;	// PvP: the matched player
-			public bool searching, ready, started;
+			public bool searching, ready;
+			public long endTime;	// PvP: the room's end
 			public List<JObject> fish;	// PvP: the fish this player fights (the foe's tank)
 			public int caught;
 			public Timer timer;	// PvP: the seed player's search, then its play; the battle's end
@@ -165,7 +166,7 @@ namespace GameServer
 		}
 
 		// PvP: two searching players are matched; one searching alone is matched after a few seconds with a seed player (the stored player with a
-		// PvP tank nearest in points), whose side the stand-in plays: ready at once, then a hit on its fish every few seconds, half a fish's HP each.
+		// PvP tank nearest in points), whose side the stand-in plays: ready at once, then a hit on its fish each second, half a fish's HP each.
 		// battle_ready from both starts the battle; fish_battle and pvp_echo are passed on; all fish caught or the time over ends it (battle_result).
 		void OnPvp(Conn c, string ev, JObject q)
 		{
@@ -216,19 +217,17 @@ namespace GameServer
 					foreach (Conn o in new[] { c, c.foe })
 						Emit(o, ev, Ret(2, new JObject { ["battleFishData"] = new JArray(o.fish), ["otherBattleFishData"] = new JArray(o.foe.fish) }));
 					break;
-				case "start_battle": // the first one sets the room's end
+				case "start_battle": // the first one sets the room's end (and starts the seed player's play)
 					if (c.foe == null)
 						break;
-					c.started = true;
-					if (c.foe.ws == null)
-						c.foe.started = true;
-					if (c.timer == null && c.foe.timer == null)
+					if (c.endTime == 0)
 					{
+						c.endTime = c.foe.endTime = Now + 180000;
 						c.timer = new Timer(_ => { lock (gate) End(c); }, null, 180000, Timeout.Infinite);
 						if (c.foe.ws == null)
 							c.foe.timer = new Timer(_ => { lock (gate) PlayedTurn(c.foe); }, null, 1000, 1000);
 					}
-					Emit(c, ev, Ret(1, new JObject { ["endTime"] = Now + 180000, ["fTime1"] = 3, ["fTime2"] = 3, ["fTime3"] = 3 }));
+					Emit(c, ev, Ret(1, new JObject { ["endTime"] = c.endTime, ["fTime1"] = 3, ["fTime2"] = 3, ["fTime3"] = 3 }));
 					break;
 				case "fish_battle": // battleResult 1: the fish is caught
 					int slot = (int?)q["slotNum"] ?? 0;
@@ -271,7 +270,7 @@ namespace GameServer
 		// A hit on the seed player's current fish, as its client would send it: pvp_echo, or fish_battle once the fish is caught.
 		void PlayedTurn(Conn bot)
 		{
-			if (bot.foe == null || bot.fish == null || !bot.foe.started)
+			if (bot.foe == null || bot.fish == null)
 				return;
 			JObject f = bot.fish.FirstOrDefault(x => (long)x["fishHP"] > 0);
 			if (f == null)
