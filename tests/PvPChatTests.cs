@@ -50,6 +50,7 @@ public class PvPChatTests
 		Assert.Equal("110", Label(output, "PvPRankPopup(Clone)/myInfo/pvpPoint"));
 		string mira = File.ReadAllText(Path.Combine(dir, "server-state.json")).Split("\"Mira\"")[1];
 		Assert.Contains("\"lCount\": 1", mira);
+		Assert.Contains("\"pvpCount\": 8", mira);
 	}
 
 	[Fact]

@@ -285,7 +285,8 @@ namespace GameServer
 				OnPvp(bot, "fish_battle", new JObject { ["slotNum"] = f["slotNum"], ["fish_id"] = f["fishID"], ["damage"] = hp, ["battleResult"] = 1, ["battleTime"] = 2 });
 		}
 
-		// The end: more fish caught wins (+10 points), fewer loses (-10, not below 0), as many is a draw; each stored player keeps the record and the log (9108).
+		// The end: more fish caught wins (+10 points), fewer loses (-10, not below 0), as many is a draw; each stored player keeps the record, the log (9108),
+		// the tank fish's use count and the PvP event's battle count.
 		void End(Conn c)
 		{
 			Conn foe = c.foe;
@@ -306,6 +307,8 @@ namespace GameServer
 				v[count] = ((int?)v[count] ?? 0) + 1;
 				foreach (JToken t in TankOf(o.user))
 					t["useCount"] = (int)t["useCount"] + 1;
+				if (o.user["event"] != null) // the PvP event's count of battles
+					o.user["event"]["pvpCount"] = (int)o.user["event"]["pvpCount"] + 1;
 				v["log"] = new JObject
 				{
 					["battleResult"] = new JObject { ["userName"] = other["userName"], ["socialID"] = other["socialID"], ["socialIDX"] = other["socialIDX"], ["socialType"] = other["socialType"],
