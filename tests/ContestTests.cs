@@ -36,7 +36,7 @@ public class ContestTests
 		Assert.Equal("Biggest Fish", Label(output, "grid/00/typeLb"));
 		Assert.Equal("1st: Ivo (52)", Label(output, "grid/00/topRankInfo"));
 		Assert.Equal("Starts in 119", Label(output, "grid/01/remainTimer/timerLabel").Split(':')[0]);
-		Assert.Equal("Rowan", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/userName"));
+		Assert.Equal("Rowena", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/userName"));
 		Assert.Equal("41.5", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/txtRecord"));
 		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
 		JObject me = (JObject)JObject.Parse(File.ReadAllText(path))["players"].Last;
