@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Player;
 
@@ -64,5 +66,50 @@ public class InventoryTests
 		string output = Play(NewDataDir(), JoinAsGuest + Inven + "tap rodGrid/001\nwait 1\ntap rodLineInfoPopup/optionButton\nwait 2\ntap OptionChangeBtn\nwait 2\ntap ConfirmBtn\nwait 2\nshow\n");
 		Assert.Equal("Not enough Option Change Ticket.", Label(output, "PopupComponent(Clone)/text"));
 		Assert.DoesNotContain("OptionChangeResultPopup", output);
+	}
+
+	// Mira enters Reed Bank (101) from the map and opens the bait list from the casting screen's bait button.
+	const string BaitList = Download + "wait 3\ntap ServerNoticePopup(Clone)/CloseBtn\nwait 2\ntap MapSelectBtn\nwait 3\ntap 100/sub1\nwait 2\ntap EnterBtn\nwait 8\n"
+		+ "tap castingReady/BaitBtn\nwait 3\n";
+	const string MakeWormDough = "tap MakeBtn\nwait 2\ntap 001/openRecipe/MakingBaitBtn\nwait 3\n";
+
+	[Fact]
+	public void MakeABaitFinishItWithJewelsAndUseItForTheCasts()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, BaitList + MakeWormDough + "show\ntap remainTime/BoostBtn\nwait 1\ntap yesButton\nwait 3\ntap grid/001/UseBtn\nwait 3\nshow\n"
+			+ "hold BowController 0.1 0 300\nwait 5\n", "mira.google");
+		Assert.Equal("Worm Dough", Label(output, "baitMakeItem/makingInfo/baitNameLb"));
+		Assert.Equal("Worm Dough", Label(output, "baitUseInfo/useBaitListItem/baitNameLb"));
+		Assert.Equal("3/3", Label(output, "baitUseInfo/baitEffectCountLb"));
+		Assert.DoesNotContain("castingReady/BaitBtn", output.Substring(output.LastIndexOf("castingReady/BackBtn")));
+		JObject mira = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Mira");
+		Assert.Equal(316, (int)mira["info"]["userJewel"]);
+		Assert.Equal(1, (int)mira["useBaitID"]);
+		Assert.Equal(2, (int)mira["remainBaitEffect"]); // the cast took one
+		Assert.NotNull(mira["catch"]);
+		Assert.Equal(12, (int)mira["inven"]["baitData"][0]["amount"]);
+		Assert.Empty(mira["inven"]["makingBaitData"]);
+		Assert.Equal(7, (int)mira["inven"]["flourData"][0]["amount"]);
+	}
+
+	[Fact]
+	public void ReceiveAMadeBaitThenLackTheFlourForTheNext()
+	{
+		string dir = NewDataDir();
+		Play(dir, Download, "mira.google");
+		string path = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		JObject inven = (JObject)state["players"].First(p => (string)p["userName"] == "Mira")["inven"];
+		inven["makingBaitData"] = new JArray(new JObject { ["baitID"] = 1, ["makingEndTime"] = 1000, ["areaID"] = 100 });
+		inven["flourData"][0]["amount"] = 0;
+		File.WriteAllText(path, state.ToString());
+		string output = Play(dir, BaitList.Replace(Download, "wait 8\n") + "tap endTime/ReceiveBtn\nwait 3\nshow\n" + MakeWormDough + "show\n", "mira.google");
+		Assert.Equal("13", Label(output, "grid/001/amountLB"));
+		Assert.Contains("mentLb \"Not enough bait materials.\"", output);
+		Assert.DoesNotContain("baitMakeItem/makingInfo/baitNameLb", output.Substring(output.LastIndexOf("RecipeListPopup")));
+		inven = (JObject)JObject.Parse(File.ReadAllText(path))["players"].First(p => (string)p["userName"] == "Mira")["inven"];
+		Assert.Empty(inven["makingBaitData"]);
+		Assert.Equal(13, (int)inven["baitData"][0]["amount"]);
 	}
 }

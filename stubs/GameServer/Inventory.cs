@@ -65,11 +65,20 @@ namespace GameServer
 			string part = Part(sort);
 			switch (num)
 			{
-				case 1205: // use a bait in the fishing area (areaID): 9 not the player's bait, 10 not usable in this area
+				case 1204: // entering an area ends the bait in use (the casting screen starts its count at 0); the answer is fishing's
+					if (p["remainBaitEffect"] != null)
+					{
+						p.Remove("remainBaitEffect");
+						dirty = true;
+					}
+					return;
+				case 1205: // use a bait in the fishing area (areaID), its effect for the next casts (1200): 8 one still in effect, 9 not the player's bait, 10 not usable in this area
 				{
 					JObject bait = Item(inven, "bait", (long?)q["baitIDX"] ?? 0);
 					JToken row = bait == null ? null : Row("baitData", "baitID", (long)bait["baitID"]);
-					if (row == null)
+					if (((int?)p["remainBaitEffect"] ?? 0) > 0)
+						a = Ret(8);
+					else if (row == null)
 						a = Ret(9);
 					else if ((int)row["useAreaID"] != ((int?)q["areaID"] ?? 0) / 100 * 100)
 						a = Ret(10);
@@ -78,8 +87,10 @@ namespace GameServer
 						bait["amount"] = (long)bait["amount"] - 1;
 						if ((long)bait["amount"] <= 0)
 							bait.Remove();
+						p["useBaitID"] = bait["baitID"];
+						p["remainBaitEffect"] = state["answers"]["1110"]["baitEffectTotalCount"];
 						dirty = true;
-						a = Ret(1, new JObject { ["remainBaitEffect"] = state["answers"]["1110"]["baitEffectTotalCount"], ["baitAmount"] = bait["amount"] });
+						a = Ret(1, new JObject { ["remainBaitEffect"] = p["remainBaitEffect"], ["baitAmount"] = bait["amount"] });
 					}
 					return;
 				}
