@@ -112,4 +112,19 @@ public class InventoryTests
 		Assert.Empty(inven["makingBaitData"]);
 		Assert.Equal(13, (int)inven["baitData"][0]["amount"]);
 	}
+
+	[Fact]
+	public void BuyingALineIntoAFullLineBagIsRefused()
+	{
+		string dir = NewDataDir();
+		Play(dir, Download, "mira.google");
+		string path = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		state["players"].First(p => (string)p["userName"] == "Mira")["inven"]["lineInvenSize"] = 2;
+		File.WriteAllText(path, state.ToString());
+		string output = Play(dir, "wait 11\ntap ServerNoticePopup(Clone)/CloseBtn\nwait 2\ntap ShopBtn\nwait 3\ntap LineTab\nwait 1\ntap grid/000/buybtn\nwait 1\ntap YesBtn\nwait 3\nshow\n", "mira.google");
+		Assert.Equal("Your inventory is full.", Label(output, "toast/mentLb"));
+		Assert.Equal("123450", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal(2, JObject.Parse(File.ReadAllText(path))["players"].First(p => (string)p["userName"] == "Mira")["inven"]["lineData"].Count());
+	}
 }
