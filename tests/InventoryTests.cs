@@ -127,4 +127,24 @@ public class InventoryTests
 		Assert.Equal("123450", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal(2, JObject.Parse(File.ReadAllText(path))["players"].First(p => (string)p["userName"] == "Mira")["inven"]["lineData"].Count());
 	}
+
+	[Fact]
+	public void RepairAWornLineWithTooLittleGoldAsksForTheShop()
+	{
+		string dir = NewDataDir();
+		Play(dir, Download, "mira.google");
+		string path = Path.Combine(dir, "server-state.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		JObject mira = (JObject)state["players"].First(p => (string)p["userName"] == "Mira");
+		mira["inven"]["lineData"][1]["lineEDR"] = 5000;
+		mira["info"]["userGold"] = 3;
+		File.WriteAllText(path, state.ToString());
+		string output = Play(dir, "wait 11\ntap ServerNoticePopup(Clone)/CloseBtn\nwait 2\n" + Inven + "tap tabs/line\nwait 1\ntap lineGrid/001\nwait 1\n"
+			+ "tap rodLineInfoPopup/repairButton\nwait 1\nshow\ntap yesButton\nwait 3\nshow\n", "mira.google");
+		Assert.Equal("50/100", Label(output, "rodLineInfoPopup/rodinfo/endurance"));
+		Assert.Equal("5", Label(output, "PopupComponent(Clone)/currency/currencyAmount"));
+		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.Equal("3", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Contains("\"lineEDR\": 5000", File.ReadAllText(path));
+	}
 }

@@ -229,21 +229,21 @@ namespace GameServer
 					}
 					break;
 				}
-				case 1307: // repair the rod (sortID 11) or line (12) of that inventory index for gold: 2 no such gear, 4 not enough gold
+				case 1307: // repair the rod (sortID 11) or line (12) of that inventory index for gold: 2 not enough gold (the inventory's RodLineInfoPopup asks for the gold shop), 3 needs no repair, 4 no such gear
 				{
 					string g = (int?)q["sortID"] == 11 ? "rod" : (int?)q["sortID"] == 12 ? "line" : null;
 					JObject gear = g == null ? null : p["inven"][g + "Data"].Children<JObject>().FirstOrDefault(i => (long)i[g + "IDX"] == ((long?)q["invenIDX"] ?? -1));
 					JToken data = gear == null ? null : state["answers"]["1100"][g + "Data"].FirstOrDefault(d => (int)d[g + "ID"] == (int)gear[g + "ID"]);
-					if (data == null)
+					if (data == null || (int)gear[g + "EDR"] == (int)data["baseEDR"])
 					{
-						a = Ret(2, Wallet(info));
+						a = Ret(data == null ? 4 : 3, Wallet(info));
 						break;
 					}
 					int max = (int)data["baseEDR"];
 					long price = (long)Math.Ceiling((double)(max - (int)gear[g + "EDR"]) * (int)data["repairPrice"] / max);
 					if (!Pay(info, 1, price))
 					{
-						a = Ret(4, Wallet(info));
+						a = Ret(2, Wallet(info));
 						break;
 					}
 					gear[g + "EDR"] = max;
