@@ -69,13 +69,16 @@ namespace UnityEngine
 			Component first = null;
 			if (node["components"] is JArray comps)
 			{
+				List<Component> listed = new List<Component>();
 				foreach (JToken item in comps)
 				{
 					string tn = TypeName(item);
 					Type t = FindType(tn);
 					if (t == null || !typeof(Component).IsAssignableFrom(t)) { Debug.LogError("Prefab " + assetName + ": no component type " + tn); continue; }
-					Component c = g.GetComponent(t) is Component had && had.GetType() == t ? had : g.AddComponent(t);
+					// one that a listed component required is taken; a type listed twice is two components
+					Component c = g.GetComponent(t) is Component had && had.GetType() == t && !listed.Contains(had) ? had : g.AddComponent(t);
 					if (c == null) continue;
+					listed.Add(c);
 					first = first ?? c;
 					if (item is JObject o && o["fields"] is JObject f) given[c] = f;
 					if (item is JObject d && d["enabled"] != null && c is Behaviour b) b._enabled = (bool)d["enabled"];
