@@ -72,15 +72,25 @@ public class FishingTests
 	}
 
 	[Fact]
-	public void KeepingAFishInAFullTankAsksToExpandItAndTheCatchLevelsUp()
+	public void KeepingAFishInAFullTankExpandsItAndTheCatchLevelsUpAndMarksTheFishBook()
 	{
-		JArray tank = new JArray(Enumerable.Range(1, 5).Select(i => new JObject { ["fishtankIDX"] = i, ["fishtankAreaID"] = 100, ["fishID"] = 1 }));
-		string dir = JoinedWith(p => { p["info"]["userEXP"] = 90; p["aqua"]["fishData"] = tank; });
+		JArray tank = new JArray(Enumerable.Range(1, 3).Select(i => new JObject { ["fishtankIDX"] = i, ["fishtankAreaID"] = 100, ["fishID"] = 1 }));
+		string dir = JoinedWith(p => { p["info"]["userEXP"] = 90; p["aqua"]["fishData"] = tank; p["fishbook"]["fishbookData"] = new JArray(); });
 		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
-			+ "tap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap aquaButton\nwait 2\nshow\ntap noButton\ntap SellBtn\nwait 4\nshow\n");
+			+ "tap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap aquaButton\nwait 2\nshow\ntap yesButton\nwait 4\nshow\n");
 		Assert.Equal("Expand the Green Lake fish tank?", Label(output, "PopupComponent(Clone)/text"));
 		Assert.Equal("2", Label(output, "LevelupPopup(Clone)/lv"));
 		Assert.Equal("2", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
+		Assert.Equal("0", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		// the fish kept in the expanded tank as the aquarium reads it; the fish book's new entry due for its reward
+		JObject p = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
+		JObject kept = (JObject)p["aqua"]["fishData"].Last;
+		Assert.Equal(4, p["aqua"]["fishData"].Count());
+		Assert.Equal(2, (int)p["aqua"]["fishtankData"][0]["fishtankLV"]);
+		Assert.Equal((int)kept["fishStar"] + 1, (int)kept["growStar"]);
+		JObject entry = (JObject)p["fishbook"]["fishbookData"].Single();
+		Assert.Equal((double)kept["fishWeight"], (double)entry["bestWeight"]);
+		Assert.Equal(1, (int)entry["getReward"]);
 	}
 
 	[Fact]

@@ -139,6 +139,13 @@ namespace GameServer
 							}
 						}
 						caught["result"] = 1;
+						// the fish book: a new entry (fish and its appearance) is due for its reward; the best weight and star kept
+						JArray book = (JArray)p["fishbook"]["fishbookData"];
+						JObject entry = book.Children<JObject>().FirstOrDefault(b => (int)b["fishID"] == (int)caught["fishID"] && (int)b["appearID"] == (int)caught["appearID"]);
+						if (entry == null)
+							book.Add(entry = new JObject { ["fishID"] = caught["fishID"], ["appearID"] = caught["appearID"], ["bestWeight"] = 0, ["bestStar"] = 0, ["getReward"] = 1 });
+						entry["bestWeight"] = Math.Max((double)entry["bestWeight"], (double)caught["fishWeight"]);
+						entry["bestStar"] = Math.Max((int)entry["bestStar"], (int)caught["fishStar"]);
 					}
 					else
 						p.Remove("catch");
@@ -151,7 +158,7 @@ namespace GameServer
 					a["openAreaID"] = info["openAreaID"];
 					a["openAreaTime"] = info["openAreaTime"];
 					a["autoCount"] = info["autoCount"];
-					a["rewardFishbook"] = 0;
+					a["rewardFishbook"] = p["fishbook"]["fishbookData"].Any(b => (int)b["getReward"] == 1) ? 1 : 0;
 					a["invenIDX"] = 0;
 					a["rewardSortID"] = 0;
 					a["bestRecord"] = new JObject { ["userName"] = p["userName"], ["bestWeight"] = caught["fishWeight"], ["socialType"] = p["socialType"], ["socialIDX"] = p["socialIDX"],
@@ -192,8 +199,13 @@ namespace GameServer
 						}
 						long idx = (long?)state["nextItemIDX"] ?? 1000;
 						state["nextItemIDX"] = idx + 1;
-						tankFish.Add(new JObject { ["fishtankIDX"] = idx, ["fishtankAreaID"] = tankArea, ["fishID"] = caught["fishID"], ["growState"] = 0, ["growEndTime"] = 0,
-							["getBonus"] = 0, ["bonus1Time"] = 0, ["bonus1SortID"] = 0, ["bonus1Amount"] = 0, ["bonus2Time"] = 0, ["bonus2SortID"] = 0, ["bonus2Amount"] = 0 });
+						// as the aquarium reads it; grown, the fish of one star more (weight and price by star as the cast gives them)
+						JToken kind = state["answers"]["1100"]["fishData"].First(f => (int)f["fishID"] == (int)caught["fishID"]);
+						int grownStar = Math.Min(5, (int)caught["fishStar"] + 1);
+						tankFish.Add(new JObject { ["fishtankIDX"] = idx, ["fishtankAreaID"] = tankArea, ["fishID"] = caught["fishID"], ["appearID"] = caught["appearID"],
+							["fishWeight"] = caught["fishWeight"], ["fishPrice"] = caught["fishPrice"], ["fishStar"] = caught["fishStar"], ["lockState"] = 0, ["growState"] = 0, ["growEndTime"] = 0,
+							["growWeight"] = Math.Round((double)kind["fishWeight"] * (0.8 + 0.2 * grownStar), 2), ["growStar"] = grownStar, ["getSortID"] = 1,
+							["getAmount"] = (int)kind["fishPrice"] * grownStar, ["getBonus"] = 0, ["bonus1Time"] = 0, ["bonus1SortID"] = 0, ["bonus1Amount"] = 0, ["bonus2Time"] = 0, ["bonus2SortID"] = 0, ["bonus2Amount"] = 0 });
 					}
 					else
 						Pay(info, 1, -(long)caught["fishPrice"]);
