@@ -34,6 +34,22 @@ public class QuestMailTests
 	}
 
 	[Fact]
+	public void QuestGoButtonsEnterFishingAtTheQuestsArea()
+	{
+		const string Mira = "mira.google", Info = "QuestInfoPopup(Clone)/questinfo/fishinfo/fishName";
+		// from the lobby's quests: the quest's area (Stone Rapids, 201) and its quest info on the casting screen
+		string output = Play(NewDataDir(), Lobby + "tap QuestBtn\nwait 3\ntap licenseQuest/grid/00/shortcutBtn\nwait 8\nshow\n", Mira);
+		Assert.Equal("Giant Catfish", Label(output, Info));
+		// from the casting screen of another area (101): its quick quest info's go button
+		output = Play(NewDataDir(), Lobby + "tap MapSelectBtn\nwait 3\ntap 100/sub1\nwait 2\ntap EnterBtn\nwait 8\nshow\n"
+			+ "tap castingReady/quickMainQuestInfo/shortcutBtn\nwait 8\nshow\n", Mira);
+		int second = output.IndexOf("FishingResult/fishPoint"); // the end of the first show
+		Assert.Contains("castingReady/quickMainQuestInfo/shortcutBtn", output.Substring(0, second));
+		Assert.DoesNotContain("QuestInfoPopup", output.Substring(0, second));
+		Assert.Equal("Giant Catfish", Label(output, Info));
+	}
+
+	[Fact]
 	public void DailyRewardIsTakenOnceADay()
 	{
 		string dir = NewDataDir();
