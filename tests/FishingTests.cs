@@ -72,12 +72,13 @@ public class FishingTests
 	}
 
 	[Fact]
-	public void KeepingAFishInAFullTankExpandsItAndTheCatchLevelsUpAndMarksTheFishBook()
+	public void KeepingAFishInAFullTankExpandsItAndTheCatchLevelsUpMarksTheFishBookAndDoesTheHiddenQuest()
 	{
 		JArray tank = new JArray(Enumerable.Range(1, 3).Select(i => new JObject { ["fishtankIDX"] = i, ["fishtankAreaID"] = 100, ["fishID"] = 1 }));
-		string dir = JoinedWith(p => { p["info"]["userEXP"] = 90; p["aqua"]["fishData"] = tank; p["fishbook"]["fishbookData"] = new JArray(); });
+		string dir = JoinedWith(p => { p["info"]["userEXP"] = 90; p["aqua"]["fishData"] = tank; p["fishbook"]["fishbookData"] = new JArray();
+			p["quest"]["hiddenQuest"] = new JArray(1, 0, 1, 2, 0, 1, 5, 0, 1); }); // today's hidden quest: conditions any catch meets
 		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
-			+ "tap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap aquaButton\nwait 2\nshow\ntap yesButton\nwait 4\nshow\n");
+			+ "tap ResultTutorial(Clone)/body/backbtn\nwait 1\nshow\ntap HiddenCompletePopup(Clone)/OkBtn\ntap aquaButton\nwait 2\nshow\ntap yesButton\nwait 4\nshow\n");
 		Assert.Equal("Expand the Green Lake fish tank?", Label(output, "PopupComponent(Clone)/text"));
 		Assert.Equal("2", Label(output, "LevelupPopup(Clone)/lv"));
 		Assert.Equal("2", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
@@ -91,6 +92,10 @@ public class FishingTests
 		JObject entry = (JObject)p["fishbook"]["fishbookData"].Single();
 		Assert.Equal((double)kept["fishWeight"], (double)entry["bestWeight"]);
 		Assert.Equal(1, (int)entry["getReward"]);
+		// the hidden quest met by the catch: done (1505), its popup, its reward by mail
+		Assert.Equal("Break the fish's frenzy ??? times or more", Label(output, "HiddenCompletePopup(Clone)/q0/text"));
+		Assert.Equal(2, (int)p["quest"]["hiddenQuestState"]);
+		Assert.Equal("Hidden quest", (string)p["mail"]["letterData"].Last["title"]);
 	}
 
 	[Fact]
