@@ -99,6 +99,14 @@ public class FishingTests
 	}
 
 	[Fact]
+	public void GoFishingInANewSessionEntersTheQuestsArea()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\ntap GoFishingBtn\nwait 8\nshow\n", "mira.google");
+		Assert.Equal("Giant Catfish", Label(output, "QuestInfoPopup(Clone)/questinfo/fishinfo/fishName"));
+		Assert.DoesNotContain("MapOpenPopup", output);
+	}
+
+	[Fact]
 	public void LostLureWithoutJewelsAsksForTheJewelShop()
 	{
 		string dir = JoinedWith(p => { p["quest"]["mainQuestID"] = 2; p["info"]["userJewel"] = 0; });

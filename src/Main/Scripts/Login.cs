@@ -319,6 +319,7 @@ public static class Login {
 	}
 
 	static void OnLoginProcessEnd() {
+		Singleton<StageManager>.Instance.currentStageNumber = Singleton<Quest>.Instance.MaxSubAreaID;	// a new session fishes at the quest's area
 		var dic = new Dictionary<string, object>();
 		dic.Add("languageCode", Localization.language);
 
