@@ -107,6 +107,19 @@ public class FishingTests
 	}
 
 	[Fact]
+	public void APartTutorialPracticeCastsWithoutEnergy()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Download + "wait 3\ntap MenuBtn\nwait 1\ntap PartTutoBtn\nwait 2\ntap JumpBtn\nwait 8\n" + Girl
+			+ "tap JumpTutorial(Clone)/body\nwait 1\n" + Girl + "hold BowController 0.1 0 300\nwait 5\nshow\n", "mira.google");
+		// the practice's fish on the line (the tutorial fish, cast with no packet)
+		Assert.Equal("80", Label(output, "fishStateIndicator/maxDistanceLb"));
+		Assert.DoesNotContain("castingReady/txtNeedEnergy", output);
+		JObject mira = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Mira");
+		Assert.Equal(25, (int)mira["info"]["energy"]);
+	}
+
+	[Fact]
 	public void LostLureWithoutJewelsAsksForTheJewelShop()
 	{
 		string dir = JoinedWith(p => { p["quest"]["mainQuestID"] = 2; p["info"]["userJewel"] = 0; });
