@@ -72,15 +72,51 @@ public class FishingTests
 	}
 
 	[Fact]
-	public void KeepingAFishInAFullTankAsksToExpandItAndTheCatchLevelsUp()
+	public void KeepingAFishInAFullTankExpandsItAndTheCatchLevelsUpMarksTheFishBookAndDoesTheHiddenQuest()
 	{
-		JArray tank = new JArray(Enumerable.Range(1, 5).Select(i => new JObject { ["fishtankIDX"] = i, ["fishtankAreaID"] = 100, ["fishID"] = 1 }));
-		string dir = JoinedWith(p => { p["info"]["userEXP"] = 90; p["aqua"]["fishData"] = tank; });
+		JArray tank = new JArray(Enumerable.Range(1, 3).Select(i => new JObject { ["fishtankIDX"] = i, ["fishtankAreaID"] = 100, ["fishID"] = 1 }));
+		string dir = JoinedWith(p => { p["info"]["userEXP"] = 90; p["aqua"]["fishData"] = tank; p["fishbook"]["fishbookData"] = new JArray();
+			p["quest"]["hiddenQuest"] = new JArray(1, 0, 1, 2, 0, 1, 5, 0, 1); }); // today's hidden quest: conditions any catch meets
 		string output = Play(dir, "wait 8\n" + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
-			+ "tap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap aquaButton\nwait 2\nshow\ntap noButton\ntap SellBtn\nwait 4\nshow\n");
+			+ "tap ResultTutorial(Clone)/body/backbtn\nwait 1\nshow\ntap HiddenCompletePopup(Clone)/OkBtn\ntap aquaButton\nwait 2\nshow\ntap yesButton\nwait 4\nshow\n");
 		Assert.Equal("Expand the Green Lake fish tank?", Label(output, "PopupComponent(Clone)/text"));
 		Assert.Equal("2", Label(output, "LevelupPopup(Clone)/lv"));
 		Assert.Equal("2", Label(output, "TopUserInfo(Clone)/userInfo/lvLabel"));
+		Assert.Equal("0", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		// the fish kept in the expanded tank as the aquarium reads it; the fish book's new entry due for its reward
+		JObject p = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
+		JObject kept = (JObject)p["aqua"]["fishData"].Last;
+		Assert.Equal(4, p["aqua"]["fishData"].Count());
+		Assert.Equal(2, (int)p["aqua"]["fishtankData"][0]["fishtankLV"]);
+		Assert.Equal((int)kept["fishStar"] + 1, (int)kept["growStar"]);
+		JObject entry = (JObject)p["fishbook"]["fishbookData"].Single();
+		Assert.Equal((double)kept["fishWeight"], (double)entry["bestWeight"]);
+		Assert.Equal(1, (int)entry["getReward"]);
+		// the hidden quest met by the catch: done (1505), its popup, its reward by mail
+		Assert.Equal("Break the fish's frenzy ??? times or more", Label(output, "HiddenCompletePopup(Clone)/q0/text"));
+		Assert.Equal(2, (int)p["quest"]["hiddenQuestState"]);
+		Assert.Equal("Hidden quest", (string)p["mail"]["letterData"].Last["title"]);
+	}
+
+	[Fact]
+	public void GoFishingInANewSessionEntersTheQuestsArea()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\ntap GoFishingBtn\nwait 8\nshow\n", "mira.google");
+		Assert.Equal("Giant Catfish", Label(output, "QuestInfoPopup(Clone)/questinfo/fishinfo/fishName"));
+		Assert.DoesNotContain("MapOpenPopup", output);
+	}
+
+	[Fact]
+	public void APartTutorialPracticeCastsWithoutEnergy()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, Download + "wait 3\ntap MenuBtn\nwait 1\ntap PartTutoBtn\nwait 2\ntap JumpBtn\nwait 8\n" + Girl
+			+ "tap JumpTutorial(Clone)/body\nwait 1\n" + Girl + "hold BowController 0.1 0 300\nwait 5\nshow\n", "mira.google");
+		// the practice's fish on the line (the tutorial fish, cast with no packet)
+		Assert.Equal("80", Label(output, "fishStateIndicator/maxDistanceLb"));
+		Assert.DoesNotContain("castingReady/txtNeedEnergy", output);
+		JObject mira = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Mira");
+		Assert.Equal(25, (int)mira["info"]["energy"]);
 	}
 
 	[Fact]
