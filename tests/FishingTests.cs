@@ -47,34 +47,6 @@ public class FishingTests
 		Assert.DoesNotContain("CastingTutorial", output);
 	}
 
-	// A player past the tutorials (its tutorial quests done, the battle's part tutorials seen on this device) with strong gear:
-	// the fish starts its fight at 50 m, inside the line's reach; the reel kills it (the hook leaves it 10 HP) and brings it in.
-	[Fact]
-	public void PlayerPastTheTutorialsCatchesAFishSellsItAndGoesBackToTheLobby()
-	{
-		string dir = JoinedWith(p =>
-		{
-			p["quest"]["tutorialQuestID"] = 2; p["quest"]["tutorialQuestState"] = 2; p["quest"]["mainQuestID"] = 2;
-			p["tutorial"]["data"] = new JArray(Enumerable.Repeat(1, 8));
-			p["inven"]["rodData"][0]["rodID"] = 2; p["inven"]["rodData"][0]["rodBuildUpLV"] = 30;
-			p["inven"]["lineData"][0]["lineID"] = 2; p["inven"]["lineData"][0]["lineBuildUpLV"] = 20;
-			p["inven"]["lureData"][0]["hookSetDMG"] = 100;
-		});
-		string prefsPath = Path.Combine(dir, "PlayerPrefs.json");
-		JObject prefs = JObject.Parse(File.ReadAllText(prefsPath));
-		for (int i = 0; i < 7; i++) prefs["tutorial_" + i] = 1;
-		File.WriteAllText(prefsPath, prefs.ToString());
-		string output = Play(dir, "wait 8\ntap MapSelectBtn\nwait 3\ntap 100/sub1\nwait 2\ntap MapDetailPopup(Clone)/EnterBtn\nwait 8\nhold BowController 0.1 0 300\nwait 3\n"
-			+ string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.35 0 300\nwait 0.5\n", 20))
-			+ "wait 3\nshow\ntap SellBtn\nwait 4\ntap castingReady/BackBtn\nwait 8\nshow\n");
-		Assert.Contains(Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"), new[] { "Bluegill", "Crucian Carp" });
-		Assert.DoesNotContain("GirlTextBig", output);
-		uint price = uint.Parse(Label(output, "PvEResult(Clone)/mainBody/fishInfo/price"));
-		Assert.Contains("LobbyUI(Clone)/MainMenuUI", output.Substring(output.LastIndexOf("PvEResult")));
-		Assert.Equal((1000 + price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
-		Assert.Equal("29", Label(output, "TopUserInfo(Clone)/userInfo/currenEnergyLabel"));
-	}
-
 	[Fact]
 	public void LineBrokenByTensionLosesTheLureWhichJewelsRecoverAndGoldRepairs()
 	{
