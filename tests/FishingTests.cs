@@ -47,6 +47,39 @@ public class FishingTests
 		Assert.DoesNotContain("CastingTutorial", output);
 	}
 
+	// A player past the tutorials (tutorial quests done, the battle's part tutorials seen on this device), changed as given.
+	static string PastTutorials(System.Action<JObject> change)
+	{
+		string dir = JoinedWith(p => { p["quest"]["tutorialQuestID"] = 2; p["quest"]["tutorialQuestState"] = 2; p["quest"]["mainQuestID"] = 2; change(p); });
+		string prefsPath = Path.Combine(dir, "PlayerPrefs.json");
+		JObject prefs = JObject.Parse(File.ReadAllText(prefsPath));
+		for (int i = 0; i < 7; i++) prefs["tutorial_" + i] = 1;
+		File.WriteAllText(prefsPath, prefs.ToString());
+		return dir;
+	}
+
+	[Fact]
+	public void AutoFishingTurnsOnInTheFightOnceTheAutoGaugeIsFull()
+	{
+		// autoCount at the seed's fullAutoCount (5); a long line, so the fish is still on it when the button is touched
+		string dir = PastTutorials(p => { p["info"]["autoCount"] = 5; p["inven"]["lineData"][0]["lineID"] = 2; p["inven"]["lineData"][0]["lineBuildUpLV"] = 20; });
+		string output = Play(dir, "wait 8\ntap MapSelectBtn\nwait 3\ntap 100/sub1\nwait 2\ntap MapDetailPopup(Clone)/EnterBtn\nwait 8\n"
+			+ "hold BowController 0.1 0 300\nwait 6\nshow\ntap autoBtnOff\nwait 0.1\nshow\n");
+		string fight = output.Substring(0, output.LastIndexOf("ToastManager/topToastIcon")), auto = output.Substring(fight.Length);
+		Assert.Contains("BattleUI(Clone)/autoBtn/autoBtnOff", fight);
+		Assert.Contains("BattleUI(Clone)/autoBtn/autoBtnOn", auto);
+		Assert.DoesNotContain("autoBtnOff", auto);
+	}
+
+	// The jump practice's fish jumps every 3 s; its arrow's events open the swipe, here by the jump tutorial of a player who has not seen it.
+	[Fact]
+	public void AFishJumpingInThePracticeShowsTheJumpTutorialAtItsArrow()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\ntap MenuBtn\nwait 1\ntap PartTutoBtn\nwait 2\ntap JumpBtn\nwait 8\n" + Girl
+			+ "tap JumpTutorial(Clone)/body\nwait 1\n" + Girl + "hold BowController 0.1 0 300\nwait 9\nshow\n", "mira.google");
+		Assert.Equal("The fish is jumping!", Label(output, "GirlTextBig(Clone)/text"));
+	}
+
 	[Fact]
 	public void LineBrokenByTensionLosesTheLureWhichJewelsRecoverAndGoldRepairs()
 	{
