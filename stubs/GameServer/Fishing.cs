@@ -150,6 +150,15 @@ namespace GameServer
 					}
 					else
 						p.Remove("catch");
+					// the auto gauge: a fight fished by hand fills it by one up to full; auto fishing empties it, but for a member
+					int full = (int)state["answers"]["1110"]["fullAutoCount"];
+					if ((int?)q["useAutoFishing"] == 1)
+					{
+						if ((int)info["memberGrade"] == 0)
+							info["autoCount"] = 0;
+					}
+					else if (success)
+						info["autoCount"] = Math.Min(full, (int)info["autoCount"] + 1);
 					dirty = true;
 					uint world = (uint)caught["areaID"] / 100 * 100;
 					a = Ret(1, Wallet(info));
