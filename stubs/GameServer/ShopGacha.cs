@@ -151,71 +151,28 @@ namespace GameServer
 				?? Mail(p, (int)item["getSortID"], (uint)item["getItemID"], amount);
 		}
 
-		// Gives gold, jewels, energy (up to the maximum; the rest mailed, ret 4), a rod, line or lure (a new row), fiber or flour;
+		// Gives an item (QuestMail's GiveSorted; gear at build-up 1), energy up to the maximum (the rest mailed, ret 4);
 		// null when the inventory is full (the caller mails it).
 		JObject Give(JObject p, int sort, uint id, long amount)
 		{
-			JObject info = (JObject)p["info"], inven = (JObject)p["inven"];
-			JObject got = new JObject { ["ret"] = 1, ["sortID"] = sort, ["itemID"] = id, ["itemAmount"] = amount, ["invenIDX"] = 0 };
-			if (sort <= 3)
+			JObject info = (JObject)p["info"];
+			long max = (long)state["answers"]["1110"]["maxEnergy"];
+			if (sort == 3 && (long)info["energy"] + amount > max)
 			{
-				long max = (long)state["answers"]["1110"]["maxEnergy"];
-				if (sort == 3 && (long)info["energy"] + amount > max)
-				{
-					Mail(p, 3, 0, (long)info["energy"] + amount - max, "Your energy was full.");
-					info["energy"] = max;
-					got["ret"] = 4;
-					return got;
-				}
-				Pay(info, sort, -amount);
-				return got;
+				Mail(p, 3, 0, (long)info["energy"] + amount - max, "Your energy was full.");
+				info["energy"] = max;
+				return new JObject { ["ret"] = 4, ["sortID"] = sort, ["itemID"] = id, ["itemAmount"] = amount, ["invenIDX"] = 0 };
 			}
-			string kind = sort == 11 ? "rod" : sort == 12 ? "line" : sort == 13 ? "lure" : sort == 20 ? "fiber" : sort == 24 ? "flour" : null;
-			if (kind == null)
-				return got;
-			JArray rows = (JArray)inven[kind + "Data"];
-			if (sort >= 20)
-			{
-				JObject row = rows.Children<JObject>().FirstOrDefault(r => (uint)r["itemID"] == id);
-				if (row == null)
-					rows.Add(row = new JObject { ["othersIDX"] = NextInvenIdx(inven), ["itemID"] = id, ["amount"] = 0, ["checkNew"] = 1 });
-				row["amount"] = (long)row["amount"] + amount;
-				got["invenIDX"] = row["othersIDX"];
-				got["itemAmount"] = row["amount"];
-				return got;
-			}
-			if (rows.Count >= (int)inven[kind + "InvenSize"])
-				return null;
-			long idx = NextInvenIdx(inven);
-			JToken data = state["answers"]["1100"][kind + "Data"].FirstOrDefault(d => (uint)d[kind + "ID"] == id);
-			JObject equip = new JObject { [kind + "IDX"] = idx, [kind + "ID"] = id };
-			if (kind == "rod")
-				equip.Merge(new JObject { ["rodEDR"] = data?["baseEDR"] ?? 100, ["rodBuildUpLV"] = 1, ["areaAddDMG"] = 0, ["rareFishAddDMG"] = 0, ["feverAddDMG"] = 0, ["pvpAddDMG"] = 0, ["bossFishAddDMG"] = 0 });
-			else if (kind == "line")
-				equip.Merge(new JObject { ["lineEDR"] = data?["baseEDR"] ?? 100, ["lineBuildUpLV"] = 1, ["crazyTEN"] = 0, ["crazyHPRecover"] = 0, ["rageTEN"] = 0 });
-			else
-				equip.Merge(new JObject { ["criticalRate"] = 0, ["criticalDMG"] = 0, ["hookSetDMG"] = 0, ["amount"] = amount });
-			equip["checkNew"] = 1;
-			rows.Add(equip);
-			got["invenIDX"] = idx;
+			JObject got = GiveSorted(p, sort, id, amount, 1);
+			if (got != null)
+				got["ret"] = 1;
 			return got;
-		}
-
-		static long NextInvenIdx(JObject inven)
-		{
-			return inven.Properties().Where(pr => pr.Value is JArray).SelectMany(pr => pr.Value.Children<JObject>())
-				.SelectMany(r => r.Properties().Where(f => f.Name.EndsWith("IDX")).Select(f => (long)f.Value)).DefaultIfEmpty(0).Max() + 1;
 		}
 
 		// Mails an item to the player (a letter of its own); the answer of a mailed draw (ret 5).
 		JObject Mail(JObject p, int sort, uint id, long amount, string note = "Your inventory was full.")
 		{
-			JObject mail = (JObject)p["mail"];
-			long letter = mail["letterData"].Select(l => (long)l["letterIDX"]).DefaultIfEmpty(0).Max() + 1;
-			long item = mail["itemData"].Select(i => (long)i["itemIDX"]).DefaultIfEmpty(0).Max() + 1;
-			((JArray)mail["letterData"]).Add(new JObject { ["letterIDX"] = letter, ["letterType"] = 1, ["checkRead"] = 0, ["title"] = "Shop", ["document"] = note, ["shortCut"] = "", ["deleteTime"] = 4102444800000 });
-			((JArray)mail["itemData"]).Add(new JObject { ["itemIDX"] = item, ["letterIDX"] = letter, ["sortID"] = sort, ["itemID"] = id, ["buildUpLV"] = 0,
-				["option1ID"] = 0, ["option1Value"] = 0, ["option2ID"] = 0, ["option2Value"] = 0, ["option3ID"] = 0, ["option3Value"] = 0, ["amount"] = amount, ["received"] = 0 });
+			SendLetter(p, "Shop", note, sort, id, amount);
 			return new JObject { ["ret"] = 5, ["sortID"] = sort, ["itemID"] = id, ["itemAmount"] = amount, ["invenIDX"] = 0 };
 		}
 
