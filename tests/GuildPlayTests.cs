@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Player;
 
@@ -10,6 +12,33 @@ public class GuildPlayTests
 	const string Upgrade = Lobby + "tap GuildUpgradeBtn\nwait 4\n";
 
 	static string State(string dir) { return File.ReadAllText(Path.Combine(dir, "server-state.json")); }
+
+	// Kai's stored state changed before the start (the start's server-state.json; rules merged into the seed's "guildPlay"), past the battle's part tutorials.
+	static string KaiWith(System.Action<JObject> change, string rules = "{}")
+	{
+		string dir = NewDataDir();
+		Play(dir, "wait 1\n", Kai);
+		string path = Path.Combine(dir, "server-state.json"), prefsPath = Path.Combine(dir, "PlayerPrefs.json");
+		JObject state = JObject.Parse(File.ReadAllText(path));
+		change((JObject)state["players"].First(p => (int)p["userID"] == 1020));
+		state["guildPlay"] = JObject.Parse(rules);
+		File.WriteAllText(path, state.ToString());
+		JObject prefs = File.Exists(prefsPath) ? JObject.Parse(File.ReadAllText(prefsPath)) : new JObject();
+		for (int i = 0; i < 7; i++) prefs["tutorial_" + i] = 1;
+		File.WriteAllText(prefsPath, prefs.ToString());
+		return dir;
+	}
+
+	// Rod 2: its hook deals some hundreds of damage to a boss; a long line and a full auto gauge, for auto fishing to land the fish.
+	static void Rod2(JObject kai) { kai["inven"]["rodData"][0]["rodID"] = 2; }
+	static void AutoFisher(JObject kai)
+	{
+		Rod2(kai);
+		kai["info"]["autoCount"] = 5;
+		kai["inven"]["lineData"][0]["lineID"] = 2;
+		kai["inven"]["lineData"][0]["lineBuildUpLV"] = 20;
+	}
+	const string CastAndAuto = "hold BowController 0.1 0 300\nwait 6\ntap autoBtnOff\nwait 30\n";
 
 	[Fact]
 	public void GoldBuffUsedForGuildCoinsTimesOnTheLobby()
@@ -111,5 +140,47 @@ public class GuildPlayTests
 		Assert.Contains("BattleUI(Clone)/castingReady/GuildCastInfo(Clone)/lights/0/focus", output);
 		Assert.Contains("\"spotsLeft\": 2,", State(dir));
 	}
-}
 
+	[Fact]
+	public void BossFightKeepsTheDamageDealtWhenTheBossGetsAway()
+	{
+		// the hooked boss (900 of 1500 hit points) swims off the unreeled line
+		string dir = KaiWith(Rod2);
+		string output = Play(dir, Lobby + "tap BossBtn\nwait 4\ntap appear/sv/grid/000/GoBattleBtn\nwait 8\nhold BowController 0.1 0 300\nwait 26\nshow\n"
+			+ "tap BossFailPopup(Clone)/BackBtn\nwait 8\ntap BossUI(Clone)/BackBtn\nwait 2\n", Kai);
+		JObject boss = (JObject)JObject.Parse(State(dir))["guilds"][0]["bosses"].First(b => (int)b["bossIDX"] == 1);
+		long damage = (long)boss["fights"].First(f => (int)f["userID"] == 1020)["damage"];
+		Assert.InRange(damage, 1, 899);
+		Assert.Equal(900 - damage, (long)boss["fishHP"]);
+		Assert.Equal(damage.ToString(), Label(output, "BossFailPopup(Clone)/attackAmount"));
+	}
+
+	[Fact]
+	public void BossLandedByAutoFishingEndsWithItsRewards()
+	{
+		string dir = KaiWith(AutoFisher);
+		string output = Play(dir, Lobby + "tap BossBtn\nwait 4\ntap appear/sv/grid/000/GoBattleBtn\nwait 8\n" + CastAndAuto + "show\n"
+			+ "tap HiddenCompletePopup(Clone)/OkBtn\nwait 1\ntap CheckBtn\nwait 8\nshow\ntap BossUI(Clone)/BackBtn\nwait 2\n", Kai);
+		Assert.Equal("Crucian Carp", Label(output, "ResultBoss(Clone)/fishInfo/fishName"));
+		Assert.Equal("20", Label(output, "BossUI(Clone)/end/sv/grid/000/rewardAmountLb"));
+		Assert.Contains("\"fishHP\": 0,", State(dir).Split("\"bossIDX\": 1,")[1].Split("\"bossIDX\"")[0]);
+	}
+
+	[Fact]
+	public void GuildFisherysLastCastLandsAFishAndTossesTheBossCoin()
+	{
+		// one cast an entry; both fish of the spot in Kai's fish book already
+		string dir = KaiWith(kai => { AutoFisher(kai); ((JArray)kai["fishbook"]["fishbookData"]).Add(JObject.Parse("{\"fishID\":2,\"appearID\":0,\"bestWeight\":1,\"bestStar\":1,\"getReward\":0}")); },
+			"{\"spotCasts\": 1}");
+		string output = Play(dir, Lobby + "tap GuildMapBtn\nwait 4\ntap 100/sub1\nwait 3\ntap EnterBtn\nwait 10\n" + CastAndAuto + "show\n"
+			+ "tap HiddenCompletePopup(Clone)/OkBtn\nwait 3\nshow\ntap ConfirmBtn\nwait 4\nshow\ntap BossCoinResultPopup(Clone)/BackBtn\nwait 8\n", Kai);
+		Assert.Matches("Bluegill|Crucian Carp", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
+		Assert.Contains("PopupManager/GetBossCoinPopup(Clone)/ConfirmBtn", output);
+		JObject kai = (JObject)JObject.Parse(State(dir))["players"].First(p => (int)p["userID"] == 1020);
+		Assert.Equal(0, (int)kai["guild"]["bossCoin"]);
+		if (output.Contains("BossCoinResultPopup(Clone)/gold/goldLb \"500\""))
+			Assert.Equal(50500, (long)kai["info"]["userGold"]);
+		else
+			Assert.Contains("BossCoinResultPopup(Clone)/boss", output);
+	}
+}
