@@ -51,10 +51,7 @@ public class FishingTests
 	static string PastTutorials(System.Action<JObject> change)
 	{
 		string dir = JoinedWith(p => { p["quest"]["tutorialQuestID"] = 2; p["quest"]["tutorialQuestState"] = 2; p["quest"]["mainQuestID"] = 2; change(p); });
-		string prefsPath = Path.Combine(dir, "PlayerPrefs.json");
-		JObject prefs = JObject.Parse(File.ReadAllText(prefsPath));
-		for (int i = 0; i < 7; i++) prefs["tutorial_" + i] = 1;
-		File.WriteAllText(prefsPath, prefs.ToString());
+		SeePartTutorials(dir);
 		return dir;
 	}
 

@@ -18,14 +18,12 @@ public class GuildPlayTests
 	{
 		string dir = NewDataDir();
 		Play(dir, "wait 1\n", Kai);
-		string path = Path.Combine(dir, "server-state.json"), prefsPath = Path.Combine(dir, "PlayerPrefs.json");
+		string path = Path.Combine(dir, "server-state.json");
 		JObject state = JObject.Parse(File.ReadAllText(path));
 		change((JObject)state["players"].First(p => (int)p["userID"] == 1020));
 		state["guildPlay"] = JObject.Parse(rules);
 		File.WriteAllText(path, state.ToString());
-		JObject prefs = File.Exists(prefsPath) ? JObject.Parse(File.ReadAllText(prefsPath)) : new JObject();
-		for (int i = 0; i < 7; i++) prefs["tutorial_" + i] = 1;
-		File.WriteAllText(prefsPath, prefs.ToString());
+		SeePartTutorials(dir);
 		return dir;
 	}
 

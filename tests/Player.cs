@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 // Plays the start as a player would (its commands on standard input), for the tests of every job.
@@ -15,6 +16,15 @@ public static class Player
 		string dir = Path.Combine(Path.GetTempPath(), "program-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(dir);
 		return dir;
+	}
+
+	// Marks the battle's part tutorials seen on this device (PlayerPrefs.json in the data folder).
+	public static void SeePartTutorials(string dir)
+	{
+		string prefsPath = Path.Combine(dir, "PlayerPrefs.json");
+		JObject prefs = File.Exists(prefsPath) ? JObject.Parse(File.ReadAllText(prefsPath)) : new JObject();
+		for (int i = 0; i < 7; i++) prefs["tutorial_" + i] = 1;
+		File.WriteAllText(prefsPath, prefs.ToString());
 	}
 
 	// Runs the start with the commands; returns what it printed, and fails on an exception in its log.
