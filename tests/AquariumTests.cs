@@ -68,6 +68,15 @@ public class AquariumTests
 	}
 
 	[Fact]
+	public void AnAreasFishBookListsItsWildFish()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\ntap MenuBtn\nwait 1\ntap CollectBtn\nwait 3\ntap area2/AreaBtn\nwait 2\nshow\n", Mira);
+		Assert.Equal("0/5", Label(output, "AreaCollectPopup(Clone)/collectCount"));
+		Assert.Equal("Giant Catfish", Label(output, "AreaCollectPopup(Clone)/grid/000/fishName"));
+		Assert.Equal("Flounder", Label(output, "AreaCollectPopup(Clone)/grid/004/fishName"));
+	}
+
+	[Fact]
 	public void ACollectQuestRewardGivesTheNextStep()
 	{
 		string dir = NewDataDir();

@@ -86,17 +86,19 @@ public class MapTests
 	}
 
 	[Fact]
-	public void AnAreasLastQuestRewardStartsTheNextSubAreasOpening()
+	public void AnAreasLastQuestRewardShowsTheNextSubAreasOpeningAtOnce()
 	{
 		string dir = WithPlayer("mira.google", p => { p["quest"]["mainQuestCount"] = 2; p["quest"]["mainQuestState"] = 1; });
-		string output = Play(dir, Download + "wait 3\ntap QuestBtn\nwait 3\ntap licenseQuest/grid/00/getrewardBtn\nwait 4\nshow\n", "mira.google");
-		// the Giant Catfish quest, Stone Rapids' last: River Mouth's open popup; its opening time runs from now
+		string output = Play(dir, Download + "wait 3\ntap QuestBtn\nwait 3\ntap licenseQuest/grid/00/getrewardBtn\nwait 4\nshow\n"
+			+ "tap MapOpenPopup(Clone)/BackBtn\nwait 1\ntap QuestUI(Clone)/BackBtn\nwait 2\ntap MapSelectBtn\nwait 3\nshow\n", "mira.google");
+		// the Giant Catfish quest, Stone Rapids' last: River Mouth's open popup with its timer and boost, and the map's in the same session
 		Assert.Equal("River Mouth", Label(output, "MapOpenPopup(Clone)/mapName"));
+		Assert.Contains("MapOpenPopup(Clone)/boostopenbtn", output);
+		Assert.DoesNotContain("MapOpenPopup(Clone)/openBtn", output);
+		Assert.Contains("Grid/200/sub2/unlockState/boostBtn", output);
 		JToken info = Info(dir, "mira.google");
 		Assert.Equal(202, (int)info["openAreaID"]);
 		long wait = (long)info["openAreaTime"] - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 		Assert.InRange(wait, 3000000, 3600000);
-		output = Play(dir, OpenMap, "mira.google");
-		Assert.Contains("Grid/200/sub2/unlockState/boostBtn", output);
 	}
 }

@@ -139,6 +139,7 @@ namespace GameServer
 									quest[k + "QuestState"] = 1;
 							}
 						}
+						StartOpening(p);
 						caught["result"] = 1;
 						// the fish book: a new entry (fish and its appearance) is due for its reward; the best weight and star kept
 						JArray book = (JArray)p["fishbook"]["fishbookData"];

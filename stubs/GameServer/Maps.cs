@@ -1,4 +1,4 @@
-// The map's packets: opening the sub-area whose opening time has run out (1308), and boosting its opening with gold or jewels (1309).
+// The map's packets: opening the sub-area whose opening time has run out (1308), and boosting its opening with gold or jewels (1309); the next sub-area's opening, started by an area's last quest.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -7,8 +7,27 @@ namespace GameServer
 {
 	public partial class Server
 	{
+		// An area's last quest done (its fish wild, the client's wildFishFlag) starts the opening of the next quest's sub-area, once:
+		// at the catch that does it (1201) or, done before, at the login (1105), whose answers tell the client (openAreaID, openAreaTime).
+		void StartOpening(JObject p)
+		{
+			JObject info = (JObject)p["info"];
+			JToken[] quests = state["answers"]["1500"]["mainQuestData"].ToArray();
+			JToken cur = quests.FirstOrDefault(m => (int)m["questID"] == (int)p["quest"]["mainQuestID"]);
+			JToken next = cur == null ? null : quests.FirstOrDefault(m => (int)m["questID"] == (int)cur["questID"] + 1);
+			JToken fish = cur == null ? null : state["answers"]["1100"]["fishData"].FirstOrDefault(f => (int)f["fishID"] == (int)cur["fishID"]);
+			JToken area = next == null ? null : state["answers"]["1100"]["fisheryData"].FirstOrDefault(f => (uint)f["areaID"] == (uint)next["areaID"]);
+			if ((int)p["quest"]["mainQuestState"] != 1 || fish == null || (int)fish["boss"] != 2 || area == null || (uint)info["openAreaID"] == (uint)area["areaID"])
+				return;
+			info["openAreaID"] = area["areaID"];
+			info["openAreaTime"] = Now + (long)area["openTime"];
+			dirty = true;
+		}
+
 		partial void Maps(int num, JObject p, JObject q, ref JObject a)
 		{
+			if (num == 1105 && p != null)
+				StartOpening(p);
 			if ((num != 1308 && num != 1309) || p == null)
 				return;
 			JObject info = (JObject)p["info"];

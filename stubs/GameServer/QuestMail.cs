@@ -54,14 +54,6 @@ namespace GameServer
 							quest["mainQuestCount"] = 0;
 							if (next != null && (long)next["areaID"] / 100 > (long)info["licenseID"]) // the license's last quest raises the license
 								info["licenseID"] = (long)next["areaID"] / 100;
-							// an area's last quest (its fish wild, the client's wildFishFlag) starts the opening of the next quest's sub-area
-							JToken fish = state["answers"]["1100"]["fishData"].FirstOrDefault(f => (long)f["fishID"] == (long)cur["fishID"]);
-							JToken area = next == null ? null : state["answers"]["1100"]["fisheryData"].FirstOrDefault(f => (long)f["areaID"] == (long)next["areaID"]);
-							if (fish != null && (int)fish["boss"] == 2 && area != null)
-							{
-								info["openAreaID"] = next["areaID"];
-								info["openAreaTime"] = Now + (long)area["openTime"];
-							}
 						}
 						dirty = true;
 					}

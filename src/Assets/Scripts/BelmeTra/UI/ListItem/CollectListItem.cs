@@ -78,7 +78,7 @@ public class CollectListItem : ListItem
         fishIcon.spriteName = ServerFishData.GetFishIconSpritename(_fish.fishID);
         
         fishName.text = _fish.FishName;
-        miniIcon.spriteName = icon_name[_fish.boss];
+        miniIcon.spriteName = icon_name[_fish.boss == 0 ? 0 : 1];
         normfrm.cachedGameObject.SetActive(_fish.boss == 0);
 
         if (fishbook == null)
