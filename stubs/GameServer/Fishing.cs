@@ -58,7 +58,7 @@ namespace GameServer
 						a = Ret(1, new JObject { ["castingEnergy"] = castingEnergy });
 					break;
 				}
-				case 1200: // cast: 2 rod or line worn out, 3 not enough energy; else the fish of the area that bites
+				case 1200: // cast: 2 rod or line worn out, 3 not enough energy; else the fish of the area that bites (its wild fish too, not its bosses, as GameManager.GetAreaFishs)
 				{
 					uint area = AreaOf(p, q);
 					JObject rod = Equipped(p, "rod"), line = Equipped(p, "line");
@@ -72,7 +72,7 @@ namespace GameServer
 						a = Ret(3, Wallet(info));
 						break;
 					}
-					JToken[] fishes = state["answers"]["1100"]["fishData"].Where(f => (uint)f["appearAreaID"] == area && (int)f["boss"] == 0).ToArray();
+					JToken[] fishes = state["answers"]["1100"]["fishData"].Where(f => (uint)f["appearAreaID"] == area && (int)f["boss"] != 1).ToArray();
 					if (fishes.Length == 0)
 					{
 						a = Ret(0);
