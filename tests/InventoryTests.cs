@@ -47,17 +47,44 @@ public class InventoryTests
 		Assert.Contains("\"rodBuildUpLV\": 3", File.ReadAllText(Path.Combine(dir, "server-state.json")));
 	}
 
-	[Fact]
-	public void UpgradeWithTooLittleGoldIsRefused()
+	// The stored state after Mira's first start, with one text replaced.
+	static string MiraWith(string from, string to)
 	{
 		string dir = NewDataDir();
 		Play(dir, Download, "mira.google");
 		string state = Path.Combine(dir, "server-state.json");
-		File.WriteAllText(state, File.ReadAllText(state).Replace("\"userGold\": 123450", "\"userGold\": 500"));
+		File.WriteAllText(state, File.ReadAllText(state).Replace(from, to));
+		return dir;
+	}
+
+	[Fact]
+	public void UpgradeWithTooLittleGoldIsRefused()
+	{
+		string dir = MiraWith("\"userGold\": 123450", "\"userGold\": 500");
+		string state = Path.Combine(dir, "server-state.json");
 		string output = Play(dir, "wait 8\n" + Inven + UpgradeFirstRod, "mira.google");
 		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
 		Assert.Equal("500", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Contains("\"rodBuildUpLV\": 2", File.ReadAllText(state));
+	}
+
+	[Fact]
+	public void UpgradeARodPastPlus3()
+	{
+		string dir = MiraWith("\"rodBuildUpLV\": 2", "\"rodBuildUpLV\": 4");
+		string output = Play(dir, "wait 8\n" + Inven + UpgradeFirstRod, "mira.google");
+		Assert.Equal("+4", Label(output, "rodGrid/000/body/normbuildupLb"));
+		Assert.Equal("+5", Label(output, "UpgradePopup(Clone)/afterRodLine/upgradeLabel"));
+		Assert.Contains("\"rodBuildUpLV\": 5", File.ReadAllText(Path.Combine(dir, "server-state.json")));
+	}
+
+	[Fact]
+	public void BuySeveralFlourWithTheCountSlider()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\n" + Inven + "tap tabs/baitmat\nwait 1\ntap flour1/buyBtn\nwait 2\nhold countSlider 0.1 5 0\nshow\ntap BuyBtn\nwait 3\nshow\n", "mira.google");
+		Assert.Equal("250", Label(output, "FlourBuyPopup(Clone)/chargeLb"));
+		Assert.Equal("13", Label(output, "flour1/amountLb"));
+		Assert.Equal("123200", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 	}
 
 	[Fact]
@@ -71,7 +98,7 @@ public class InventoryTests
 	// Mira enters Reed Bank (101) from the map and opens the bait list from the casting screen's bait button.
 	const string BaitList = Download + "wait 3\ntap ServerNoticePopup(Clone)/CloseBtn\nwait 2\ntap MapSelectBtn\nwait 3\ntap 100/sub1\nwait 2\ntap EnterBtn\nwait 8\n"
 		+ "tap castingReady/BaitBtn\nwait 3\n";
-	const string MakeWormDough = "tap MakeBtn\nwait 2\ntap 001/openRecipe/MakingBaitBtn\nwait 3\n";
+	const string MakeWormDough = "tap MakeBtn\nwait 2\ntap 001/openRecipe/MakingBaitBtn\nwait 1\n";
 
 	[Fact]
 	public void MakeABaitFinishItWithJewelsAndUseItForTheCasts()
@@ -122,7 +149,7 @@ public class InventoryTests
 		JObject state = JObject.Parse(File.ReadAllText(path));
 		state["players"].First(p => (string)p["userName"] == "Mira")["inven"]["lineInvenSize"] = 2;
 		File.WriteAllText(path, state.ToString());
-		string output = Play(dir, "wait 11\ntap ServerNoticePopup(Clone)/CloseBtn\nwait 2\ntap ShopBtn\nwait 3\ntap LineTab\nwait 1\ntap grid/000/buybtn\nwait 1\ntap YesBtn\nwait 3\nshow\n", "mira.google");
+		string output = Play(dir, "wait 11\ntap ServerNoticePopup(Clone)/CloseBtn\nwait 2\ntap ShopBtn\nwait 3\ntap LineTab\nwait 1\ntap grid/000/buybtn\nwait 1\ntap YesBtn\nwait 1\nshow\n", "mira.google");
 		Assert.Equal("Your inventory is full.", Label(output, "toast/mentLb"));
 		Assert.Equal("123450", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal(2, JObject.Parse(File.ReadAllText(path))["players"].First(p => (string)p["userName"] == "Mira")["inven"]["lineData"].Count());

@@ -53,7 +53,7 @@ public class LobbyTests
 	public void CouponIsUsedOnce()
 	{
 		string dir = NewDataDir();
-		string coupon = "tap CouponBtn\nwait 2\ntype couponInput SUMMER2026\ntap OkBtn\nwait 3\nshow\n";
+		string coupon = "tap CouponBtn\nwait 2\ntype couponInput SUMMER2026\ntap OkBtn\nwait 1\nshow\nwait 2\n";
 		string output = Play(dir, JoinAsGuest + "tap MenuBtn\nwait 1\ntap ConfigBtn\nwait 3\n" + coupon + coupon);
 		Assert.Contains("Coupon redeemed! Check your mailbox.", output);
 		Assert.Contains("This coupon has already been used.", output);
@@ -63,8 +63,8 @@ public class LobbyTests
 	[Fact]
 	public void UnknownAndExpiredCouponsAreRefused()
 	{
-		string output = Play(NewDataDir(), Lobby + "tap MenuBtn\nwait 1\ntap ConfigBtn\nwait 3\ntap CouponBtn\nwait 2\ntype couponInput NOSUCH\ntap OkBtn\nwait 3\nshow\n"
-			+ "type couponInput SPRING2026\ntap OkBtn\nwait 3\nshow\n", Mira);
+		string output = Play(NewDataDir(), Lobby + "tap MenuBtn\nwait 1\ntap ConfigBtn\nwait 3\ntap CouponBtn\nwait 2\ntype couponInput NOSUCH\ntap OkBtn\nwait 1\nshow\nwait 2\n"
+			+ "type couponInput SPRING2026\ntap OkBtn\nwait 1\nshow\n", Mira);
 		Assert.Contains("This coupon does not exist.", output);
 		Assert.Contains("This coupon has expired.", output);
 		Assert.DoesNotContain("Coupon redeemed!", output);
@@ -74,7 +74,7 @@ public class LobbyTests
 	public void ConnectRewardIsTakenOnce()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, Lobby + "tap ConnectEventListItem(Clone)\nwait 3\ntap RecvBtn\nwait 3\nshow\ntap RecvBtn\nwait 3\nshow\n", Mira);
+		string output = Play(dir, Lobby + "tap ConnectEventListItem(Clone)\nwait 3\ntap RecvBtn\nwait 1\nshow\nwait 2\ntap RecvBtn\nwait 3\nshow\n", Mira);
 		Assert.Contains("You got Jewels x10.", output);
 		Assert.Equal("331", Label(output, "TopUserInfo(Clone)/userInfo/jewelLabel"));
 		Assert.Contains("\"loginRewardCount\": 2", File.ReadAllText(Path.Combine(dir, "server-state.json")));
@@ -84,7 +84,7 @@ public class LobbyTests
 	public void EnergyEventGivesARewardForEachTenEnergyUsed()
 	{
 		string recv = "tap RecvBtn\nwait 3\n";
-		string output = Play(NewDataDir(), Lobby + "tap UseEnergyEventListItem(Clone)\nwait 3\n" + recv + recv + recv + "show\n", Mira);
+		string output = Play(NewDataDir(), Lobby + "tap UseEnergyEventListItem(Clone)\nwait 3\n" + recv + recv + "tap RecvBtn\nwait 1\nshow\n", Mira);
 		Assert.Equal("123650", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal("0", Label(output, "UseEnergyEventPopup(Clone)/remaincnt"));
 		Assert.Contains("There is no reward to claim.", output);

@@ -68,7 +68,7 @@ public class PvPChatTests
 	public void MatchingAfterTheTanksLastFishIsThrownAwayIsRefusedByTheServer()
 	{
 		string output = Play(NewDataDir(), Lobby + "tap PvpAquaBtn\nwait 3\ntap slot0/emptyMarker/AddBtn\nwait 2\ntap item0\nwait 1\ntap ConfirmBtn\nwait 2\n"
-			+ "tap slot0/occur/DumpBtn\nwait 2\ntap YesBtn\nwait 2\ntap PvPAquariumPopup(Clone)/BackBtn\nwait 1\ntap PvPMatchBtn\nwait 3\nshow\n", Mira);
+			+ "tap slot0/occur/DumpBtn\nwait 2\ntap YesBtn\nwait 2\ntap PvPAquariumPopup(Clone)/BackBtn\nwait 1\ntap PvPMatchBtn\nwait 1\nshow\n", Mira);
 		Assert.Equal("Set up your PvP tank first.", Label(output, "ToastManager/toast/mentLb"));
 		Assert.DoesNotContain("PvPMatchUI", output);
 	}

@@ -73,10 +73,10 @@ public class QuestMailTests
 	public void MailIsReadItsRodTakenIntoTheInventoryAndALetterDeleted()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, JoinAsGuest + OpenMail + "show\ntap 002/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\nshow\ntap ReceiveBtn\nwait 2\nshow\n"
+		string output = Play(dir, JoinAsGuest + OpenMail + "show\ntap 002/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\nshow\ntap ReceiveBtn\nwait 1\nshow\nwait 1\n"
 			+ "tap ItemMailPopup(Clone)/BackBtn\nwait 1\ntap 000/OpenBtn\nwait 2\ntap DumpBtn\nwait 2\nshow\n");
 		Assert.Equal("Carbon Rod", Label(output, "RodLineDetailPopup(Clone)/rodlistitem/rodName"));
-		Assert.Equal("You got Carbon Rod!", Label(output, "ToastManager/toast(Clone)/mentLb"));
+		Assert.Equal("You got Carbon Rod!", Label(output, "ToastManager/toast/mentLb"));
 		Assert.Contains("ItemMailPopup(Clone)/slot0/receiveMark", output);
 		Assert.Equal("3", Label(output, "MailUI(Clone)/mailcount"));
 		JObject p = Stored(dir);

@@ -19,8 +19,8 @@ public class StartTests
 	[Fact]
 	public void TakenNicknameIsRefused()
 	{
-		string output = Play(NewDataDir(), Download + "tap GuestBtn\ntype NickInput Mira\nwait 2\nshow\n");
-		Assert.NotEqual("", Label(output, "ToastManager/toast(Clone)/mentLb"));
+		string output = Play(NewDataDir(), Download + "tap GuestBtn\ntype NickInput Mira\nwait 1\nshow\n");
+		Assert.NotEqual("", Label(output, "ToastManager/toast/mentLb"));
 		Assert.Equal("Mira", Label(output, "NickPopup(Clone)/NickInput/label"));
 		Assert.DoesNotContain("TopUserInfo", output);
 	}

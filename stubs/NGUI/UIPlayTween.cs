@@ -1,7 +1,11 @@
-// Replaces NGUI's UIPlayTween: plays the tweens on tweenTarget whose tweenGroup matches, calling onFinished (UIPlayTween.current set) when all have finished.
+// Replaces NGUI's UIPlayTween: plays the tweens on tweenTarget whose tweenGroup matches, calling onFinished (UIPlayTween.current set) when all have finished;
+// resetOnPlay starts them from their beginning, disableWhenFinished turns the target off after a play in that direction.
 using System.Collections;
 using System.Collections.Generic;
+using AnimationOrTween;
 using UnityEngine;
+
+namespace AnimationOrTween { public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 } }
 
 public class UIPlayTween : MonoBehaviour
 {
@@ -9,6 +13,8 @@ public class UIPlayTween : MonoBehaviour
 
 	public GameObject tweenTarget;
 	public int tweenGroup = 0;
+	public bool resetOnPlay;
+	public DisableCondition disableWhenFinished;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	int mActive;
@@ -36,6 +42,7 @@ public class UIPlayTween : MonoBehaviour
 		foreach (UITweener tw in tweens)
 		{
 			tw.Play(forward);
+			if (resetOnPlay) tw.ResetToBeginning();
 			tw.onDone = OnTweenDone;
 		}
 	}
@@ -45,7 +52,11 @@ public class UIPlayTween : MonoBehaviour
 		if (--mActive == 0) Finish();
 	}
 
-	void Finish() { EventDelegate.Execute(onFinished, ref current, this); }
+	void Finish()
+	{
+		EventDelegate.Execute(onFinished, ref current, this);
+		if ((int)disableWhenFinished == (nowDirection ? 1 : -1)) Target.SetActive(false);
+	}
 
 	public void DelayPlay(bool forward, float delay) { StartCoroutine(PlayLater(forward, delay)); }
 
