@@ -47,6 +47,22 @@ public class FishingTests
 		Assert.DoesNotContain("CastingTutorial", output);
 	}
 
+	// A round of the second fight: the guide's texts, the crazy and fever tutorials' bodies, a flick down (fever), a reel with a flick up (a frenzy broken), the hints.
+	const string Round = "tap GirlTextBig(Clone)/body\ntap GirlTextBig(Clone)/body\ntap CrazyTutorial(Clone)/body\ntap FeverTutorial(Clone)/body\nwait 0.5\n"
+		+ "hold BattleUI(Clone)/reelController 0 0 -300\nhold BattleUI(Clone)/reelController 0.3 0 300\nwait 0.5\n" + Mini;
+
+	[Fact]
+	public void NewPlayersSecondFishThroughTheFeverAndCrazyTutorialsIsCaughtAndSold()
+	{
+		string output = Play(NewDataDir(), JoinAsGuest + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
+			+ "tap ResultTutorial(Clone)/body/backbtn\ntap SellBtn\nwait 4\ntap QuestInfoPopup(Clone)/CompleteBtn\nwait 3\ntap QuestInfoPopup(Clone)/BackBtn\nwait 2\n" + Girl
+			+ "show\nhold BowController 0.1 0 300\nwait 5\nhold BattleUI(Clone)/reelController 0.2\nwait 4\n" + string.Concat(Enumerable.Repeat(Round, 24)) + "wait 3\nshow\ntap SellBtn\nwait 4\nshow\n");
+		uint gold = uint.Parse(Label(output.Substring(0, output.LastIndexOf("PvEResult")), "TopUserInfo(Clone)/userInfo/goldLabel"));
+		uint price = uint.Parse(Label(output, "PvEResult(Clone)/mainBody/fishInfo/price"));
+		Assert.Equal((gold + price).ToString(), Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.DoesNotContain("Tutorial(Clone)", output.Substring(output.LastIndexOf("PvEResult")));
+	}
+
 	// A player past the tutorials (tutorial quests done, the battle's part tutorials seen on this device), changed as given.
 	static string PastTutorials(System.Action<JObject> change)
 	{
@@ -147,6 +163,39 @@ public class FishingTests
 		Assert.DoesNotContain("castingReady/txtNeedEnergy", output);
 		JObject mira = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Mira");
 		Assert.Equal(25, (int)mira["info"]["energy"]);
+	}
+
+	[Fact]
+	public void TheHookPracticeShowsTheHookResultAndReturnsToTheCastingScreen()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\ntap MenuBtn\nwait 1\ntap PartTutoBtn\nwait 2\ntap HookBtn\nwait 8\n" + Girl
+			+ "tap HookTutorial(Clone)/body\nwait 1\nhold BowController 0.1 0 300\nwait 2\nshow\nhold BattleUI(Clone)/reelController 0.2\nwait 3\nshow\n", "mira.google");
+		string[] screens = output.Split("UIManager/fader"); // hooked, then after the hook's result
+		Assert.Contains("BattleUI(Clone)/hook/hookLight", screens[1]);
+		Assert.Matches("castingReady/BackBtn(?s:(?!hookLight).)*$", screens[2]);
+	}
+
+	// The spot generator waits for the fight: its tutorial does not stop the clock on the casting screen, where flour bought for bait making arrives.
+	[Fact]
+	public void FlourBoughtOnTheCastingScreenOfAPlayerWhoHasNotSeenTheSpotTutorial()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\ntap ServerNoticePopup(Clone)/CloseBtn\nwait 2\ntap MapSelectBtn\nwait 3\ntap 100/sub1\nwait 2\ntap EnterBtn\nwait 8\n"
+			+ "tap castingReady/BaitBtn\nwait 3\ntap MakeBtn\nwait 2\ntap BuyFlourBtn\nwait 2\ntap BuyBtn\nwait 3\nshow\n", "mira.google");
+		Assert.Equal("Purchase complete.", Label(output, "ToastManager/toast/mentLb"));
+		Assert.Equal("9", Label(output, "RecipeListPopup(Clone)/myFlourItem/amountLb"));
+		Assert.DoesNotContain("FlourBuyPopup", output);
+	}
+
+	// The recovered lure is the new stack of 100 that the client adds and equips, as the next start shows it.
+	[Fact]
+	public void TheRecoveredLureIsANewStackOfAHundredEquipped()
+	{
+		string dir = JoinedWith(p => p["quest"]["mainQuestID"] = 2);
+		Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nhold BowController 0.1 0 300\nwait 5\n" + Hook + Mini + Mini + "hold BattleUI(Clone)/reelController 2\nwait 4\ntap RecoverBtn\nwait 2\n");
+		string output = Play(dir, "wait 8\n" + Girl + "tap GoBtn\nwait 8\nshow\n");
+		Assert.Equal("100", Label(output, "castingReady/equippedLureInfo/amount"));
+		JObject p = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].Last;
+		Assert.Equal(new[] { 9, 100 }, p["inven"]["lureData"].Where(l => (int)l["lureID"] == 1).Select(l => (int)l["amount"]));
 	}
 
 	[Fact]

@@ -224,7 +224,7 @@ namespace GameServer
 					a = Ret(1, Wallet(info));
 					break;
 				}
-				case 1209: // the lost lure recovered for jewels (the function shop's goods 1): 2 not enough jewels, 91 old store version
+				case 1209: // the lost lure recovered for jewels (the function shop's goods 1): a new stack of 100 of it, equipped, as FailPopup adds it; 2 not enough jewels, 91 old store version
 				{
 					JToken goods = state["answers"]["1702"]["data"].FirstOrDefault(g => (int)g["goodsID"] == 1);
 					if ((int?)q["storeVer"] != (int)state["answers"]["1702"]["storeVer"])
@@ -233,20 +233,13 @@ namespace GameServer
 						a = Ret(2, Wallet(info));
 					else
 					{
-						JObject lure = Equipped(p, "lure");
-						int lureID = lure != null ? (int)lure["lureID"] : (int?)p["lostLureID"] ?? 1;
-						if (lure != null)
-							lure["amount"] = (int)lure["amount"] + 1;
-						else
-						{
-							long idx = (long?)state["nextItemIDX"] ?? 1000;
-							state["nextItemIDX"] = idx + 1;
-							lure = new JObject { ["lureIDX"] = idx, ["lureID"] = lureID, ["criticalRate"] = 0, ["criticalDMG"] = 0, ["hookSetDMG"] = 0, ["amount"] = 1, ["checkNew"] = 1 };
-							((JArray)p["inven"]["lureData"]).Add(lure);
-							info["onLureIDX"] = idx;
-						}
+						JObject lost = Equipped(p, "lure");
+						JObject lure = new JObject { ["lureIDX"] = NextIdx((JObject)p["inven"]), ["lureID"] = lost != null ? (int)lost["lureID"] : (int?)p["lostLureID"] ?? 1,
+							["criticalRate"] = lost?["criticalRate"] ?? 0, ["criticalDMG"] = lost?["criticalDMG"] ?? 0, ["hookSetDMG"] = lost?["hookSetDMG"] ?? 0, ["amount"] = 100, ["checkNew"] = 1 };
+						((JArray)p["inven"]["lureData"]).Add(lure);
+						info["onLureIDX"] = lure["lureIDX"];
 						dirty = true;
-						a = Ret(1, Wallet(info, new JObject { ["lureID"] = lureID, ["invenIDX"] = lure["lureIDX"], ["optionValue1"] = lure["criticalRate"],
+						a = Ret(1, Wallet(info, new JObject { ["lureID"] = lure["lureID"], ["invenIDX"] = lure["lureIDX"], ["optionValue1"] = lure["criticalRate"],
 							["optionValue2"] = lure["criticalDMG"], ["optionValue3"] = lure["hookSetDMG"] }));
 					}
 					break;

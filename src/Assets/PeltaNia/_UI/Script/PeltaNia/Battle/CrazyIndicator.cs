@@ -58,6 +58,8 @@ public class CrazyIndicator : MonoBehaviour
 		if (!FillGauge)
 			return;
 
+		if (BaseTutorial.OnTutorial(TutorialIDs.CRAZY))
+			BaseTutorial.GetInstance<CrazyTutorial>().EndTutorial();
 		CrazyBreakCount++;
 		SetDisable();
 		SingletonMonoBehaviour<Battle>.Instance.fd.BreakCrazy();
