@@ -48,18 +48,13 @@ public class ContestTests
 	}
 
 	[Fact]
-	public void ASecondEntryIsRefused()
+	public void TheRunningContestIsEnteredAgainForItsEnergy()
 	{
 		string dir = NewDataDir();
-		JObject seed;
-		using (StreamReader r = new StreamReader(typeof(GameServer.Server).Assembly.GetManifestResourceStream("seed.json")))
-			seed = JObject.Parse(r.ReadToEnd());
-		((JArray)seed["players"].First(p => (string)p["userName"] == "Sora")["contests"]).Add(new JObject { ["tIndex"] = 1, ["score"] = null });
-		File.WriteAllText(Path.Combine(dir, "server-state.json"), new JObject { ["players"] = seed["players"] }.ToString());
-		string output = Play(dir, OpenContests + "tap 00/EnterBtn\nwait 5\nshow\n", "sora.google");
-		Assert.DoesNotContain("castingReady", output);
-		Assert.Contains("ContestUI(Clone)/scrollView/grid/00/EnterBtn", output.Substring(output.LastIndexOf("TopUserInfo")));
-		Assert.Equal(30, (int)Sora(dir)["info"]["energy"]);
+		string output = Play(dir, OpenContests + "tap 00/EnterBtn\nwait 6\ntap castingReady/BackBtn\nwait 8\ntap ContestBtn\nwait 3\ntap 00/EnterBtn\nwait 6\nshow\n", "sora.google");
+		Assert.Contains("castingReady/icoFish [fish_ico_001]", output);
+		Assert.Equal(26, (int)Sora(dir)["info"]["energy"]); // the entry's 2, twice
+		Assert.Single(Sora(dir)["contests"].Where(e => (int)e["tIndex"] == 1));
 	}
 
 	[Fact]

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using static Player;
 
@@ -35,22 +37,55 @@ public class PvPChatTests
 		return dir;
 	}
 
+	// The battle's end with Lena: the popup's points got and the total, the total in the ranking.
+	static void AssertEnd(string output, string popup, string got, string total)
+	{
+		string end = "PvPResult(Clone)/" + popup + "(Clone)/";
+		Assert.Equal("Lena", Label(output, end + "enemyInfo/userName"));
+		Assert.Equal(got, Label(output, end + "getPvpPoint"));
+		Assert.Equal(total, Label(output, end + "totalPvpPoint"));
+		Assert.Equal(total, Label(output, "PvPRankPopup(Clone)/myInfo/pvpPoint"));
+	}
+
 	[Fact]
 	public void BattleWithASeedPlayerEndsInALossAndTakesPoints()
 	{
 		string dir = SpotTutorialDone();
-		string output = Play(dir, Lobby + TwoFishIn + "tap PvPAquariumPopup(Clone)/BackBtn\nwait 1\ntap PvPMatchBtn\nwait 40\nshow\n"
+		string output = Play(dir, Lobby + TwoFishIn + "tap PvPAquariumPopup(Clone)/BackBtn\nwait 1\ntap PvPMatchBtn\nwait 100\nshow\n"
 			+ "tap OtherLogBtn\nwait 2\nshow\ntap PvPBattleLogPopup(Clone)/BackBtn\nwait 1\ntap closeTouch\nwait 8\ntap PvPRankBtn\nwait 3\nshow\n", Mira);
-		const string Lose = "PvPResult(Clone)/PvPLosePopup(Clone)/";
-		Assert.Equal("Lena", Label(output, Lose + "enemyInfo/userName"));
-		Assert.Equal("-10", Label(output, Lose + "getPvpPoint"));
-		Assert.Equal("110", Label(output, Lose + "totalPvpPoint"));
+		AssertEnd(output, "PvPLosePopup", "-10", "110");
 		Assert.Equal("Lena's Battle Log", Label(output, "PvPBattleLogPopup(Clone)/title"));
-		Assert.Equal("Crucian Carp 44.00cm 2s", Label(output, "PvPBattleLogPopup(Clone)/sview/grid/000/logLb"));
-		Assert.Equal("110", Label(output, "PvPRankPopup(Clone)/myInfo/pvpPoint"));
+		Assert.Equal("Crucian Carp 44.00cm 8s", Label(output, "PvPBattleLogPopup(Clone)/sview/grid/000/logLb"));
 		string mira = File.ReadAllText(Path.Combine(dir, "server-state.json")).Split("\"Mira\"")[1];
 		Assert.Contains("\"lCount\": 1", mira);
 		Assert.Contains("\"pvpCount\": 8", mira);
+	}
+
+	// A cast, the hook held into the fight's first reel, reels (one hit each); ContinueBtn casts again.
+	static readonly string Fight = "hold BowController 0.1 0 300\nwait 3\nhold BattleUI(Clone)/reelController 0.7 0 300\nwait 0.3\n"
+		+ string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.35 0 300\nwait 0.3\n", 8));
+
+	[Fact]
+	public void BattleWonWithBetterGearThanTheSeedPlayersRaisesPoints()
+	{
+		// Mira's gear past Lena's: her rod at build-up 50, a hook that leaves a fish 1 HP, a line that holds a crazy fish
+		string dir = NewDataDir();
+		SeePartTutorials(dir);
+		JObject seed;
+		using (StreamReader r = new StreamReader(typeof(GameServer.Server).Assembly.GetManifestResourceStream("seed.json")))
+			seed = JObject.Parse(r.ReadToEnd());
+		JToken inven = seed["players"].First(p => (string)p["userName"] == "Mira")["inven"];
+		inven["rodData"][0]["rodBuildUpLV"] = 50;
+		inven["lureData"][0]["hookSetDMG"] = 100;
+		inven["lineData"][0]["crazyTEN"] = 100;
+		File.WriteAllText(Path.Combine(dir, "server-state.json"), new JObject { ["players"] = seed["players"] }.ToString());
+		const string Next = "wait 2\ntap ContinueBtn\nwait 2\n";
+		string output = Play(dir, Lobby + TwoFishIn + "tap PvPAquariumPopup(Clone)/BackBtn\nwait 1\ntap PvPMatchBtn\nwait 13\n" + Fight + Next + Fight + Next + Fight
+			+ "wait 6\nshow\ntap closeTouch\nwait 8\ntap PvPRankBtn\nwait 3\nshow\n", Mira);
+		AssertEnd(output, "PvPWinPopup", "10", "130");
+		JObject mira = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Mira");
+		Assert.Equal(1, (int)mira["pvp"]["wCount"]);
+		Assert.All(mira["pvp"]["fish_list"], f => Assert.Equal(9, (int)f["useCount"]));
 	}
 
 	[Fact]

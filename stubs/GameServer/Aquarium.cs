@@ -76,7 +76,7 @@ namespace GameServer
 						a = Ret(1, Wallet(info));
 					}
 					return;
-				case 1404: // a fish into the PvP tank's slot (the player's pvp.fish_list, as 9105 lists it): 2 a growing or locked fish, or a taken slot
+				case 1404: // a fish into the PvP tank's slot (the player's pvp.fish_list, as 9105 lists it), for 10 battles (PvPAquariumPopup.AddFish): 2 a growing or locked fish, or a taken slot
 					JArray pvpFish = (JArray)(p["pvp"]["fish_list"] ?? (p["pvp"]["fish_list"] = new JArray()));
 					if (fish == null || (int)fish["lockState"] == 1 || (int)fish["growState"] == 1 || pvpFish.Any(f => (int)f["slotNum"] == (int)q["slotNum"]))
 					{
@@ -85,7 +85,7 @@ namespace GameServer
 					}
 					bool big = (int)fish["growState"] == 2;
 					pvpFish.Add(new JObject { ["slotNum"] = q["slotNum"], ["fishID"] = fish["fishID"], ["rare"] = fish["appearID"], ["weight"] = fish[big ? "growWeight" : "fishWeight"],
-						["star"] = fish[big ? "growStar" : "fishStar"], ["growState"] = fish["growState"], ["useCount"] = 0 });
+						["star"] = fish[big ? "growStar" : "fishStar"], ["growState"] = fish["growState"], ["useCount"] = 10 });
 					fish.Remove();
 					p["pvp"]["pvp_fish_tank_we"] = pvpFish.Sum(f => (double)f["weight"]);
 					dirty = true;

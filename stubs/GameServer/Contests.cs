@@ -81,18 +81,17 @@ namespace GameServer
 					a = Ret(list.Count > 0 ? 1 : 2, new JObject { ["letterAlarm"] = letter > 0 ? 1 : 0, ["list"] = list });
 					break;
 				}
-				case 9301: // enter a running contest, once, for the entry energy (tournamentEnergy): 2 not running, 3 entered already, 4 not enough energy
+				case 9301: // enter a running contest, each entry for the entry energy (tournamentEnergy); the first keeps the player's entry: 2 not running, 4 not enough energy
 				{
 					int price = (int)state["answers"]["1110"]["tournamentEnergy"];
 					if (!running)
 						a = Ret(2);
-					else if (entry != null)
-						a = Ret(3);
 					else if (!Pay(info, 3, price))
 						a = Ret(4, Wallet(info));
 					else
 					{
-						Entries(p).Add(new JObject { ["tIndex"] = c["tIndex"], ["score"] = null });
+						if (entry == null)
+							Entries(p).Add(new JObject { ["tIndex"] = c["tIndex"], ["score"] = null });
 						dirty = true;
 						a = Ret(1, Wallet(info));
 					}

@@ -65,8 +65,9 @@ namespace GameServer
 					a = Ret(1, new JObject { ["myRanking"] = Array.IndexOf(ranked, p) + 1, ["rank_list"] = new JArray(ranked.Take(100).Select(o => UserCard(o,
 						new JObject { ["countryCode"] = state["countryCode"], ["pvpPoint"] = o["pvp"]["pvp_point"] }))) });
 					return;
-				case 9102: // a player's PvP tank
-					a = TankAnswer(other);
+				case 9102: // a player's PvP tank, a row for each slot (fishID 0 an empty one), as PvPUserInfoPopup and PvPAquaPreviewPopup read it
+					a = Ret(1, new JObject { ["fish_list"] = new JArray(Enumerable.Range(0, 3).Select(i => Tank(other).FirstOrDefault(f => (int)f["slotNum"] == i)
+						?? new JObject { ["slotNum"] = i, ["fishID"] = 0 })), ["totalWeight"] = other["pvp"]["pvp_fish_tank_we"] });
 					return;
 				case 9103: // a player's equipped rod, line and lure
 					JObject inven = (JObject)other["inven"], info = (JObject)other["info"];

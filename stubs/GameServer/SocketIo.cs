@@ -166,7 +166,7 @@ namespace GameServer
 		}
 
 		// PvP: two searching players are matched; one searching alone is matched after a few seconds with a seed player (the stored player with a
-		// PvP tank nearest in points), whose side the stand-in plays: ready at once, then a hit on its fish each second, half a fish's HP each.
+		// PvP tank nearest in points), whose side the stand-in plays: ready at once, then a hit on its fish each second, its rod's damage each.
 		// battle_ready from both starts the battle; fish_battle and pvp_echo are passed on; all fish caught or the time over ends it (battle_result).
 		void OnPvp(Conn c, string ev, JObject q)
 		{
@@ -267,7 +267,8 @@ namespace GameServer
 			OnPvp(bot, "battle_ready", Who(u));
 		}
 
-		// A hit on the seed player's current fish, as its client would send it: pvp_echo, or fish_battle once the fish is caught.
+		// A hit on the seed player's current fish, as its client would send it: pvp_echo, or fish_battle once the fish is caught. The hit is its equipped
+		// rod's damage in PvP (EncInvenRod.Damage: the rod's strength at its build-up less the fish's, raised by the rod's PvP option).
 		void PlayedTurn(Conn bot)
 		{
 			if (bot.foe == null || bot.fish == null)
@@ -275,18 +276,22 @@ namespace GameServer
 			JObject f = bot.fish.FirstOrDefault(x => (long)x["fishHP"] > 0);
 			if (f == null)
 				return;
-			long hp = (long)f["fishHP"], hit = Math.Max(1, (long)FishRow(f)["fishHP"] / 2);
+			JObject rod = Item((JObject)bot.user["inven"], "rod", (long)bot.user["info"]["onRodIDX"]);
+			JToken rodRow = Row("rodData", "rodID", (long)rod["rodID"]), row = FishRow(f);
+			double str = (double)rodRow["rodSTR"] + ((int)rod["rodBuildUpLV"] - 1) * (double)rodRow["buildUpSTR"];
+			long hp = (long)f["fishHP"], hit = Math.Max(1, (long)((str - ((double?)row["fishSTR"] ?? 1)) * ((double)rod["pvpAddDMG"] + 100) / 100));
 			if (hp > hit)
 			{
 				f["fishHP"] = hp - hit;
 				OnPvp(bot, "pvp_echo", new JObject { ["jsondata"] = new JObject { ["slotNum"] = f["slotNum"], ["fish_id"] = f["fishID"], ["remain_hp"] = hp - hit } });
 			}
-			else
-				OnPvp(bot, "fish_battle", new JObject { ["slotNum"] = f["slotNum"], ["fish_id"] = f["fishID"], ["damage"] = hp, ["battleResult"] = 1, ["battleTime"] = 2 });
+			else // its time: a hit a second
+				OnPvp(bot, "fish_battle", new JObject { ["slotNum"] = f["slotNum"], ["fish_id"] = f["fishID"], ["damage"] = hp, ["battleResult"] = 1,
+					["battleTime"] = ((long)row["fishHP"] + hit - 1) / hit });
 		}
 
 		// The end: more fish caught wins (+10 points), fewer loses (-10, not below 0), as many is a draw; each stored player keeps the record, the log (9108),
-		// the tank fish's use count and the PvP event's battle count.
+		// one use less of each tank fish and the PvP event's battle count.
 		void End(Conn c)
 		{
 			Conn foe = c.foe;
@@ -306,7 +311,7 @@ namespace GameServer
 				string count = win == 1 ? "wCount" : win == 0 ? "lCount" : "dCount";
 				v[count] = ((int?)v[count] ?? 0) + 1;
 				foreach (JToken t in TankOf(o.user))
-					t["useCount"] = (int)t["useCount"] + 1;
+					t["useCount"] = Math.Max(0, (int)t["useCount"] - 1);
 				if (o.user["event"] != null) // the PvP event's count of battles
 					o.user["event"]["pvpCount"] = (int)o.user["event"]["pvpCount"] + 1;
 				v["log"] = new JObject

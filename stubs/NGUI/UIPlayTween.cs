@@ -1,4 +1,4 @@
-// Replaces NGUI's UIPlayTween: plays the tweens on tweenTarget whose tweenGroup matches, calling onFinished (UIPlayTween.current set) when all have finished.
+// Replaces NGUI's UIPlayTween: plays the tweens on tweenTarget whose tweenGroup matches (from their start with resetOnPlay), calling onFinished (UIPlayTween.current set) when all have finished.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,6 +9,7 @@ public class UIPlayTween : MonoBehaviour
 
 	public GameObject tweenTarget;
 	public int tweenGroup = 0;
+	public bool resetOnPlay;	// each Play starts the tweens over
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	int mActive;
@@ -36,6 +37,7 @@ public class UIPlayTween : MonoBehaviour
 		foreach (UITweener tw in tweens)
 		{
 			tw.Play(forward);
+			if (resetOnPlay) tw.ResetToBeginning();
 			tw.onDone = OnTweenDone;
 		}
 	}
