@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static Player;
@@ -27,7 +28,7 @@ public class FishingTests
 	}
 
 	[Fact]
-	public void NewPlayerCatchesAFishThroughTheTutorialsAndSellsIt()
+	public void NewPlayerCatchesAFishThroughTheTutorialsSeesItsStarsAndNewStampAndSellsIt()
 	{
 		string dir = NewDataDir();
 		string output = Play(dir, JoinAsGuest + ToCasting + "hold touchBody 0.1 0 300\nwait 5\n" + Hook + Reel + "wait 3\n" + Girl
@@ -36,6 +37,10 @@ public class FishingTests
 		Assert.Equal("Bluegill", Label(output, "PvEResult(Clone)/mainBody/fishInfo/fishName"));
 		uint price = uint.Parse(Label(output, "PvEResult(Clone)/mainBody/fishInfo/price"));
 		Assert.Equal("20", Label(output, "PvEResult(Clone)/mainBody/fishInfo/exp"));
+		// the result's stars, one for each of the fish's, and the new stamp of a first catch
+		string result = output.Split("ToastManager/topToastIcon").Last(s => s.Contains("PvEResult(Clone)/mainBody/fishInfo/fishName"));
+		Assert.Equal(Regex.Matches(result, "fishInfo/st\\d").Count, Regex.Matches(result, "mainBody/stars/s\\d").Count);
+		Assert.Contains("PvEResult(Clone)/mainBody/newPos/newPlayer", result);
 		Assert.Contains("LobbyUI(Clone)/MainMenuUI", output.Substring(output.LastIndexOf("castingReady")));
 		// the caught fish touched gives its price once more (1202), the sale its price
 		Assert.Equal(price.ToString(), Label(output, "BattleUI(Clone)/winGetGoldLb"));
@@ -134,7 +139,7 @@ public class FishingTests
 		JObject kept = (JObject)p["aqua"]["fishData"].Last;
 		Assert.Equal(4, p["aqua"]["fishData"].Count());
 		Assert.Equal(2, (int)p["aqua"]["fishtankData"][0]["fishtankLV"]);
-		Assert.Equal((int)kept["fishStar"] + 1, (int)kept["growStar"]);
+		Assert.Equal(System.Math.Min(5, (int)kept["fishStar"] + 1), (int)kept["growStar"]);
 		JObject entry = (JObject)p["fishbook"]["fishbookData"].Single();
 		Assert.Equal((double)kept["fishWeight"], (double)entry["bestWeight"]);
 		Assert.Equal(1, (int)entry["getReward"]);
@@ -142,6 +147,31 @@ public class FishingTests
 		Assert.Equal("Break the fish's frenzy ??? times or more", Label(output, "HiddenCompletePopup(Clone)/q0/text"));
 		Assert.Equal(2, (int)p["quest"]["hiddenQuestState"]);
 		Assert.Equal("Hidden quest", (string)p["mail"]["letterData"].Last["title"]);
+	}
+
+	// Mira at Stone Rapids (her quest's sub-area) with gear that lands a fish in a few reels (as PvPChatTests gives her), and the wild Giant Catfish in her fish book as 1201 keeps it.
+	[Fact]
+	public void AWildFishIsCaughtAsWildAndCountsInItsFishBookAndCollectQuest()
+	{
+		string dir = MapTests.WithPlayer("mira.google", p =>
+		{
+			p["inven"]["rodData"][0]["rodBuildUpLV"] = 50;
+			p["inven"]["lureData"][0]["hookSetDMG"] = 100;
+			p["inven"]["lineData"][0]["crazyTEN"] = 100;
+			((JArray)p["fishbook"]["fishbookData"]).Add(new JObject { ["fishID"] = 4, ["appearID"] = 2, ["bestWeight"] = 90.5, ["bestStar"] = 2, ["getReward"] = 1 });
+		});
+		SeePartTutorials(dir);
+		string cast = "hold BowController 0.1 0 300\nwait 3\n" + string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.35 0 300\nwait 0.5\n", 20)) + "wait 3\nshow\ntap SellBtn\nwait 4\n";
+		string output = Play(dir, Download + "wait 3\ntap GoFishingBtn\nwait 8\ntap QuestInfoPopup(Clone)/BackBtn\nwait 1\n" + cast + cast + cast + "tap castingReady/BackBtn\nwait 8\n"
+			+ "tap MenuBtn\nwait 1\ntap CollectBtn\nwait 3\ntap area2/AreaBtn\nwait 2\nshow\ntap AreaCollectPopup(Clone)/BackBtn\nwait 1\ntap area2/QuestBtn\nwait 2\ntap 000/getRewardBtn\nwait 3\n", "mira.google");
+		// each result: the wild stamp on a Giant Catfish (appearance 2), on no other fish
+		foreach (string result in output.Split("ToastManager/topToastIcon").Where(s => s.Contains("PvEResult(Clone)/mainBody/fishInfo/fishName")))
+			Assert.Equal(result.Contains("fishName \"Giant Catfish\""), result.Contains("appearStamp [bad_wild]"));
+		Assert.Equal("Giant Catfish", Label(output, "AreaCollectPopup(Clone)/grid/000/fishName"));
+		Assert.Contains("AreaCollectPopup(Clone)/grid/000/best/bestWeight", output);
+		JObject mira = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Mira");
+		Assert.Equal(1, (int)mira["collect"]["collectData"].First(c => (int)c["questID"] == 2)["rewardStep"]);
+		Assert.DoesNotContain(mira["fishbook"]["fishbookData"], b => (int)b["fishID"] == 4 && (int)b["appearID"] != 2);
 	}
 
 	[Fact]

@@ -11,7 +11,7 @@ public class MapTests
 	const string OpenMap = Download + "wait 3\ntap MapSelectBtn\nwait 3\nshow\n";
 
 	// A data folder whose stored players are the seed's, with one of them changed.
-	static string WithPlayer(string socialID, Action<JToken> change)
+	internal static string WithPlayer(string socialID, Action<JToken> change)
 	{
 		string dir = NewDataDir();
 		JObject seed;
@@ -31,7 +31,8 @@ public class MapTests
 	[Fact]
 	public void ChoosingAndBoostingOpenASubAreaTakesItsPriceAndGoesFishingThere()
 	{
-		string dir = NewDataDir();
+		// 25 minutes left: the price's 10-minute step does not change while the test plays
+		string dir = WithPlayer("sora.google", p => p["info"]["openAreaTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 25 * 60000);
 		string output = Play(dir, OpenMap + "tap 200/sub1/unlockState/boostBtn\nwait 1\nshow\ntap yesButton\nwait 3\nshow\n"
 			+ "tap NewMapOpenPopup(Clone)/BackBtn\nwait 1\ntap 200/sub1\nwait 2\ntap fishbookBtn\nwait 2\nshow\ntap MapDetailPopup(Clone)/EnterBtn\nwait 8\nshow\n", "sora.google");
 		Assert.Contains("Grid/200/sub2/lockIcon [ico_lock]", output);

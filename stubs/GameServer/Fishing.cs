@@ -82,13 +82,13 @@ namespace GameServer
 					JToken tq = state["answers"]["1500"]["tutorialQuestData"].FirstOrDefault(t => (int)t["questID"] == (int)quest["tutorialQuestID"]);
 					JToken fish = (tq != null && (int)quest["tutorialQuestState"] == 0 ? fishes.FirstOrDefault(f => (int)f["fishID"] == (int)tq["fishID"]) : null)
 						?? fishes[dice.Next(fishes.Length)];
-					// the bait in use (while its effect lasts) makes a rare fish as likely as its rate says
+					// a wild fish comes as wild (2); else the bait in use (while its effect lasts) makes a rare fish as likely as its rate says
 					int baitEffect = (int?)p["remainBaitEffect"] ?? 0;
 					JToken bait = state["answers"]["1100"]["baitData"].FirstOrDefault(b => (int)b["baitID"] == ((int?)p["useBaitID"] ?? 0));
-					int appear = bait != null && baitEffect > 0 && dice.NextDouble() * 100 < (double)bait["rareFishAppearRate"] ? 1 : 0;
+					int appear = (int)fish["boss"] == 2 ? 2 : bait != null && baitEffect > 0 && dice.NextDouble() * 100 < (double)bait["rareFishAppearRate"] ? 1 : 0;
 					if (baitEffect > 0)
 						p["remainBaitEffect"] = baitEffect - 1;
-					int star = 1 + dice.Next(3);
+					int star = 1 + dice.Next(5);
 					Pay(info, 3, castingEnergy);
 					p["catch"] = new JObject
 					{
@@ -131,7 +131,8 @@ namespace GameServer
 						{
 							JToken qd = state["answers"]["1500"][k + "QuestData"].FirstOrDefault(m => (int)m["questID"] == (int)quest[k + "QuestID"]);
 							if (qd != null && (int)quest[k + "QuestState"] == 0 && (uint)qd["areaID"] == (uint)caught["areaID"]
-								&& ((int)qd["fishID"] == 0 || (int)qd["fishID"] == (int)caught["fishID"]) && (int)qd["fishStar"] <= (int)caught["fishStar"])
+								&& ((int)qd["fishID"] == 0 || (int)qd["fishID"] == (int)caught["fishID"]) && (int)qd["fishStar"] <= (int)caught["fishStar"]
+								&& ((int)qd["bigFishFlag"] == 0 || (int)caught["fishStar"] == 5) && ((int)qd["rareFishFlag"] == 0 || (int)caught["appearID"] == 1))
 							{
 								if (k == "main")
 									quest["mainQuestCount"] = (int)quest["mainQuestCount"] + 1;

@@ -1,6 +1,5 @@
 // Replaces NGUI's UIPlayTween: plays the tweens on tweenTarget whose tweenGroup matches, calling onFinished (UIPlayTween.current set) when all have finished;
 // resetOnPlay starts them from their beginning, disableWhenFinished turns the target off after a play in that direction.
-using System.Collections;
 using System.Collections.Generic;
 using AnimationOrTween;
 using UnityEngine;
@@ -58,18 +57,17 @@ public class UIPlayTween : MonoBehaviour
 		if ((int)disableWhenFinished == (nowDirection ? 1 : -1)) Target.SetActive(false);
 	}
 
-	public void DelayPlay(bool forward, float delay) { StartCoroutine(PlayLater(forward, delay)); }
+	bool mDelayForward;
 
-	IEnumerator PlayLater(bool forward, float delay)
-	{
-		yield return new WaitForSeconds(delay);
-		Play(forward);
-	}
+	// Plays after the delay, on a timer, so that a target that is off now is shown and played then.
+	public void DelayPlay(bool forward, float delay) { mDelayForward = forward; Invoke("PlayDelayed", delay); }
+
+	void PlayDelayed() { Play(mDelayForward); }
 
 	// Stops the tweens where they are; onFinished will not run for them.
 	public void Stop()
 	{
-		StopAllCoroutines();
+		CancelInvoke();
 		mActive = 0;
 		foreach (UITweener tw in Tweens()) { tw.enabled = false; tw.onDone = null; }
 	}

@@ -73,7 +73,7 @@ public class CollectListItem : ListItem
 
     public override void RefreshItem()
     {
-        fishbook = Collect.Instance.fishbooklist.GetFishbook(_fish.fishID, 0);
+        fishbook = Collect.Instance.fishbooklist.GetFishbook(_fish.fishID, _fish.isWild ? 2u : 0u);
 
         fishIcon.spriteName = ServerFishData.GetFishIconSpritename(_fish.fishID);
         
