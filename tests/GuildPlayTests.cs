@@ -140,6 +140,15 @@ public class GuildPlayTests
 	}
 
 	[Fact]
+	public void GuildFisherySpotListsItsFishAndTheAreasBoss()
+	{
+		string output = Play(NewDataDir(), Lobby + "tap GuildMapBtn\nwait 4\ntap 100/sub1\nwait 3\ntap fishbookBtn\nwait 2\nshow\n", Kai);
+		Assert.Equal("Willow Pier", Label(output, "GuildFishListPopup(Clone)/subareaName"));
+		// the spot's two fish, then the boss of its area (fish 101)
+		Assert.Equal(new[] { "Bluegill", "Crucian Carp", "Green Lake Pike" }, new[] { 1, 2, 3 }.Select(i => Label(output, "GuildFishListPopup(Clone)/fish" + i + "/fishName")));
+	}
+
+	[Fact]
 	public void BossFightKeepsTheDamageDealtWhenTheBossGetsAway()
 	{
 		// the hooked boss (900 of 1500 hit points) swims off the unreeled line

@@ -40,7 +40,7 @@ public class InventoryTests
 	{
 		string dir = NewDataDir();
 		string output = Play(dir, Download + "wait 3\n" + Inven + UpgradeFirstRod + "tap GoldUpgradeBtn\nwait 2\nshow\n", "mira.google");
-		Assert.Equal("+2", Label(output, "rodGrid/000/body/normbuildupLb"));
+		Assert.Equal("+2", Label(output, "rodGrid/000/body/normborder/normbuildupLb"));
 		Assert.Equal("122450", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
 		Assert.Equal("2", Label(output, "UpgradePopup(Clone)/txtMyFiberCount"));
 		Assert.Equal("Not enough Silk Fiber.", Label(output, "PopupComponent(Clone)/text"));
@@ -73,8 +73,8 @@ public class InventoryTests
 	{
 		string dir = MiraWith("\"rodBuildUpLV\": 2", "\"rodBuildUpLV\": 4");
 		string output = Play(dir, "wait 8\n" + Inven + UpgradeFirstRod, "mira.google");
-		Assert.Equal("+4", Label(output, "rodGrid/000/body/normbuildupLb"));
-		Assert.Equal("+5", Label(output, "UpgradePopup(Clone)/afterRodLine/upgradeLabel"));
+		Assert.Equal("+4", Label(output, "rodGrid/000/body/normborder/normbuildupLb"));
+		Assert.Equal("+5", Label(output, "UpgradePopup(Clone)/afterNormal/afterRodLine/upgradeLabel"));
 		Assert.Contains("\"rodBuildUpLV\": 5", File.ReadAllText(Path.Combine(dir, "server-state.json")));
 	}
 

@@ -97,6 +97,18 @@ public class QuestMailTests
 	}
 
 	[Fact]
+	public void MailRodComesAtItsFirstLevelAndIsUpgraded()
+	{
+		string dir = NewDataDir();
+		string output = Play(dir, JoinAsGuest + OpenMail + "tap 001/OpenBtn\nwait 2\ntap allgetBtn\nwait 3\ntap ItemMailPopup(Clone)/BackBtn\nwait 1\ntap 002/OpenBtn\nwait 2\n"
+			+ "tap allgetBtn\nwait 3\ntap ItemMailPopup(Clone)/BackBtn\nwait 1\ntap MailUI(Clone)/BackBtn\nwait 2\ntap InvenBtn\nwait 3\ntap HelpBackBtn\n"
+			+ "tap rodGrid/002\nwait 1\ntap rodLineInfoPopup/upgradeButton\nwait 2\ntap GoldUpgradeBtn\nwait 3\nshow\n");
+		Assert.Equal("+1", Label(output, "rodGrid/002/body/normborder/normbuildupLb"));
+		Assert.Equal("500", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+		Assert.Equal(2, (int)Stored(dir)["inven"]["rodData"].Last["rodBuildUpLV"]);
+	}
+
+	[Fact]
 	public void MailRodIsRefusedWhenTheRodInventoryIsFull()
 	{
 		string dir = NewDataDir();

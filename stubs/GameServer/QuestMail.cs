@@ -171,12 +171,12 @@ namespace GameServer
 			long i = mail["itemData"].Select(x => (long)x["itemIDX"]).DefaultIfEmpty(0).Max() + 1;
 			((JArray)mail["letterData"]).Add(new JObject { ["letterIDX"] = l, ["letterType"] = 1, ["checkRead"] = 0, ["title"] = title, ["document"] = text, ["shortCut"] = "",
 				["deleteTime"] = Now + 30L * 24 * 3600 * 1000 });
-			((JArray)mail["itemData"]).Add(new JObject { ["itemIDX"] = i, ["letterIDX"] = l, ["sortID"] = sort, ["itemID"] = id, ["buildUpLV"] = 0, ["option1ID"] = 0,
+			((JArray)mail["itemData"]).Add(new JObject { ["itemIDX"] = i, ["letterIDX"] = l, ["sortID"] = sort, ["itemID"] = id, ["buildUpLV"] = 1, ["option1ID"] = 0,
 				["option1Value"] = 0, ["option2ID"] = 0, ["option2Value"] = 0, ["option3ID"] = 0, ["option3Value"] = 0, ["amount"] = amount, ["received"] = 0 });
 		}
 
 		// Gives the player an item of any kind (the sortID of SortID); the fields GotchaResult reads, or null if its inventory is full.
-		JObject GiveSorted(JObject p, int sort, long id, long amount, int buildUp = 0)
+		JObject GiveSorted(JObject p, int sort, long id, long amount, int buildUp = 1)
 		{
 			JObject info = (JObject)p["info"], inven = (JObject)p["inven"];
 			JObject got = new JObject { ["sortID"] = sort, ["itemID"] = id, ["itemAmount"] = amount, ["invenIDX"] = 0 };
