@@ -166,7 +166,7 @@ public class FishingTests
 			+ "tap MenuBtn\nwait 1\ntap CollectBtn\nwait 3\ntap area2/AreaBtn\nwait 2\nshow\ntap AreaCollectPopup(Clone)/BackBtn\nwait 1\ntap area2/QuestBtn\nwait 2\ntap 000/getRewardBtn\nwait 3\n", "mira.google");
 		// each result: the wild stamp on a Giant Catfish (appearance 2), on no other fish
 		foreach (string result in output.Split("ToastManager/topToastIcon").Where(s => s.Contains("PvEResult(Clone)/mainBody/fishInfo/fishName")))
-			Assert.Equal(result.Contains("fishName \"Giant Catfish\""), result.Contains("appearStamp [bad_wild]"));
+			Assert.Equal(result.Contains("mainBody/fishInfo/fishName \"Giant Catfish\""), result.Contains("appearStamp [bad_wild]"));
 		Assert.Equal("Giant Catfish", Label(output, "AreaCollectPopup(Clone)/grid/000/fishName"));
 		Assert.Contains("AreaCollectPopup(Clone)/grid/000/best/bestWeight", output);
 		JObject mira = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir, "server-state.json")))["players"].First(p => (string)p["userName"] == "Mira");
