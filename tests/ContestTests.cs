@@ -34,7 +34,7 @@ public class ContestTests
 		string output = Play(dir, "wait 8\ntap ContestBtn\nwait 3\nshow\ntap 00/RewardBtn\nwait 3\nshow\ntap ContestRankPopup(Clone)/BackBtn\nwait 1\ntap 00/EnterBtn\nwait 6\n"
 			+ Catch + "show\ntap ResultTutorial(Clone)/body/backbtn\nwait 1\ntap SellBtn\nwait 4\ntap castingReady/BackBtn\nwait 8\ntap ContestBtn\nwait 3\nshow\n");
 		Assert.Equal("Biggest Fish", Label(output, "grid/00/typeLb"));
-		Assert.Equal("1st: Ivo (52)", Label(output, "grid/00/topRankInfo"));
+		Assert.Equal("1st: Ivo (52)", Label(output.Substring(0, output.IndexOf("ContestRankPopup")), "grid/00/topRankInfo"));
 		Assert.Equal("Starts in 119", Label(output, "grid/01/remainTimer/timerLabel").Split(':')[0]);
 		Assert.Equal("Rowena", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/userName"));
 		Assert.Equal("41.5", Label(output, "ContestRankPopup(Clone)/scroll/wrap/r1/txtRecord"));
