@@ -149,7 +149,7 @@ public class FishingTests
 		Assert.Equal("Hidden quest", (string)p["mail"]["letterData"].Last["title"]);
 	}
 
-	// Mira at Stone Rapids (her quest's sub-area) with gear that lands a fish in a few reels (as PvPChatTests gives her), and the wild Giant Catfish in her fish book as 1201 keeps it.
+	// Mira at Stone Rapids (her quest's sub-area) with gear that lands a fish in a few reels (as PvPChatTests gives her; a fish that still gets away is let go), and the wild Giant Catfish in her fish book as 1201 keeps it.
 	[Fact]
 	public void AWildFishIsCaughtAsWildAndCountsInItsFishBookAndCollectQuest()
 	{
@@ -161,7 +161,7 @@ public class FishingTests
 			((JArray)p["fishbook"]["fishbookData"]).Add(new JObject { ["fishID"] = 4, ["appearID"] = 2, ["bestWeight"] = 90.5, ["bestStar"] = 2, ["getReward"] = 1 });
 		});
 		SeePartTutorials(dir);
-		string cast = "hold BowController 0.1 0 300\nwait 3\n" + string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.35 0 300\nwait 0.5\n", 20)) + "wait 3\nshow\ntap SellBtn\nwait 4\n";
+		string cast = "hold BowController 0.1 0 300\nwait 3\n" + string.Concat(Enumerable.Repeat("hold BattleUI(Clone)/reelController 0.35 0 300\nwait 0.5\n", 20)) + "wait 3\nshow\ntap SellBtn\ntap FailPopup(Clone)/CloseBtn\nwait 4\n";
 		string output = Play(dir, Download + "wait 3\ntap GoFishingBtn\nwait 8\ntap QuestInfoPopup(Clone)/BackBtn\nwait 1\n" + cast + cast + cast + "tap castingReady/BackBtn\nwait 8\n"
 			+ "tap MenuBtn\nwait 1\ntap CollectBtn\nwait 3\ntap area2/AreaBtn\nwait 2\nshow\ntap AreaCollectPopup(Clone)/BackBtn\nwait 1\ntap area2/QuestBtn\nwait 2\ntap 000/getRewardBtn\nwait 3\n", "mira.google");
 		// each result: the wild stamp on a Giant Catfish (appearance 2), on no other fish
