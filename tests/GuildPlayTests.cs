@@ -169,8 +169,13 @@ public class GuildPlayTests
 		string output = Play(dir, Lobby + "tap BossBtn\nwait 4\ntap appear/sv/grid/000/GoBattleBtn\nwait 8\n" + CastAndAuto + "show\n"
 			+ "tap HiddenCompletePopup(Clone)/OkBtn\nwait 1\ntap CheckBtn\nwait 8\nshow\ntap BossUI(Clone)/BackBtn\nwait 2\n", Kai);
 		Assert.Equal("Crucian Carp", Label(output, "ResultBoss(Clone)/fishInfo/fishName"));
+		// a boss is a 5-star catch, new to Kai's fish book: the five stars, the big and new stamps, and the fish kept in the stored book
+		foreach (string shown in new[] { "stars/4", "bigPlayer", "newPlayer" })
+			Assert.Contains("ResultBoss(Clone)/" + shown + "\n", output);
 		Assert.Equal("20", Label(output, "BossUI(Clone)/end/sv/grid/000/rewardAmountLb"));
 		Assert.Contains("\"fishHP\": 0,", State(dir).Split("\"bossIDX\": 1,")[1].Split("\"bossIDX\"")[0]);
+		JObject kai = (JObject)JObject.Parse(State(dir))["players"].First(p => (int)p["userID"] == 1020);
+		Assert.Equal(5, (int)kai["fishbook"]["fishbookData"].First(b => (int)b["fishID"] == 2)["bestStar"]);
 	}
 
 	[Fact]

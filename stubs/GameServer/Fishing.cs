@@ -38,6 +38,17 @@ namespace GameServer
 			}
 		}
 
+		// The fish book: a new entry (fish and its appearance) is due for its reward; the best weight and star kept.
+		static void KeepInFishbook(JObject p, JToken caught)
+		{
+			JArray book = (JArray)p["fishbook"]["fishbookData"];
+			JObject entry = book.Children<JObject>().FirstOrDefault(b => (int)b["fishID"] == (int)caught["fishID"] && (int)b["appearID"] == (int)caught["appearID"]);
+			if (entry == null)
+				book.Add(entry = new JObject { ["fishID"] = caught["fishID"], ["appearID"] = caught["appearID"], ["bestWeight"] = 0, ["bestStar"] = 0, ["getReward"] = 1 });
+			entry["bestWeight"] = Math.Max((double)entry["bestWeight"], (double)caught["fishWeight"]);
+			entry["bestStar"] = Math.Max((int)entry["bestStar"], (int)caught["fishStar"]);
+		}
+
 		partial void Fishing(int num, JObject p, JObject q, ref JObject a)
 		{
 			if (p == null)
@@ -142,13 +153,7 @@ namespace GameServer
 						}
 						StartOpening(p);
 						caught["result"] = 1;
-						// the fish book: a new entry (fish and its appearance) is due for its reward; the best weight and star kept
-						JArray book = (JArray)p["fishbook"]["fishbookData"];
-						JObject entry = book.Children<JObject>().FirstOrDefault(b => (int)b["fishID"] == (int)caught["fishID"] && (int)b["appearID"] == (int)caught["appearID"]);
-						if (entry == null)
-							book.Add(entry = new JObject { ["fishID"] = caught["fishID"], ["appearID"] = caught["appearID"], ["bestWeight"] = 0, ["bestStar"] = 0, ["getReward"] = 1 });
-						entry["bestWeight"] = Math.Max((double)entry["bestWeight"], (double)caught["fishWeight"]);
-						entry["bestStar"] = Math.Max((int)entry["bestStar"], (int)caught["fishStar"]);
+						KeepInFishbook(p, caught);
 					}
 					else
 						p.Remove("catch");

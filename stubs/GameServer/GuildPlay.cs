@@ -283,7 +283,7 @@ namespace GameServer
 					}
 					break;
 				}
-				case 9230: // a boss fight's end (totalDamage): the damage kept, the boss caught at 0 hit points; 2 not the player's fight
+				case 9230: // a boss fight's end (totalDamage): the damage kept, the boss caught at 0 hit points (a 5-star catch in the fish book); 2 not the player's fight
 				{
 					JObject b = Bosses(g).Children<JObject>().FirstOrDefault(x => (long)x["bossIDX"] == (long?)q["bossIDX"]);
 					if (b == null || (long)b["fighter"] != (long)p["userID"] || (int)b["battleEnd"] == 1)
@@ -300,7 +300,11 @@ namespace GameServer
 					b["fighter"] = 0;
 					b["battleUserEnd"] = 0;
 					if ((long)b["fishHP"] == 0)
+					{
 						b["battleEnd"] = 1;
+						JToken fish = state["answers"]["1100"]["fishData"].First(f => (long)f["fishID"] == (long)b["fishID"]);
+						KeepInFishbook(p, new JObject { ["fishID"] = b["fishID"], ["appearID"] = 0, ["fishWeight"] = fish["fishWeight"] ?? 0, ["fishStar"] = 5 });
+					}
 					Bosses(g);
 					dirty = true;
 					a = Ret(1, new JObject { ["fishHP"] = b["fishHP"], ["fishHPMax"] = b["fishHPMax"] });
