@@ -20,12 +20,12 @@ public class BossResultWrapContent : UIWrapContent
 
     static int SortDamage(BossResultInfo a, BossResultInfo b)
     {
-        return a.damage <= b.damage ? 1 : -1;
+        return a.damage < b.damage ? 1 : (a.damage > b.damage ? -1 : 0);
     }
 	
     void OnInitializeRewardItem(GameObject go, int wrapIndex, int realIndex)
 	{
-		int idx = wrapIndex >= 0 ? wrapIndex : -wrapIndex;
+		int idx = realIndex >= 0 ? realIndex : -realIndex;
 
         if (ranks.Count == 0)
 		{
