@@ -42,6 +42,8 @@ public class GuildConfirm : MonoBehaviour
 		}
 		else
 		{
+			this.empty.cachedGameObject.SetActive(false);
+			this.prefab.SetActive(true);
 			for (int j = 0; j < GuildConfirm.confirmList.Count; j++)
 			{
 				GuildMemberListItem guildMemberListItem;
