@@ -137,7 +137,13 @@ public class GuildAttUI : StackableUI
 
 	private void OnReward(string json, int ret)
 	{
-		if (ret == 2)
+		if (ret == 1)
+		{
+			SingletonMonoBehaviour<NetworkManager>.Instance.InitQueue(new Action(this.RefreshInfo));
+			SingletonMonoBehaviour<NetworkManager>.Instance.Enqueue(GameManager.GameIP, 9200, 9231, new Action<string, int>(this.OnAttInfo), null, true, false, null);
+			SingletonMonoBehaviour<NetworkManager>.Instance.SendQueue();
+		}
+		else if (ret == 2)
 		{
 			Singleton<UserData>.Instance.GuildName = string.Empty;
 			this.Back();
