@@ -58,6 +58,10 @@ public class GuildSearchUI : StackableUI {
 		{
 			guildList = JsonUtility.FromJson<RecommendGuildList>(json);
 		}
+		if(guildList == null)
+		{
+			guildList = new RecommendGuildList();
+		}
 		cursor.SetActive(true);
 		RefreshList();
 		Open();
