@@ -95,7 +95,7 @@ public class GuildAreaWrapContent : UIWrapContent
         {
             if (areaId < 0)
             {
-                areaId = (int)areaCount - 1;
+                areaId = (int)areaCount + areaId;
             }
 
             if (areaId >= areaCount)
