@@ -34,6 +34,7 @@ public class LanguagePopup : DisappearPopupUI
                 toggle.Set(true, false);
             }
         }
+        _languageCode = Localization.language;
         Open();
     }
 
