@@ -73,8 +73,8 @@ public class QuestMailTests
 	public void MailIsReadItsRodTakenIntoTheInventoryAndALetterDeleted()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, JoinAsGuest + OpenMail + "show\ntap 002/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\nshow\ntap ReceiveBtn\nwait 1\nshow\nwait 1\n"
-			+ "tap ItemMailPopup(Clone)/BackBtn\nwait 1\ntap 000/OpenBtn\nwait 2\ntap DumpBtn\nwait 2\nshow\n");
+		string output = Play(dir, JoinAsGuest + OpenMail + "show\ntap 001/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\nshow\ntap ReceiveBtn\nwait 1\nshow\nwait 1\n"
+			+ "tap ItemMailPopup(Clone)/BackBtn\nwait 1\ntap 003/OpenBtn\nwait 2\ntap DumpBtn\nwait 2\nshow\n");
 		Assert.Equal("Carbon Rod", Label(output, "RodLineDetailPopup(Clone)/rodlistitem/rodName"));
 		Assert.Equal("You got Carbon Rod!", Label(output, "ToastManager/toast/mentLb"));
 		Assert.Contains("ItemMailPopup(Clone)/slot0/receiveMark", output);
@@ -89,7 +89,7 @@ public class QuestMailTests
 	public void MailItemTakenTwiceIsGivenOnce()
 	{
 		string dir = NewDataDir();
-		Play(dir, JoinAsGuest + OpenMail + "tap 002/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\ntap ReceiveBtn\nwait 2\ntap allgetBtn\nwait 3\n");
+		Play(dir, JoinAsGuest + OpenMail + "tap 001/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\ntap ReceiveBtn\nwait 2\ntap allgetBtn\nwait 3\n");
 		JObject inven = (JObject)Stored(dir)["inven"];
 		Assert.Equal(3, inven["rodData"].Count());
 		Assert.Equal(3, inven["lineData"].Count());
@@ -100,7 +100,7 @@ public class QuestMailTests
 	public void MailRodComesAtItsFirstLevelAndIsUpgraded()
 	{
 		string dir = NewDataDir();
-		string output = Play(dir, JoinAsGuest + OpenMail + "tap 001/OpenBtn\nwait 2\ntap allgetBtn\nwait 3\ntap ItemMailPopup(Clone)/BackBtn\nwait 1\ntap 002/OpenBtn\nwait 2\n"
+		string output = Play(dir, JoinAsGuest + OpenMail + "tap 002/OpenBtn\nwait 2\ntap allgetBtn\nwait 3\ntap ItemMailPopup(Clone)/BackBtn\nwait 1\ntap 001/OpenBtn\nwait 2\n"
 			+ "tap allgetBtn\nwait 3\ntap ItemMailPopup(Clone)/BackBtn\nwait 1\ntap MailUI(Clone)/BackBtn\nwait 2\ntap InvenBtn\nwait 3\ntap HelpBackBtn\n"
 			+ "tap rodGrid/002\nwait 1\ntap rodLineInfoPopup/upgradeButton\nwait 2\ntap GoldUpgradeBtn\nwait 3\nshow\n");
 		Assert.Equal("+1", Label(output, "rodGrid/002/body/normborder/normbuildupLb"));
@@ -117,7 +117,7 @@ public class QuestMailTests
 		JObject state = JObject.Parse(File.ReadAllText(file));
 		state["players"].Last["inven"]["rodInvenSize"] = 2;
 		File.WriteAllText(file, state.ToString());
-		string output = Play(dir, "wait 8\n" + OpenMail + "tap 002/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\ntap ReceiveBtn\nwait 2\nshow\n");
+		string output = Play(dir, "wait 8\n" + OpenMail + "tap 001/OpenBtn\nwait 2\ntap DetailBtn0\nwait 2\ntap ReceiveBtn\nwait 2\nshow\n");
 		Assert.Contains("mentLb \"Your inventory is full.\"", output);
 		JObject p = Stored(dir);
 		Assert.Equal(2, p["inven"]["rodData"].Count());

@@ -167,7 +167,7 @@ public class MailUI : StackableUI
 
     private static int SortMail(LetterData a, LetterData b)
     {
-        return a.deleteTime <= b.deleteTime ? -1 : 1;
+        return a.deleteTime.CompareTo(b.deleteTime);
     }
 
     public override void OnTop()
@@ -185,7 +185,7 @@ public class MailUI : StackableUI
     {
         if (ret == 1)
         {
-            int count = listitem.Count;
+            int count = listitem != null ? listitem.Count : 0;
             for (int i = 0; i < count; i++)
             {
                 RemoveLetter(listitem[0].IDX);
