@@ -203,6 +203,8 @@ public class AssetManager : SpawnMonoBehaviour<AssetManager>
             }
 			else
 			{
+				UIManager.Instance.EndLoad();
+				PopupManager.Instance.ShowPopup(string.Empty, Localization.Get("assetdownerror"), PopupType.OK, SortID.GOLD, 0, DownloadAssetBundleManifest);
 				yield break;
 			}
         }
