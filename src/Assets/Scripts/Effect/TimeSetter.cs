@@ -23,10 +23,7 @@ public class TimeSetter : UITweener
     //==============================================================
     protected override void OnUpdate(float factor, bool isFinished)
     {
-        if (!isFinished)
-        {
-            value = Mathf.Lerp(from, to, factor);
-        }
+        value = Mathf.Lerp(from, to, factor);
     }
     //==============================================================
     public override void SetStartToCurrentValue()
