@@ -75,7 +75,10 @@ public class FishSelectWrapContent : UIWrapContent
                 _orderedFish.Add(fi);
         }
 
-        _orderedFish.Sort(SortFishByWeight);
+        if (big)
+            _orderedFish.Sort(SortFishByWeight);
+        else
+            _orderedFish.Sort(SortFishByFishtankIDX);
 
         minIndex = -_orderedFish.Count;
     }
