@@ -155,7 +155,7 @@ public class MTimer : CachedMonoBehaviour {
 
         if (remainSecSet)
         {
-            if (ts.Hours * 60 * 60 + ts.Minutes * 60 + ts.Seconds <= remainSec)
+            if ((long)ts.Days * 24 * 60 * 60 + ts.Hours * 60 * 60 + ts.Minutes * 60 + ts.Seconds <= remainSec)
             {
                 remainSecSet = false;
                 m_format = remainFormat;
