@@ -100,6 +100,7 @@ public class MapDetailPopup : DisappearPopupUI {
 			List<QuestData> quests = SingletonMonoBehaviour<GameManager>.Instance.GetMainQuestDataOnSubArea(subarea_id);
 			int chapterCount = quests.FindIndex(t => t.questID == Singleton<Quest>.Instance.currentMainQuestID);                                
 
+			if ( chapterCount < 0 ) chapterCount = quests.Count;
 			questFillgage.fillAmount = (float)chapterCount / (float)quests.Count;
 			int cp = chapterCount * 100 / quests.Count;
 			if( cp == 100 ) {
