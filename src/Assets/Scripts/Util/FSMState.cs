@@ -11,7 +11,7 @@ namespace Norvemex {
         }
 
         public void AddTransition(Transition trans, FSMState state) {
-            if (states.Contains(state))
+            if (transitions.Contains(trans))
                 throw new Exception("already exist transition.");
             transitions.Add(trans);
             states.Add(state);
