@@ -24,6 +24,8 @@ public class SingletonMonoBehaviour<T> : CachedMonoBehaviour where T : MonoBehav
     {
         base.OnDestroy();
 
-        instance = null;
+        if (instance == this) {
+            instance = null;
+        }
     }
 }
