@@ -30,6 +30,8 @@ public class SpawnMonoBehaviour<T> : CachedMonoBehaviour where T : MonoBehaviour
     {
         base.OnDestroy();
 
-        instance = null;
+        if ((Object)instance == this) {
+            instance = null;
+        }
     }
 }
