@@ -94,17 +94,19 @@ public class GetPrizePopup : DisappearPopupUI
             }
         );
         
+        Vector3 startPos = UIButton.current != null ? UIButton.current.transform.position : icon.transform.position;
+
         if(this._sortID == SortID.GOLD)
         {
-            PopupManager.Instance.PlayGoldIn(UIButton.current.transform.position, Singleton<TopUserInfo>.Instance.userInfo.goldLabel.cachedTransform.position, Back);
+            PopupManager.Instance.PlayGoldIn(startPos, Singleton<TopUserInfo>.Instance.userInfo.goldLabel.cachedTransform.position, Back);
         }
         else if(this._sortID == SortID.JEWEL)
         {
-            PopupManager.Instance.PlayJewelIn(UIButton.current.transform.position, Singleton<TopUserInfo>.Instance.userInfo.jewelLabel.cachedTransform.position, Back);
+            PopupManager.Instance.PlayJewelIn(startPos, Singleton<TopUserInfo>.Instance.userInfo.jewelLabel.cachedTransform.position, Back);
         }
         else if(this._sortID == SortID.ENERGY)
         {
-            PopupManager.Instance.PlayEnergyIn(UIButton.current.transform.position, Singleton<TopUserInfo>.Instance.userInfo.currenEnergyLabel.cachedTransform.position, Back);
+            PopupManager.Instance.PlayEnergyIn(startPos, Singleton<TopUserInfo>.Instance.userInfo.currenEnergyLabel.cachedTransform.position, Back);
         }
         else if(this._sortID == SortID.NORMAL_GOTCHA || this._sortID == SortID.LUXURY_GOTCHA)
         {
