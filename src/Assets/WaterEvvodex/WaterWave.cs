@@ -49,7 +49,7 @@ public class WaterWave : MonoBehaviour {
         for (int i = 0; i < vertices.Length; i++)
         {
             Vector3 v = vertices[i];
-            float diff = (eye - v).magnitude;
+            float diff = (eye - transform.TransformPoint(v)).magnitude;
             if(diff < maxEyelength)
             {
                 float effectAmp1 = amp_1;
