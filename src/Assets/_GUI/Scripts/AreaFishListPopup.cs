@@ -37,7 +37,7 @@ public class AreaFishListPopup : DisappearPopupUI
         List<ServerFishData> fishes = SingletonMonoBehaviour<GameManager>.Instance.GetSubAreaFishsWithoutBoss(subarea_id);
 
         List<Collect.FishbookInfo> fish_books = new List<Collect.FishbookInfo>();
-        for(int i = 0; i < fishs.Count; ++i)
+        for(int i = 0; i < fishs.Count && i < fishes.Count; ++i)
         {
             fish_books.Clear();
 
