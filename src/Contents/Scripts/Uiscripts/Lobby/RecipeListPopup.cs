@@ -65,6 +65,7 @@ public class RecipeListPopup : PopupUI {
 
         instance = this;
         this._areaID = area_id;
+        UpdateBuyFlour();
         Open(depth);
 
         AreaNumLb.text = (_areaID / 100).ToString();
@@ -87,6 +88,7 @@ public class RecipeListPopup : PopupUI {
 
         instance = this;
         this._areaID = area_id;
+        UpdateBuyFlour();
         Open(target_panel, depth_diff);
 
         AreaNumLb.text = (_areaID / 100).ToString();
@@ -100,7 +102,10 @@ public class RecipeListPopup : PopupUI {
         {
             tutorial.StartTutorial();
         }
+    }
 
+    private void UpdateBuyFlour()
+    {
         ServerFlourData flourdata = GameManager.Instance.GetFlourDataByAreaID(_areaID);
         if( flourdata.areaID > StageManager.Instance.currentStageNumber )
         {
