@@ -126,6 +126,7 @@ public class FlourBuyPopup : DisappearPopupUI
         if (max_buy_count == 0)
         {
             Shop.ShowAskGoldShopPopup();
+            bBlockTouch = false;
         }
         else
         {
