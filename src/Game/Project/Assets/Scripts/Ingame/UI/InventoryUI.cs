@@ -820,6 +820,7 @@ public class InventoryUI : StackableUI {
             g.name = GameObjectUtil.GetDecimalStringThree(Inventory.Instance.rodInvenSize - 1);
             InvenRodListItem rod = g.GetComponent<InvenRodListItem>();
             rod.SetRod(null);
+            NGUITools.Destroy(lists[(int)Inventory.Instance.rodInvenSize - 1].cachedGameObject);
             lists[(int)Inventory.Instance.rodInvenSize - 1] = rod;
         }
         // 가방만 확장
@@ -847,6 +848,7 @@ public class InventoryUI : StackableUI {
             g.name = GameObjectUtil.GetDecimalStringThree(Inventory.Instance.lineInvenSize - 1);
             InvenRodListItem rod = g.GetComponent<InvenRodListItem>();
             rod.SetLine(null);
+            NGUITools.Destroy(lists[(int)Inventory.Instance.lineInvenSize - 1].cachedGameObject);
             lists[(int)Inventory.Instance.lineInvenSize - 1] = rod;
         }
 
@@ -875,6 +877,7 @@ public class InventoryUI : StackableUI {
             g.name = GameObjectUtil.GetDecimalStringThree(Inventory.Instance.lureInvenSize - 1);
             InvenLureListItem lure = g.GetComponent<InvenLureListItem>();
             lure.SetLure(null);
+            NGUITools.Destroy(lists[(int)Inventory.Instance.lureInvenSize - 1].cachedGameObject);
             lists[(int)Inventory.Instance.lureInvenSize - 1] = lure;
         }
         // 가방만 확장
