@@ -247,7 +247,7 @@ public class MainQuestListItem : ListItem
 		{
 			case 1:
 				{
-					Singleton<StageManager>.Instance.currentStageNumber = _data.areaID;
+					Singleton<StageManager>.Instance.currentStageNumber = Singleton<Quest>.Instance.MaxSubAreaID;
 					UIManager.PopStackableTo(StackableUI.mainUI);
 					GameManager.gameMode = GameMode.PVE;
 
@@ -371,6 +371,7 @@ public class MainQuestListItem : ListItem
 
 		if (levelup)
 		{
+			levelup = false;
 			LevelupPopup.Create();
 		}
 
