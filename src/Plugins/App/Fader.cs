@@ -21,7 +21,7 @@ public class Fader : MonoBehaviour
 
     public void StartFadeIn(float time, OnFadeFinished finished = null)
     {
-        if (!enabled)
+        if (!gameObject.activeSelf)
         {
             gameObject.SetActive(true);
         }
