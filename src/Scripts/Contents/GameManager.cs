@@ -432,9 +432,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
     public List<CollectRewardData> GetCollectRewardDataOnArea(uint area_id)
     {
-        int start = collectDataList.questData.FindIndex(t => t.areaID == area_id);
-        int end = collectDataList.questData.FindLastIndex(t => t.areaID == area_id);
-        return collectDataList.rewardData.FindAll(t => (long)t.questID >= start && (long)t.questID <= end);
+        return collectDataList.rewardData.FindAll(t => collectDataList.questData.Exists(q => q.questID == t.questID && q.areaID == area_id));
     }
 
     public ServerBaitData GetBaitDataByID(uint bid)
