@@ -47,6 +47,8 @@ public class ServerFisheryData
     {
 		get
         {
+			if (Singleton<UserData>.Instance.Strength <= standardSTR)
+				return 2;
 			uint diff = (standardHP / (Singleton<UserData>.Instance.Strength - standardSTR));
 
 			if (diff <= 150)
