@@ -20,7 +20,7 @@ public class ContestRankWrapContent : UIWrapContent
 
 	void OnInitializeRewardItem(GameObject go, int wrapIndex, int realIndex)
 	{
-		int n = (wrapIndex >= 0 ? wrapIndex : -wrapIndex) ;
+		int n = (realIndex >= 0 ? realIndex : -realIndex) ;
 		
 		if(ranks.Count == 0)
 		{
