@@ -77,7 +77,7 @@ public class ShopListItem : ListItem
 		if (_goodsInfo.paySortID == 99)
 		{
 			SingletonMonoBehaviour<IAPManager>.Instance.Purchase(_goodsInfo.goodsID, _goodsInfo.productID);
-		} else if (_goodsInfo.paySortID == 2)
+		} else if (_goodsInfo.paySortID == 1 || _goodsInfo.paySortID == 2)
 		{
 			ShopAskPopup.Create((SortID)_goodsInfo.getSortID, (uint)_goodsInfo.getID, (uint)_goodsInfo.getAmount, (SortID)_goodsInfo.paySortID, (uint)_goodsInfo.payAmount, BuyConfirm);
 		}
