@@ -137,7 +137,7 @@ public class UserInfoUI : MonoBehaviour {
 	public void OnEnergyChanged(ushort value)
 	{
 		Energy = value;
-		if(Singleton<UserData>.Instance.IsFullEnergy)
+		if(Singleton<UserData>.Instance.IsFullEnergy && chargeTimer != null)
 		{
 			chargeTimer.TimerLabel = "MAX";
 		}
