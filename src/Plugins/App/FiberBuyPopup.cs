@@ -102,6 +102,7 @@ public class FiberBuyPopup : DisappearPopupUI
         if (max_buy_count == 0)
         {
             Shop.ShowAskGoldShopPopup();
+            bBlockTouch = false;
         }
         else
         {
