@@ -60,7 +60,7 @@ public class AppearFishListPopup : DisappearPopupUI
         }
 
 
-        for (int i = 0; i < fishs.Length; ++i)
+        for (int i = 0; i < fishs.Length && i < fishsList.Count; ++i)
         {
             fishs[i].SetFish(fishsList[i]);
         }
