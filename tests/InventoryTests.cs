@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using static Player;
@@ -85,6 +86,23 @@ public class InventoryTests
 		Assert.Equal("250", Label(output, "FlourBuyPopup(Clone)/chargeLb"));
 		Assert.Equal("13", Label(output, "flour1/amountLb"));
 		Assert.Equal("123200", Label(output, "TopUserInfo(Clone)/userInfo/goldLabel"));
+	}
+
+	[Fact]
+	public void FlourWithTooLittleGoldAsksForTheShopAndItsPopupStillCloses()
+	{
+		string output = Play(MiraWith("\"userGold\": 123450", "\"userGold\": 10"), "wait 8\n" + Inven + "tap tabs/baitmat\nwait 1\ntap flour1/buyBtn\nwait 2\ntap BuyBtn\nwait 1\nshow\n"
+			+ "tap noButton\nwait 1\ntap FlourBuyPopup(Clone)/BackBtn\nwait 2\nshow\n", "mira.google");
+		Assert.Equal("Not enough gold. Go to the shop?", Label(output, "PopupComponent(Clone)/text"));
+		Assert.DoesNotContain("FlourBuyPopup", output.Substring(output.LastIndexOf("Go to the shop?")));
+	}
+
+	[Fact]
+	public void ExpandingTheLureBagAddsOnlyItsNewSlots()
+	{
+		string output = Play(NewDataDir(), Download + "wait 3\n" + Inven + "tap tabs/lure\nwait 1\ntap lureGrid/999\nwait 1\ntap yesButton\nwait 2\nshow\n", "mira.google");
+		Assert.Equal("2/9", Label(output, "InventoryUI(Clone)/invenCount"));
+		Assert.Equal(9, Regex.Matches(output, @"lureGrid/\d{3}/bg ").Count);
 	}
 
 	[Fact]
