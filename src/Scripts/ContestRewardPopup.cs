@@ -10,7 +10,7 @@ public class ContestRewardPopup : DisappearPopupUI
 
 	static int SortReward(Contest.TournamentReward a, Contest.TournamentReward b)
 	{
-		return a.stRank <= b.stRank ? -1 : 1 ;
+		return a.stRank.CompareTo(b.stRank) ;
 	}
 	public static void Create(int dp, byte etype)
 	{
