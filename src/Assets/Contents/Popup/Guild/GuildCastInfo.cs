@@ -31,29 +31,28 @@ public class GuildCastInfo : MonoBehaviour
 
 	private void OnEnable()
 	{
-		int num = 10 - Singleton<StageManager>.Instance.guildCastingCount;
-		int num2 = num;
-		for (int i = 0; i < num; i++)
+		int castsDone = 10 - Singleton<StageManager>.Instance.guildCastingCount;
+		for (int i = 0; i < castsDone; i++)
 		{
 			this.lights[i].color = this.catchedColor;
 			this.lightsBack[i].gradientTop = this.catchedTopColor;
 			this.lightsBack[i].gradientBottom = this.catchedBtColor;
 		}
-		for (int j = num; j < 10; j++)
+		for (int j = castsDone; j < 10; j++)
 		{
-			this.lights[j].color = ((j != num2) ? this.noCatchColor : this.readyColor);
-			this.lightsBack[j].gradientTop = ((j != num2) ? this.noCatchTopColor : this.readyTopColor);
-			this.lightsBack[j].gradientBottom = ((j != num2) ? this.noCatchBtColor : this.readyBtColor);
+			this.lights[j].color = ((j != castsDone) ? this.noCatchColor : this.readyColor);
+			this.lightsBack[j].gradientTop = ((j != castsDone) ? this.noCatchTopColor : this.readyTopColor);
+			this.lightsBack[j].gradientBottom = ((j != castsDone) ? this.noCatchBtColor : this.readyBtColor);
 		}
-		if (num == 10)
+		if (castsDone == 10)
 		{
 			this.focus.gameObject.SetActive(false);
 		}
 		else
 		{
-			this.focus.parent = this.lights[num2].cachedTransform;
+			this.focus.parent = this.lights[castsDone].cachedTransform;
 			this.focus.localPosition = Vector3.zero;
-			NGUITools.MarkParentAsChanged(this.lights[num2].cachedGameObject);
+			NGUITools.MarkParentAsChanged(this.lights[castsDone].cachedGameObject);
 		}
 	}
 }

@@ -55,8 +55,8 @@ public class ProfileInfo : CachedMonoBehaviour
 			this.sprite.cachedGameObject.SetActive(false);
 			if (socialType == 3)
 			{
-				bool flag = false;
-				Texture profile = Singleton<ProfileManager>.Instance.GetProfile((SOCIAL_TYPE)socialType, socialidx, ref flag);
+				bool notLoaded = false;
+				Texture profile = Singleton<ProfileManager>.Instance.GetProfile((SOCIAL_TYPE)socialType, socialidx, ref notLoaded);
 				if (profile == null)
 				{
 					if (base.cachedGameObject.activeInHierarchy)
@@ -76,9 +76,9 @@ public class ProfileInfo : CachedMonoBehaviour
 			}
 			else if (socialType == 1)
 			{
-				bool flag2 = false;
-				Texture profile2 = Singleton<ProfileManager>.Instance.GetProfile((SOCIAL_TYPE)socialType, socialidx, ref flag2);
-				if (profile2 == null)
+				bool notLoaded = false;
+				Texture profile = Singleton<ProfileManager>.Instance.GetProfile((SOCIAL_TYPE)socialType, socialidx, ref notLoaded);
+				if (profile == null)
 				{
 					if (base.cachedGameObject.activeInHierarchy)
 					{
@@ -92,7 +92,7 @@ public class ProfileInfo : CachedMonoBehaviour
 				else
 				{
 					this.texture.cachedGameObject.SetActive(true);
-					this.texture.mainTexture = profile2;
+					this.texture.mainTexture = profile;
 				}
 			}
 		}

@@ -15,10 +15,9 @@ public class ProfileManager : Singleton<ProfileManager>
 
 	public void AddProfile(SOCIAL_TYPE stype, string key, Texture value)
 	{
-		SOCIAL_TYPE sOCIAL_TYPE = stype;
-		if (sOCIAL_TYPE != SOCIAL_TYPE.FACEBOOK)
+		if (stype != SOCIAL_TYPE.FACEBOOK)
 		{
-			if (sOCIAL_TYPE != SOCIAL_TYPE.GOOGLE)
+			if (stype != SOCIAL_TYPE.GOOGLE)
 			{
 			}
 			else if (this.googleProfile.ContainsKey(key))
@@ -40,42 +39,40 @@ public class ProfileManager : Singleton<ProfileManager>
 		}
 	}
 
-	public Texture GetProfile(SOCIAL_TYPE stype, string key, ref bool df)
+	public Texture GetProfile(SOCIAL_TYPE stype, string key, ref bool notLoaded)
 	{
-		SOCIAL_TYPE sOCIAL_TYPE = stype;
-		if (sOCIAL_TYPE != SOCIAL_TYPE.FACEBOOK)
+		if (stype != SOCIAL_TYPE.FACEBOOK)
 		{
-			if (sOCIAL_TYPE != SOCIAL_TYPE.GOOGLE)
+			if (stype != SOCIAL_TYPE.GOOGLE)
 			{
-				df = false;
+				notLoaded = false;
 				return null;
 			}
 			if (this.googleProfile.ContainsKey(key))
 			{
-				df = false;
+				notLoaded = false;
 				return this.googleProfile[key];
 			}
-			df = true;
+			notLoaded = true;
 			return null;
 		}
 		else
 		{
 			if (this.facebookProfile.ContainsKey(key))
 			{
-				df = false;
+				notLoaded = false;
 				return this.facebookProfile[key];
 			}
-			df = true;
+			notLoaded = true;
 			return null;
 		}
 	}
 
 	public void RemoveProfile(SOCIAL_TYPE stype, string key)
 	{
-		SOCIAL_TYPE sOCIAL_TYPE = stype;
-		if (sOCIAL_TYPE != SOCIAL_TYPE.FACEBOOK)
+		if (stype != SOCIAL_TYPE.FACEBOOK)
 		{
-			if (sOCIAL_TYPE != SOCIAL_TYPE.GOOGLE)
+			if (stype != SOCIAL_TYPE.GOOGLE)
 			{
 				return;
 			}

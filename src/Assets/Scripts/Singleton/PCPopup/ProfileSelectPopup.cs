@@ -57,12 +57,12 @@ public class ProfileSelectPopup : DisappearPopupUI
 		List<Transform> childList = this.icoList.GetChildList();
 		for (int i = 0; i < childList.Count; i++)
 		{
-			ProfileInfo componentInChildren = childList[i].GetComponent<ProfileInfo>();
-			bool flag = false;
-			bool flag2 = componentInChildren.hasFocus;
+			ProfileInfo profile = childList[i].GetComponent<ProfileInfo>();
+			bool selected = false;
+			bool focused = profile.hasFocus;
 			if (i >= this.profile_count)
 			{
-				componentInChildren.cachedGameObject.SetActive(false);
+				profile.cachedGameObject.SetActive(false);
 			}
 			else
 			{
@@ -72,89 +72,89 @@ public class ProfileSelectPopup : DisappearPopupUI
 					{
 						if (this.profileType == 1)
 						{
-							flag = true;
-							flag2 = true;
+							selected = true;
+							focused = true;
 						}
 						else
 						{
-							if (flag2)
+							if (focused)
 							{
 								this.focus.gameObject.SetActive(false);
 							}
-							flag2 = false;
+							focused = false;
 						}
-						componentInChildren.SetProfile(1, 0, flag2);
+						profile.SetProfile(1, 0, focused);
 					}
 					else if (i < 6)
 					{
 						if (this.profileType == 0 && this.profileID == i - 1)
 						{
-							flag = true;
-							flag2 = true;
+							selected = true;
+							focused = true;
 						}
 						else
 						{
-							if (flag2)
+							if (focused)
 							{
 								this.focus.gameObject.SetActive(false);
 							}
-							flag2 = false;
+							focused = false;
 						}
-						componentInChildren.SetProfile(0, i - 1, flag2);
+						profile.SetProfile(0, i - 1, focused);
 					}
 					else
 					{
 						if (this.profileType == 2 && this.profileID == i - 5)
 						{
-							flag = true;
-							flag2 = true;
+							selected = true;
+							focused = true;
 						}
 						else
 						{
-							if (flag2)
+							if (focused)
 							{
 								this.focus.gameObject.SetActive(false);
 							}
-							flag2 = false;
+							focused = false;
 						}
-						componentInChildren.SetProfile(2, i - 5, flag2);
+						profile.SetProfile(2, i - 5, focused);
 					}
 				}
 				else if (i < 5)
 				{
 					if (this.profileType == 0 && this.profileID == i)
 					{
-						flag = true;
-						flag2 = true;
+						selected = true;
+						focused = true;
 					}
 					else
 					{
-						if (flag2)
+						if (focused)
 						{
 							this.focus.gameObject.SetActive(false);
 						}
-						flag2 = false;
+						focused = false;
 					}
-					componentInChildren.SetProfile(0, i, flag2);
+					profile.SetProfile(0, i, focused);
 				}
 				else
 				{
 					if (this.profileType == 2 && this.profileID == i - 4)
 					{
-						flag = true;
-						flag2 = true;
+						selected = true;
+						focused = true;
 					}
 					else
 					{
-						if (flag2)
+						if (focused)
 						{
 							this.focus.gameObject.SetActive(false);
 						}
-						flag2 = false;
+						focused = false;
 					}
-					componentInChildren.SetProfile(2, i - 4, flag2);
+					profile.SetProfile(2, i - 4, focused);
 				}
-				if (flag)
+				if (selected)
 				{
 					this.focus.parent = childList[i].transform;
 					this.focus.localPosition = Vector3.zero;

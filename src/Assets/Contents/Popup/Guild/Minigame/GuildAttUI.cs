@@ -58,8 +58,8 @@ public class GuildAttUI : StackableUI
 		this.attdone.SetActive(serverDay.Equals(this.ainfo.my_att_day));
 		this.attdoneEffect.SetActive(this.attdone.activeSelf);
 		this.rewarddone.SetActive(this.ainfo.my_att_get_count == 5);
-		bool flag = false;
-		bool flag2 = false;
+		bool todayShown = false;
+		bool yesterdayShown = false;
 		for (int i = 0; i < this.ainfo.guild_att_list.Count; i++)
 		{
 			GuildAttendInfo.GuildAttend guildAttend = this.ainfo.guild_att_list[i];
@@ -72,7 +72,7 @@ public class GuildAttUI : StackableUI
 					this.ainfo.guild_att_list[i].allCount,
 					this.ainfo.guild_att_list[i].Ratio
 				});
-				flag = true;
+				todayShown = true;
 			}
 			else
 			{
@@ -82,16 +82,16 @@ public class GuildAttUI : StackableUI
 					this.ainfo.guild_att_list[i].allCount,
 					this.ainfo.guild_att_list[i].Ratio
 				});
-				flag2 = true;
+				yesterdayShown = true;
 			}
 		}
-		if (!flag)
+		if (!todayShown)
 		{
 			this.todayRatio.uiLabel.text = "0%";
 			this.manyProgress.value = 0f;
 			this.manyProgress.thumb.gameObject.SetActive(false);
 		}
-		if (!flag2)
+		if (!yesterdayShown)
 		{
 			this.yesterRatio.uiLabel.text = "0%";
 		}
