@@ -138,8 +138,8 @@ public class PvPUserInfoPopup : PopupUI
 
 					if (i < datalist.Length)
 					{
-						Dictionary<string, object> dictionary2 = datalist[i];
-						int slot = MUtil.SafeGetValue<int>(dictionary2, "slotNum");
+						Dictionary<string, object> fish = datalist[i];
+						int slot = MUtil.SafeGetValue<int>(fish, "slotNum");
 
 						if (i == slot)
 						{
@@ -148,13 +148,13 @@ public class PvPUserInfoPopup : PopupUI
 							//슬롯번호
 							vi.slotNum = (byte)i;
 							//별
-							vi.star = MUtil.SafeGetValue<byte>(dictionary2, "star");
+							vi.star = MUtil.SafeGetValue<byte>(fish, "star");
 							//물고기 무게
-							vi.weight = MUtil.SafeGetValue<float>(dictionary2, "weight");
+							vi.weight = MUtil.SafeGetValue<float>(fish, "weight");
 							//물고기 아이디
-							vi.fishID = MUtil.SafeGetValue<uint>(dictionary2, "fishID");
-							vi.growState = (byte)MUtil.SafeGetValue<int>(dictionary2, "growState");
-							vi.Rare = (MUtil.SafeGetValue<byte>(dictionary2, "rare") == 1 ? true : false);
+							vi.fishID = MUtil.SafeGetValue<uint>(fish, "fishID");
+							vi.growState = (byte)MUtil.SafeGetValue<int>(fish, "growState");
+							vi.Rare = (MUtil.SafeGetValue<byte>(fish, "rare") == 1 ? true : false);
 							if (vi.fishID == 0)
 							{
 								fishs[i].Empty = true;

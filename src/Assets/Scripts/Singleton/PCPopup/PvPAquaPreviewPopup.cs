@@ -78,8 +78,8 @@ public class PvPAquaPreviewPopup : PopupUI
 		if (ret == 1)
 		{
 			Dictionary<string, object> dictionaryByJson = MUtil.GetDictionaryByJson(json);
-			Dictionary<string, object>[] array = dictionaryByJson["fish_list"] as Dictionary<string, object>[];
-			if (array == null || array.Length == 0)
+			Dictionary<string, object>[] fishList = dictionaryByJson["fish_list"] as Dictionary<string, object>[];
+			if (fishList == null || fishList.Length == 0)
 			{
 				for (int i = 0; i < this.fishs.Length; i++)
 				{
@@ -91,14 +91,14 @@ public class PvPAquaPreviewPopup : PopupUI
 				for (int j = 0; j < this.fishs.Length; j++)
 				{
 					this.fishs[j].Empty = true;
-					if (j < array.Length)
+					if (j < fishList.Length)
 					{
-						Dictionary<string, object> dictionary = array[j];
-						int num = MUtil.SafeGetValue<int>(dictionary, "slotNum");
-						if (j == num)
+						Dictionary<string, object> fish = fishList[j];
+						int slot = MUtil.SafeGetValue<int>(fish, "slotNum");
+						if (j == slot)
 						{
-							this.fishs[num].Empty = false;
-							this.fishs[num].SetPvPFish(MUtil.SafeGetValue<uint>(dictionary, "fishID"), MUtil.SafeGetValue<float>(dictionary, "weight"), MUtil.SafeGetValue<byte>(dictionary, "star"), MUtil.SafeGetValue<byte>(dictionary, "rare") == 1, MUtil.SafeGetValue<byte>(dictionary, "wild") == 1);
+							this.fishs[slot].Empty = false;
+							this.fishs[slot].SetPvPFish(MUtil.SafeGetValue<uint>(fish, "fishID"), MUtil.SafeGetValue<float>(fish, "weight"), MUtil.SafeGetValue<byte>(fish, "star"), MUtil.SafeGetValue<byte>(fish, "rare") == 1, MUtil.SafeGetValue<byte>(fish, "wild") == 1);
 						}
 					}
 				}

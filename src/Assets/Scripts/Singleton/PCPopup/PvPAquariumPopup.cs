@@ -18,17 +18,17 @@ public class PvPAquariumPopup : DisappearPopupUI
 			{
 				return null;
 			}
-			byte[] array = new byte[3 - this.fish_list.Count];
-			int num = 0;
+			byte[] emptySlots = new byte[3 - this.fish_list.Count];
+			int count = 0;
 			for (int i = 0; i < 3; i++)
 			{
 				int index = this.fish_list.FindIndex((PvPFishTankInfo t) => t.slotNum == i);
 				if (index == -1)
 				{
-					array[num++] = (byte)i;
+					emptySlots[count++] = (byte)i;
 				}
 			}
-			return array;
+			return emptySlots;
 		}
 	}
 
@@ -85,12 +85,12 @@ public class PvPAquariumPopup : DisappearPopupUI
 
 	public void OnOrderChange(byte from, byte to)
 	{
-		int b = this.fishs.fish_list.FindIndex((PvPFishTankInfo t) => t.slotNum == from);
-		int num = this.fishs.fish_list.FindIndex((PvPFishTankInfo t) => t.slotNum == to);
-		this.fishs.fish_list[b].slotNum = to;
-		if (num > -1)
+		int fromIndex = this.fishs.fish_list.FindIndex((PvPFishTankInfo t) => t.slotNum == from);
+		int toIndex = this.fishs.fish_list.FindIndex((PvPFishTankInfo t) => t.slotNum == to);
+		this.fishs.fish_list[fromIndex].slotNum = to;
+		if (toIndex > -1)
 		{
-			this.fishs.fish_list[num].slotNum = from;
+			this.fishs.fish_list[toIndex].slotNum = from;
 		}
 		this.RefreshList();
 	}
@@ -145,25 +145,25 @@ public class PvPAquariumPopup : DisappearPopupUI
 
 	private void RefreshList()
 	{
-		float num = 0f;
+		float weight = 0f;
 		for (int i = 0; i < this.slots.Length; i++)
 		{
-			PvPFishTankInfo pvPFishTankInfo = this.fishs.fish_list.Find((PvPFishTankInfo t) => t.slotNum == this.slots[i].slotNum);
-			if (pvPFishTankInfo != null)
+			PvPFishTankInfo fish = this.fishs.fish_list.Find((PvPFishTankInfo t) => t.slotNum == this.slots[i].slotNum);
+			if (fish != null)
 			{
-				num += pvPFishTankInfo.weight;
+				weight += fish.weight;
 			}
-			this.slots[i].SetPvPFish(pvPFishTankInfo);
+			this.slots[i].SetPvPFish(fish);
 		}
 		if (ConfigUI.FeetOn)
 		{
 			this.totalWeight.textFormat = "{0:n2}ft";
-			this.totalWeight.text = Fish.GetFeet(num) * 0.01f;
+			this.totalWeight.text = Fish.GetFeet(weight) * 0.01f;
 		}
 		else
 		{
 			this.totalWeight.textFormat = "{0:n2}cm";
-			this.totalWeight.text = Fish.GetWeight(num) * 0.01f;
+			this.totalWeight.text = Fish.GetWeight(weight) * 0.01f;
 		}
 	}
 

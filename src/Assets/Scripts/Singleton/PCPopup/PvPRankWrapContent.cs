@@ -25,12 +25,12 @@ public class PvPRankWrapContent : UIWrapContent
 
 	private void OnInitializeRankItem(GameObject go, int wrapIndex, int realIndex)
 	{
-		int num = realIndex * -1;
-		if (num < this.rankList.Count)
+		int index = realIndex * -1;
+		if (index < this.rankList.Count)
 		{
 			go.SetActive(true);
 			RankerListItem component = go.GetComponent<RankerListItem>();
-			component.SetRankUser(this.rankList[num], num + 1, false);
+			component.SetRankUser(this.rankList[index], index + 1, false);
 		}
 		else
 		{
