@@ -428,50 +428,49 @@ public class FishData : MonoBehaviour
 		{
 			return;
 		}
-		bool flag;
-		float num = Singleton<UserData>.Instance.Damage(this.attribute.STR, this.attribute.Rare, this.isFever, out flag) * this.GetHPDecRatio();
-		float num2 = (float)UnityEngine.Random.Range(0, 51) * 0.001f;
-		if (num2 != 0f)
+		bool critical;
+		float damage = Singleton<UserData>.Instance.Damage(this.attribute.STR, this.attribute.Rare, this.isFever, out critical) * this.GetHPDecRatio();
+		float bonusRate = (float)UnityEngine.Random.Range(0, 51) * 0.001f;
+		if (bonusRate != 0f)
 		{
-			num += Mathf.Max(1f, num * num2);
+			damage += Mathf.Max(1f, damage * bonusRate);
 		}
-		if (num < 20f)
+		if (damage < 20f)
 		{
-			num = (float)(UnityEngine.Random.Range(15, 20) * -1);
+			damage = (float)(UnityEngine.Random.Range(15, 20) * -1);
 		}
 		else
 		{
-			num *= -1f;
+			damage *= -1f;
 		}
-		if (flag)
+		if (critical)
 		{
-			int num3 = (int)num;
-			if (num3 < 0)
+			if ((int)damage < 0)
 			{
-				SingletonMonoBehaviour<DamagePool>.Instance.ShowCritical(((int)num).ToString());
+				SingletonMonoBehaviour<DamagePool>.Instance.ShowCritical(((int)damage).ToString());
 				SingletonMonoBehaviour<BattleUI>.Instance.fishStateIndicator.SetCritical();
-				this.SetDirectDamage(num, Color.clear);
+				this.SetDirectDamage(damage, Color.clear);
 			}
 		}
 		else
 		{
-			this.SetDirectDamage(num, color);
+			this.SetDirectDamage(damage, color);
 		}
 	}
 	public void AddSpotDamage()
 	{
-		bool flag;
-		float num = Singleton<UserData>.Instance.Damage(this.attribute.STR, this.attribute.Rare, this.isFever, out flag) * this.GetHPDecRatio();
-		float num2 = (float)UnityEngine.Random.Range(0, 51) * 0.001f;
-		if (num2 != 0f)
+		bool critical;
+		float damage = Singleton<UserData>.Instance.Damage(this.attribute.STR, this.attribute.Rare, this.isFever, out critical) * this.GetHPDecRatio();
+		float bonusRate = (float)UnityEngine.Random.Range(0, 51) * 0.001f;
+		if (bonusRate != 0f)
 		{
-			num += Mathf.Max(1f, num * num2);
+			damage += Mathf.Max(1f, damage * bonusRate);
 		}
-		if (num < 20f)
+		if (damage < 20f)
 		{
-			num = (float)UnityEngine.Random.Range(15, 20);
+			damage = (float)UnityEngine.Random.Range(15, 20);
 		}
-		SingletonMonoBehaviour<BattleUI>.Instance.spotGenerator.AddSpotDamage((int)num);
+		SingletonMonoBehaviour<BattleUI>.Instance.spotGenerator.AddSpotDamage((int)damage);
 	}
 	public void SetSpotDamage(int value)
 	{
@@ -512,22 +511,22 @@ public class FishData : MonoBehaviour
 	}
 	private void NextNormal()
 	{
-		int num = UnityEngine.Random.Range(0, 100);
-		if ((long)num < (long)((ulong)FishData.notchangePer))
+		int roll = UnityEngine.Random.Range(0, 100);
+		if (roll < FishData.notchangePer)
 		{
 			SingletonMonoBehaviour<FishLineRenderer>.Instance.fish.SetBattleDirective(this.state);
 		}
-		else if ((long)num < (long)((ulong)(FishData.notchangePer + this.attribute.RageRatio)))
+		else if (roll < (FishData.notchangePer + this.attribute.RageRatio))
 		{
 			this.ChangeState(FishBattleState.RAGE);
 		}
-		else if ((long)num < (long)((ulong)(FishData.notchangePer + this.attribute.RageRatio + this.attribute.JumpRatio)))
+		else if (roll < (FishData.notchangePer + this.attribute.RageRatio + this.attribute.JumpRatio))
 		{
 			if (this.attribute.Prize)
 			{
-				uint num2 = this.attribute.NormalRatio + this.attribute.RageRatio;
-				float num3 = UnityEngine.Random.Range(0f, (float)num2);
-				if (num3 < (float)this.attribute.NormalRatio)
+				uint ratioSum = this.attribute.NormalRatio + this.attribute.RageRatio;
+				float pick = UnityEngine.Random.Range(0f, (float)ratioSum);
+				if (pick < (float)this.attribute.NormalRatio)
 				{
 					SingletonMonoBehaviour<FishLineRenderer>.Instance.fish.SetBattleDirective(this.state);
 				}
@@ -552,22 +551,22 @@ public class FishData : MonoBehaviour
 	}
 	private void NextRage()
 	{
-		int num = UnityEngine.Random.Range(0, 100);
-		if ((long)num < (long)((ulong)FishData.notchangePer))
+		int roll = UnityEngine.Random.Range(0, 100);
+		if (roll < FishData.notchangePer)
 		{
 			SingletonMonoBehaviour<FishLineRenderer>.Instance.fish.SetBattleDirective(this.state);
 		}
-		else if ((long)num < (long)((ulong)(FishData.notchangePer + this.attribute.NormalRatio)))
+		else if (roll < (FishData.notchangePer + this.attribute.NormalRatio))
 		{
 			this.ChangeState(FishBattleState.NORMAL);
 		}
-		else if ((long)num < (long)((ulong)(FishData.notchangePer + this.attribute.NormalRatio + this.attribute.JumpRatio)))
+		else if (roll < (FishData.notchangePer + this.attribute.NormalRatio + this.attribute.JumpRatio))
 		{
 			if (this.attribute.Prize)
 			{
-				uint num2 = this.attribute.NormalRatio + this.attribute.RageRatio;
-				float num3 = UnityEngine.Random.Range(0f, (float)num2);
-				if (num3 < (float)this.attribute.NormalRatio)
+				uint ratioSum = this.attribute.NormalRatio + this.attribute.RageRatio;
+				float pick = UnityEngine.Random.Range(0f, (float)ratioSum);
+				if (pick < (float)this.attribute.NormalRatio)
 				{
 					SingletonMonoBehaviour<FishLineRenderer>.Instance.fish.SetBattleDirective(this.state);
 				}
@@ -649,16 +648,16 @@ public class FishData : MonoBehaviour
 	{
 		SingletonMonoBehaviour<BattleUI>.Instance.fishStateIndicator.SetFishState(FishBattleState.CRAZY);
 		SingletonMonoBehaviour<CameraMovement>.Instance.StartCrazy();
-		float num = 0f;
+		float recovered = 0f;
 		if (GameManager.gameMode == GameMode.BOSS)
 		{
-			num = Singleton<UserData>.Instance.CrazyHPRecover((float)this.attribute.remainHP);
+			recovered = Singleton<UserData>.Instance.CrazyHPRecover((float)this.attribute.remainHP);
 		}
 		else
 		{
-			num = Singleton<UserData>.Instance.CrazyHPRecover((float)this.attribute.HP);
+			recovered = Singleton<UserData>.Instance.CrazyHPRecover((float)this.attribute.HP);
 		}
-		this.AddHp(num);
+		this.AddHp(recovered);
 		this.goingCrazy = false;
 		this.isCrazy = true;
 	}
@@ -674,7 +673,7 @@ public class FishData : MonoBehaviour
 		}
 		this.prestate = this.state;
 		this.state = state;
-		bool flag = true;
+		bool showState = true;
 		if (this.bfirst)
 		{
 			this.bfirst = false;
@@ -701,10 +700,10 @@ public class FishData : MonoBehaviour
 				this.goingCrazy = true;
 				this.isCrazy = false;
 				SingletonMonoBehaviour<BattleUI>.Instance.crazyIndicator.StartCrazy();
-				flag = false;
+				showState = false;
 			}
 		}
-		if (flag)
+		if (showState)
 		{
 			SingletonMonoBehaviour<BattleUI>.Instance.fishStateIndicator.SetFishState(state);
 		}
