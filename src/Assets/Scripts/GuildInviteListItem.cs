@@ -28,10 +28,9 @@ public class GuildInviteListItem : MonoBehaviour
 
 	public void OnInviteBtn()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary.Add("inviteUserName", this.nickLb.text);
-		Dictionary<string, object> dictionary2 = dictionary;
-		SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9215, new Action<string, int>(this.OnInvite), dictionary2, true, true, PopupType.YES_NO);
+		Dictionary<string, object> sendDic = new Dictionary<string, object>();
+		sendDic.Add("inviteUserName", this.nickLb.text);
+		SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9215, new Action<string, int>(this.OnInvite), sendDic, true, true, PopupType.YES_NO);
 	}
 
 	private void OnInvite(string json, int ret)

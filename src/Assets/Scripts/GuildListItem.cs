@@ -71,10 +71,9 @@ public class GuildListItem : ListItem
 		}
 		else
 		{
-			Dictionary<string, object> dictionary = new Dictionary<string, object>();
-			dictionary.Add("guildName", this.guild.guildName);
-			Dictionary<string, object> dictionary2 = dictionary;
-			SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9202, new Action<string, int>(this.OnGuildDetailInfo), dictionary2, true, true, PopupType.YES_NO);
+			Dictionary<string, object> sendDic = new Dictionary<string, object>();
+			sendDic.Add("guildName", this.guild.guildName);
+			SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9202, new Action<string, int>(this.OnGuildDetailInfo), sendDic, true, true, PopupType.YES_NO);
 		}
 	}
 

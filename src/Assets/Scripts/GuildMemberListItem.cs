@@ -53,21 +53,19 @@ public class GuildMemberListItem : ListItem
 	public void OnDenyBtn()
 	{
 		this.isCancel = true;
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary.Add("joinUserName", this._member.userName);
-		dictionary.Add("jType", 2);
-		Dictionary<string, object> dictionary2 = dictionary;
-		SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9217, new Action<string, int>(this.OnConfirm), dictionary2, true, true, PopupType.YES_NO);
+		Dictionary<string, object> sendDic = new Dictionary<string, object>();
+		sendDic.Add("joinUserName", this._member.userName);
+		sendDic.Add("jType", 2);
+		SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9217, new Action<string, int>(this.OnConfirm), sendDic, true, true, PopupType.YES_NO);
 	}
 
 	public void OnConfirmBtn()
 	{
 		this.isCancel = false;
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary.Add("joinUserName", this._member.userName);
-		dictionary.Add("jType", 1);
-		Dictionary<string, object> dictionary2 = dictionary;
-		SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9217, new Action<string, int>(this.OnConfirm), dictionary2, true, true, PopupType.YES_NO);
+		Dictionary<string, object> sendDic = new Dictionary<string, object>();
+		sendDic.Add("joinUserName", this._member.userName);
+		sendDic.Add("jType", 1);
+		SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9217, new Action<string, int>(this.OnConfirm), sendDic, true, true, PopupType.YES_NO);
 	}
 
 	private void OnConfirm(string json, int ret)
@@ -118,12 +116,11 @@ public class GuildMemberListItem : ListItem
 
 	private void OnYesChangeClass()
 	{
-		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		dictionary.Add("guildName", Singleton<UserData>.Instance.GuildName);
-		dictionary.Add("chUserName", this._member.userName);
-		dictionary.Add("chClass", this.changeClass);
-		Dictionary<string, object> dictionary2 = dictionary;
-		SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9212, new Action<string, int>(GuildManagerUI.Instance.memberconfig.OnChangeClass), dictionary2, true, true, PopupType.YES_NO);
+		Dictionary<string, object> sendDic = new Dictionary<string, object>();
+		sendDic.Add("guildName", Singleton<UserData>.Instance.GuildName);
+		sendDic.Add("chUserName", this._member.userName);
+		sendDic.Add("chClass", this.changeClass);
+		SingletonMonoBehaviour<NetworkManager>.Instance.SendWithDictionary(GameManager.GameIP, 9200, 9212, new Action<string, int>(GuildManagerUI.Instance.memberconfig.OnChangeClass), sendDic, true, true, PopupType.YES_NO);
 	}
 
 	public void OnGoAwayBtn()

@@ -90,12 +90,12 @@ public class InvenRodListItem : ListItem
 			this.license.gradientTop = SingletonMonoBehaviour<UIManager>.Instance.licenseTopColors[(int)(rod.License - 1)];
 			this.license.gradientBottom = SingletonMonoBehaviour<UIManager>.Instance.licenseBtColors[(int)(rod.License - 1)];
 			this.licenseLb.text = rod.License.ToString();
-			float num = (float)rod.Endurance / (float)rod.MaxEndurance;
+			float endurance = (float)rod.Endurance / (float)rod.MaxEndurance;
 			if (rod.Endurance == rod.MaxEndurance)
 			{
 				this.enduranceProgress.foregroundWidget.color = Color.green;
 			}
-			else if (num > 0.1f)
+			else if (endurance > 0.1f)
 			{
 				this.enduranceProgress.foregroundWidget.color = Color.yellow;
 			}
@@ -103,7 +103,7 @@ public class InvenRodListItem : ListItem
 			{
 				this.enduranceProgress.foregroundWidget.color = Color.red;
 			}
-			this.enduranceProgress.value = num;
+			this.enduranceProgress.value = endurance;
 			for (int i = 0; i < this.option.Length; i++)
 			{
 				this.option[i].spriteName = ((i >= rod.OptionCount) ? InvenRodListItem.starbg[0] : InvenRodListItem.starbg[1]);
@@ -171,12 +171,12 @@ public class InvenRodListItem : ListItem
 			this.license.gradientTop = SingletonMonoBehaviour<UIManager>.Instance.licenseTopColors[(int)(fishline.License - 1)];
 			this.license.gradientBottom = SingletonMonoBehaviour<UIManager>.Instance.licenseBtColors[(int)(fishline.License - 1)];
 			this.licenseLb.text = fishline.License.ToString();
-			float num = (float)fishline.Endurance / (float)fishline.MaxEndurance;
+			float endurance = (float)fishline.Endurance / (float)fishline.MaxEndurance;
 			if (fishline.Endurance == fishline.MaxEndurance)
 			{
 				this.enduranceProgress.foregroundWidget.color = Color.green;
 			}
-			else if (num > 0.1f)
+			else if (endurance > 0.1f)
 			{
 				this.enduranceProgress.foregroundWidget.color = Color.yellow;
 			}
@@ -184,7 +184,7 @@ public class InvenRodListItem : ListItem
 			{
 				this.enduranceProgress.foregroundWidget.color = Color.red;
 			}
-			this.enduranceProgress.value = num;
+			this.enduranceProgress.value = endurance;
 			for (int i = 0; i < this.option.Length; i++)
 			{
 				this.option[i].spriteName = ((i >= fishline.OptionCount) ? InvenRodListItem.starbg[0] : InvenRodListItem.starbg[1]);

@@ -190,15 +190,15 @@ public sealed class Collect : Singleton<Collect>
     public int GetTotalFishbookOnArea(uint subarea_id)
     {
         List<ServerFishData> sdata = SingletonMonoBehaviour<GameManager>.Instance.GetSubAreaFishsWithoutBoss(subarea_id);        
-        int num = 0;
+        int total = 0;
         for (int i = 0; i < sdata.Count; i++)
         {
             if (sdata[i].isWild)
-                num += 1;
+                total += 1;
             else
-                num += 2;
+                total += 2;
         }
-        return num;
+        return total;
     }
     
     public int GetCountFishbookOnArea(uint subarea_id)

@@ -32,10 +32,10 @@ public class MapOpenPopup : DisappearPopupUI {
 		currentspotid = spotid;
 		mapName.text = ServerFisheryData.GetSubAreaName(spotid);
 		mapThumbnail.spriteName = "mini" + spotid;
-		int num = (int)spotid / 100;
-		licenseLb.text = num.ToString();
-		license.gradientTop = UIManager.Instance.licenseTopColors[num - 1];
-		license.gradientBottom = UIManager.Instance.licenseBtColors[num - 1];
+		int area = (int)spotid / 100;
+		licenseLb.text = area.ToString();
+		license.gradientTop = UIManager.Instance.licenseTopColors[area - 1];
+		license.gradientBottom = UIManager.Instance.licenseBtColors[area - 1];
 
 		Open();
 	}

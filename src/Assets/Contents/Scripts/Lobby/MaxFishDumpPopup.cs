@@ -43,14 +43,14 @@ public class MaxFishDumpPopup : DisappearPopupUI {
 		
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		
-		string array = string.Empty;
+		string fishList = string.Empty;
 		for(int i=0; i<fishs.Count; i++) {
 			if(i != 0) {
-				array += ",";
+				fishList += ",";
 			}
-			array += fishs[i].fishtankIDX;
+			fishList += fishs[i].fishtankIDX;
 		}
-		dic.Add("fishList", array);
+		dic.Add("fishList", fishList);
 		NetworkManager.Instance.SendWithDictionary(GameManager.GameIP, 11004, 1403, OnSell, dic, true, true, PopupType.YES_NO);
 	}
 	
